@@ -1,0 +1,11 @@
+namespace Wizard
+{
+    /// <summary>
+    /// Drive is 0 and IO is 1, by declaration order.
+    /// </summary>
+    public enum DriveViewerTypes
+    {
+        Drive,
+        IO,
+    }
+}

@@ -1,0 +1,23 @@
+namespace Wizard.Plc.Function
+{
+    /// <summary>
+    /// Adds Axis and Direction to inputs. Direction defaults to None.
+    /// </summary>
+    public abstract class Boundary : Input
+    {
+        #region Public properties
+
+        public int Axis { get; set; }
+        public Direction Direction { get; set; } = Direction.None;
+
+        #endregion Public properties
+
+        #region Construction
+
+        protected Boundary()
+        {
+        }
+
+        #endregion Construction
+    }
+}

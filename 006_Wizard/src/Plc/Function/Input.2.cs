@@ -1,0 +1,13 @@
+namespace Wizard.Plc.Function
+{
+    /// <summary>
+    /// Plain input function; also the base of boundary and probe inputs.
+    /// </summary>
+    public class Input : PlcFunction
+    {
+        public Input()
+        {
+        }
+
+    }
+}

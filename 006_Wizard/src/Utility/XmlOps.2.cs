@@ -1,0 +1,9 @@
+namespace Wizard.Utility
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class XmlOps
+    {
+    }
+}

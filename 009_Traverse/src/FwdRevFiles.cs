@@ -1,0 +1,794 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Traverse
+{
+    /// <summary>
+    /// Builds the forward and reverse copies of a cutting program in the constructor and writes
+    /// them to forward.fwd and reverse.rev under Constants.Directory. Both copies label lines with
+    /// the original program's line numbers, so a GOTO in either file lands on the same source line.
+    /// </summary>
+    public class FwdRevFiles
+    {
+        private List<string> alteredOriginal;
+        private List<int> listM61s;
+        private List<int> listM62s;
+        private List<int> listM64s;
+
+        public List<string> ForwardsFile { get; set; } = new List<string>();
+        public List<string> BackwardsFile { get; set; } = new List<string>();
+        private readonly bool[] axesValid = new bool[9];
+        public List<int> IncrementalMoves { get; set; } = new List<int>();
+
+        /// <summary>
+        /// The three lists belong to the caller and are appended to, never cleared here. They
+        /// receive the 1-based source line numbers of M61/M63, M62 and M64 lines.
+        /// </summary>
+        public FwdRevFiles(List<string> originalFileContents,
+            ref List<int> m61s, ref List<int> m62s, ref List<int> m64s)
+        {
+            alteredOriginal = originalFileContents;
+            listM61s = m61s;
+            listM62s = m62s;
+            listM64s = m64s;
+            // The order is required. Axis detection must run before either copy is built because
+            // every emitted move depends on axesValid. The forward pass must run before the
+            // reverse pass because the reverse pass reads ForwardsFile for its start point and
+            // IncrementalMoves for relative lines.
+            FindValidAxes();
+            ForwardOriginalJob();
+            ReverseOriginalJob();
+        }
+
+        /// <summary>
+        /// Emits one output line per non-comment source line, prefixed "N" plus the 1-based source
+        /// line number. Lines starting with ";" are dropped entirely, so N numbers can skip values.
+        /// </summary>
+        private void ForwardOriginalJob()
+        {
+            ForwardsFile.Clear();
+            IncrementalMoves.Clear();
+            AddTraverseFileHeader(ForwardsFile);
+
+            // Running machine position for all nine axes, starting at zero. Each move writes the
+            // absolute value, so the output never depends on G90/G91 state.
+            float[] absolutePos = new float[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            bool absoluteMode = true;
+            // The mode starts absolute and changes only when a G90 or G91 line is seen. That line
+            // itself is emitted as a bare N label.
+            for (int i = 0; i < alteredOriginal.Count; ++i)
+            {
+                string trimmedLine = alteredOriginal[i].Trim();
+                if (!trimmedLine.StartsWith(";"))
+                {
+                    List<string> lineSplit = new List<string>();
+                    lineSplit.Add(string.Format("N{0}", i + 1));
+                    int? possibleGCodeNum = GetParameters.GetGCodeNumber(trimmedLine);
+                    int? possibleMCodeNum = GetParameters.GetMCodeNumber(trimmedLine);
+                    // A motion line is tried first, so a G0–G3 line that also carries an M word is
+                    // treated as motion and its M code gets no prompt.
+                    if (ValidGCodeLine(i, true, out int gCodeNum))
+                    {
+                        lineSplit.AddRange(ForwardAddGCodeLine(gCodeNum, i, ref absolutePos, absoluteMode));
+                        // Records the 1-based line number of each move made in incremental mode.
+                        // The reverse pass uses this to subtract rather than copy the axis value.
+                        if (!absoluteMode)
+                        {
+                            IncrementalMoves.Add(i + 1);
+                        }
+                    }
+                    else if (possibleGCodeNum == 90 || possibleGCodeNum == 91)
+                    {
+                        absoluteMode = possibleGCodeNum == 90;
+                    }
+                    else if (possibleMCodeNum == 61 || possibleMCodeNum == 64)
+                    {
+                        lineSplit.Add("M225 #101 \"Pierce point found. Press button again to continue.\"");
+                        if (possibleMCodeNum == 61)
+                        {
+                            listM61s.Add(i + 1);
+                        }
+                        else
+                        {
+                            listM64s.Add(i + 1);
+                        }
+                    }
+                    else if (possibleMCodeNum == 62)
+                    {
+                        // Emitted as a comment, so an M62 never pauses the forward run.
+                        lineSplit.Add("; M225 #101 \"On an M62. Will pierce at next standard pierce point.\"");
+                        listM62s.Add(i + 1);
+                    }
+                    else if (possibleMCodeNum == 63)
+                    {
+                        lineSplit.Add("M225 #101 \"Previous restart point found. Press button again to continue.\"");
+                        listM61s.Add(i + 1);
+                    }
+                    else
+                    {
+                        // Any other line is kept for reference but disabled by a leading "; ".
+                        trimmedLine = "; " + trimmedLine;
+                        lineSplit.Add(trimmedLine);
+                    }
+                    ForwardsFile.Add(string.Join(" ", lineSplit));
+                    // The conditional goes after the prompt line it refers to. It jumps back to
+                    // that line's own N label and repeats the prompt until either variable is
+                    // nonzero.
+                    if (possibleMCodeNum == 61 || possibleMCodeNum == 63)
+                    {
+                        string restartGoto = string.Format(
+                            "IF [!(#4201 || #4202)] THEN GOTO {0}", i + 1);
+                        ForwardsFile.Add(restartGoto);
+                    }
+                }
+            }
+            File.WriteAllLines(Constants.Directory + "forward.fwd", ForwardsFile);
+        }
+
+        /// <summary>
+        /// Returns the tokens for one G0–G3 move and advances absolutePos. Only axes seen somewhere
+        /// in the program are emitted. An axis absent from this line repeats its last value, so
+        /// every move states the full position. For example, after absolute X10, an incremental
+        /// line X2.5 emits X12.5. Other G numbers return an empty list.
+        /// </summary>
+        private List<string> ForwardAddGCodeLine(int gCodeNumber, int lineNumber,
+            ref float[] absolutePos, bool absoluteMode)
+        {
+            List<string> gCodeLine = new List<string>();
+            string originalLine = alteredOriginal[lineNumber].Trim();
+
+            if (gCodeNumber >= 0 && gCodeNumber <= 3)
+            {
+                gCodeLine.Add(string.Format("G{0}", gCodeNumber));
+                if (axesValid[0])
+                {
+                    float? xVal = GetParameters.GetXParameter(originalLine);
+                    if (xVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[0] = xVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[0] += xVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("X{0:0.#####}", absolutePos[0]));
+                }
+                if (axesValid[1])
+                {
+                    float? yVal = GetParameters.GetYParameter(originalLine);
+                    if (yVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[1] = yVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[1] += yVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("Y{0:0.#####}", absolutePos[1]));
+                }
+                if (axesValid[2])
+                {
+                    float? zVal = GetParameters.GetZParameter(originalLine);
+                    if (zVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[2] = zVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[2] += zVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("Z{0:0.#####}", absolutePos[2]));
+                }
+                if (axesValid[3])
+                {
+                    float? aVal = GetParameters.GetAParameter(originalLine);
+                    if (aVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[3] = aVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[3] += aVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("A{0:0.#####}", absolutePos[3]));
+                }
+                if (axesValid[4])
+                {
+                    float? bVal = GetParameters.GetBParameter(originalLine);
+                    if (bVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[4] = bVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[4] += bVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("B{0:0.#####}", absolutePos[4]));
+                }
+                if (axesValid[5])
+                {
+                    float? cVal = GetParameters.GetCParameter(originalLine);
+                    if (cVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[5] = cVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[5] += cVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("C{0:0.#####}", absolutePos[5]));
+                }
+                if (axesValid[6])
+                {
+                    float? uVal = GetParameters.GetUParameter(originalLine);
+                    if (uVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[6] = uVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[6] += uVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("U{0:0.#####}", absolutePos[6]));
+                }
+                if (axesValid[7])
+                {
+                    float? vVal = GetParameters.GetVParameter(originalLine);
+                    if (vVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[7] = vVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[7] += vVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("V{0:0.#####}", absolutePos[7]));
+                }
+                if (axesValid[8])
+                {
+                    float? wVal = GetParameters.GetWParameter(originalLine);
+                    if (wVal != null)
+                    {
+                        if (absoluteMode)
+                        {
+                            absolutePos[8] = wVal.Value;
+                        }
+                        else
+                        {
+                            absolutePos[8] += wVal.Value;
+                        }
+                    }
+                    gCodeLine.Add(string.Format("W{0:0.#####}", absolutePos[8]));
+                }
+                if (gCodeNumber == 2 || gCodeNumber == 3)
+                {
+                    float? rVal = GetParameters.GetRParameter(originalLine);
+                    if (rVal != null && rVal != 0)
+                    {
+                        gCodeLine.Add(string.Format("R{0:0.####}", rVal));
+                    }
+                    else
+                    {
+                        float? iVal = GetParameters.GetIParameter(originalLine);
+                        if (iVal == null)
+                        {
+                            iVal = 0.0F;
+                        }
+                        gCodeLine.Add(string.Format("I{0:0.#####}", iVal));
+                        float? jVal = GetParameters.GetJParameter(originalLine);
+                        if (jVal == null)
+                        {
+                            jVal = 0.0F;
+                        }
+                        gCodeLine.Add(string.Format("J{0:0.#####}", jVal));
+                    }
+                }
+            }
+            return gCodeLine;
+        }
+
+        /// <summary>
+        /// Every copy starts with five ";" lines followed by the two header statements. Both copies
+        /// share this exact header.
+        /// </summary>
+        private void AddTraverseFileHeader(List<string> list)
+        {
+            for (int i = 0; i < 5; ++i)
+            {
+                list.Add(";");
+            }
+            list.Add("#101 = 1");
+            list.Add("IF #A THEN GOTO #A");
+        }
+
+        /// <summary>
+        /// Walks upward from the line above lineNumber and returns the first G number found, or -1
+        /// if none. The result may be a non-motion code such as G90, which the caller then rejects.
+        /// </summary>
+        private int GetModalGCode(int lineNumber)
+        {
+            int modalGCode = -1;
+            --lineNumber;
+            while (lineNumber >= 0)
+            {
+                int? gCodeOption = GetParameters.GetGCodeNumber(alteredOriginal[lineNumber]);
+                if (gCodeOption != null)
+                {
+                    modalGCode = gCodeOption.Value;
+                    return modalGCode;
+                }
+                --lineNumber;
+            }
+            return modalGCode;
+        }
+
+        /// <summary>
+        /// With findModalGCode true, the line counts only if it resolves to G0–G3, either
+        /// explicitly or, for a line with axis words but no G word, through the nearest earlier G
+        /// code. With it false, any line with an axis word on a used axis counts, whatever its G
+        /// code. Comment and M lines are always rejected. gCode is -1 whenever false is returned.
+        /// </summary>
+        private bool ValidGCodeLine(int lineNumber, bool findModalGCode, out int gCode)
+        {
+            string trimmedLine = alteredOriginal[lineNumber].Trim();
+            bool atLeastOneAxis = false;
+            gCode = -1;
+
+            if (trimmedLine.StartsWith(";") || trimmedLine.StartsWith("M"))
+            {
+                return false;
+            }
+            int? gCodeOption = GetParameters.GetGCodeNumber(trimmedLine);
+            if (gCodeOption != null)
+            {
+                gCode = gCodeOption.Value;
+            }
+            else
+            {
+                atLeastOneAxis |= axesValid[0] && GetParameters.GetXParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[1] && GetParameters.GetYParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[2] && GetParameters.GetZParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[3] && GetParameters.GetAParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[4] && GetParameters.GetBParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[5] && GetParameters.GetCParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[6] && GetParameters.GetUParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[7] && GetParameters.GetVParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[8] && GetParameters.GetWParameter(trimmedLine) != null;
+                if (atLeastOneAxis & findModalGCode)
+                {
+                    gCode = GetModalGCode(lineNumber);
+                }
+            }
+            if (gCode == 0 || gCode == 1 || gCode == 2 || gCode == 3 ||
+                (atLeastOneAxis && !findModalGCode))
+            {
+                return true;
+            }
+            gCode = -1;
+            return false;
+        }
+
+        /// <summary>
+        /// An axis is marked used once it appears on any line not starting with "#" or ";". Once
+        /// set it is never cleared during the scan. All nine flags are reset first so a rerun
+        /// starts clean.
+        /// </summary>
+        private void FindValidAxes()
+        {
+            for (int i = 0; i < 9; ++i)
+            {
+                axesValid[i] = false;
+            }
+            for (int i = 0; i < alteredOriginal.Count; ++i)
+            {
+                if (!alteredOriginal[i].Trim().StartsWith("#") &&
+                    !alteredOriginal[i].Trim().StartsWith(";"))
+                {
+                    if (!axesValid[0])
+                    {
+                        axesValid[0] = GetParameters.GetXParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[1])
+                    {
+                        axesValid[1] = GetParameters.GetYParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[2])
+                    {
+                        axesValid[2] = GetParameters.GetZParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[3])
+                    {
+                        axesValid[3] = GetParameters.GetAParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[4])
+                    {
+                        axesValid[4] = GetParameters.GetBParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[5])
+                    {
+                        axesValid[5] = GetParameters.GetCParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[6])
+                    {
+                        axesValid[6] = GetParameters.GetUParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[7])
+                    {
+                        axesValid[7] = GetParameters.GetVParameter(alteredOriginal[i]) != null;
+                    }
+                    if (!axesValid[8])
+                    {
+                        axesValid[8] = GetParameters.GetWParameter(alteredOriginal[i]) != null;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds the reverse copy by walking source lines from the last toward the top, emitting
+        /// each move from its forward end point back to its forward start point. Line labels are
+        /// reused, so a stop in either copy maps to the same source line.
+        /// </summary>
+        private void ReverseOriginalJob()
+        {
+            int counter = alteredOriginal.Count;
+            int reverseLineNumber = alteredOriginal.Count;
+
+            float[] current = new float[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            //find first move
+
+            BackwardsFile = new List<string>();
+            AddTraverseFileHeader(BackwardsFile);
+
+            // The reverse run begins where the forward run ends. The first line is labelled one
+            // past the last source line so it cannot clash with a source label.
+            float[] position = GetStartingPositionForReverseFile();
+            string firstMove = "N" + (reverseLineNumber + 1) + " G0 ";
+
+            for (int i = 0; i < 9; ++i)
+            {
+                if (axesValid[i])
+                {
+                    firstMove += Constants.ToAxis(i) + position[i].ToString("0.####") + " ";
+                }
+            }
+
+            BackwardsFile.Add(firstMove);
+
+            // Runs Count−1 times, covering source indices Count−1 down to 1.
+            for (int i = 0; i < counter - 1; ++i)
+            {
+                string line = alteredOriginal[reverseLineNumber - 1].Trim();
+                string[] separated = line.Split(' ');
+
+                // current holds the end point of the forward move being reversed, which is where
+                // this reverse move starts. position is then replaced by the forward start point.
+                current[0] = position[0];
+                current[1] = position[1];
+                current[2] = position[2];
+                current[3] = position[3];
+                current[4] = position[4];
+                current[5] = position[5];
+                current[6] = position[6];
+                current[7] = position[7];
+                current[8] = position[8];
+
+                if (!line.StartsWith(";"))
+                {
+                    if (line.StartsWith("M"))
+                    {
+                        // Only the first space-separated token is compared, so an M code must lead
+                        // the line to get a prompt here.
+                        if (separated[0].Equals("M61") || separated[0].Equals("M64"))
+                        {
+                            BackwardsFile.Add("N" + reverseLineNumber
+                                + " M225 #101 \"Pierce point encountered. Press button again to continue.\"");
+                            BackwardsFile.Add("IF [!(#4201 || #4202)] THEN GOTO " + reverseLineNumber);
+                        }
+
+                        else if (separated[0].Equals("M62"))
+                        {
+                            BackwardsFile.Add("N" + reverseLineNumber
+                                + " ; M225 #101 \"On an M62. Will pierce at next standard pierce point.\"");
+                        }
+
+                        else if (separated[0].Equals("M63"))
+                        {
+                            BackwardsFile.Add("N" + reverseLineNumber
+                                + " M225 #101 \"Previous restart point found. Press button again to continue.\"");
+                            BackwardsFile.Add("IF [!(#4201 || #4202)] THEN GOTO " + reverseLineNumber);
+                        }
+                    }
+                    else
+                    {
+                        // The arc direction is swapped because travelling the same arc backwards
+                        // turns the other way.
+                        if (ValidGCodeLine(reverseLineNumber - 1, true, out int gCode))
+                        {
+                            string prefix = "";
+
+                            switch (gCode)
+                            {
+                                case 0:
+                                    prefix = "G0 ";
+                                    break;
+                                case 1:
+                                    prefix = "G1 ";
+                                    break;
+                                case 2:
+                                    prefix = "G3 ";
+                                    break;
+                                case 3:
+                                    prefix = "G2 ";
+                                    break;
+                            }
+
+                            // With j starting at 2 this searches from the line above the current
+                            // one, giving the point the forward move started from. That point is
+                            // this move's target.
+                            GetAxisModalValues(reverseLineNumber, out position, current);
+                            string reverseLine = "N" + reverseLineNumber + " " + prefix;
+                            for (int j = 0; j < 9; ++j)
+                            {
+                                if (axesValid[j])
+                                {
+                                    if (IncrementalMoves.Contains(reverseLineNumber - 1))
+                                    {
+                                        float? parameter = null;
+                                        switch (j)
+                                        {
+                                            case 0:
+                                                parameter = GetParameters.GetXParameter(line);
+                                                break;
+                                            case 1:
+                                                parameter = GetParameters.GetYParameter(line);
+                                                break;
+                                            case 2:
+                                                parameter = GetParameters.GetZParameter(line);
+                                                break;
+                                            case 3:
+                                                parameter = GetParameters.GetAParameter(line);
+                                                break;
+                                            case 4:
+                                                parameter = GetParameters.GetBParameter(line);
+                                                break;
+                                            case 5:
+                                                parameter = GetParameters.GetCParameter(line);
+                                                break;
+                                            case 6:
+                                                parameter = GetParameters.GetUParameter(line);
+                                                break;
+                                            case 7:
+                                                parameter = GetParameters.GetVParameter(line);
+                                                break;
+                                            case 8:
+                                                parameter = GetParameters.GetWParameter(line);
+                                                break;
+                                        }
+                                        // For an incremental line the start is the end minus the
+                                        // increment. For example, an end of X12.5 with X2.5 gives
+                                        // X10. A missing word means the axis did not move.
+                                        position[j] = current[j] - (parameter ?? 0);
+                                    }
+                                    reverseLine += Constants.ToAxis(j) + string.Format("{0:0.####}", position[j]) + " ";
+                                }
+                            }
+                            if (gCode == 2 || gCode == 3)
+                            {
+                                // A radius is reused unchanged. Only I/J need rebasing, because
+                                // they are relative to the move's start and the start point
+                                // changes.
+                                if (line.Contains("R"))
+                                {
+                                    reverseLine += "R" + GetParameters.GetRParameter(line).Value.ToString("0.####");
+                                }
+                                else
+                                {
+                                    float I = GetNewArcCenterI(GetParameters.GetIParameter(line).Value, position[0], current[0]);
+                                    float J = GetNewArcCenterJ(GetParameters.GetJParameter(line).Value, position[1], current[1]);
+                                    reverseLine += "I" + I.ToString("0.####") + " J" + J.ToString("0.####");
+                                }
+                            }
+                            BackwardsFile.Add(reverseLine);
+                        }
+                    }
+                }
+                --reverseLineNumber;
+            }
+            File.WriteAllLines(Constants.Directory + "reverse.rev", BackwardsFile);
+        }
+
+        /// <summary>
+        /// Fills modalPos with the last value of each used axis found scanning upward from
+        /// lineNumber−2. Unused axes count as found at once. Indexing past the top of the list
+        /// throws, and the catch sets every axis still missing to 0 and stops. An incremental line
+        /// adds to startingPos, which must be non-null in that case.
+        /// </summary>
+        private void GetAxisModalValues(int lineNumber, out float[] modalPos, float[] startingPos = null)
+        {
+            bool[] foundModalPos = new bool[9];
+            modalPos = new float[9];
+            int j = 2;
+            string line;
+
+            for (int i = 0; i < 9; ++i)
+            {
+                foundModalPos[i] = !axesValid[i];
+                if (startingPos != null)
+                {
+                    modalPos[i] = startingPos[i];
+                }
+            }
+            while (foundModalPos.Any(b => !b))
+            {
+                int testLineNumber = lineNumber - j;
+                try
+                {
+                    line = alteredOriginal[testLineNumber];
+                }
+                catch
+                {
+                    for (int i = 0; i < 9; ++i)
+                    {
+                        if (!foundModalPos[i])
+                        {
+                            modalPos[i] = 0.0f;
+                        }
+                    }
+                    return;
+                }
+                if (!line.StartsWith(";")
+                    && !line.StartsWith("M") && ValidGCodeLine(testLineNumber, false, out int gCodeNumber))
+                {
+                    for (int i = 0; i < 9; ++i)
+                    {
+                        if (!foundModalPos[i])
+                        {
+                            float? possibleParam = null;
+                            switch (i)
+                            {
+                                case 0:
+                                    possibleParam = GetParameters.GetXParameter(line);
+                                    break;
+                                case 1:
+                                    possibleParam = GetParameters.GetYParameter(line);
+                                    break;
+                                case 2:
+                                    possibleParam = GetParameters.GetZParameter(line);
+                                    break;
+                                case 3:
+                                    possibleParam = GetParameters.GetAParameter(line);
+                                    break;
+                                case 4:
+                                    possibleParam = GetParameters.GetBParameter(line);
+                                    break;
+                                case 5:
+                                    possibleParam = GetParameters.GetCParameter(line);
+                                    break;
+                                case 6:
+                                    possibleParam = GetParameters.GetUParameter(line);
+                                    break;
+                                case 7:
+                                    possibleParam = GetParameters.GetVParameter(line);
+                                    break;
+                                case 8:
+                                    possibleParam = GetParameters.GetWParameter(line);
+                                    break;
+                            }
+                            if (possibleParam.HasValue)
+                            {
+                                foundModalPos[i] = true;
+                                modalPos[i] = IncrementalMoves.Contains(testLineNumber)
+                                    ? startingPos[i] + possibleParam.Value : possibleParam.Value;
+                            }
+                        }
+                    }
+                }
+                ++j;
+            }
+        }
+
+        private float GetNewArcCenterI(float i, float endX, float current)
+        {
+            float arcCenter = endX + i;
+            float centerDifference = current - arcCenter;
+            return -centerDifference;
+        }
+
+        private float GetNewArcCenterJ(float j, float endY, float current)
+        {
+            float arcCenter = endY + j;
+            float centerDifference = current - arcCenter;
+            return -centerDifference;
+        }
+
+        /// <summary>
+        /// Takes the axis words of the last forward line containing "G0"–"G3" as a substring,
+        /// stopping at index 1. Axes missing from that line read as 0. If no line matches, every
+        /// axis is 0.
+        /// </summary>
+        private float[] GetStartingPositionForReverseFile()
+        {
+            float[] position = new float[9];
+            for (int i = ForwardsFile.Count - 1; i > 0; --i)
+            {
+                if (ForwardsFile[i].Contains("G0") || ForwardsFile[i].Contains("G1") ||
+                    ForwardsFile[i].Contains("G2") || ForwardsFile[i].Contains("G3"))
+                {
+                    string line = ForwardsFile[i];
+                    for (int j = 0; j < 9; ++j)
+                    {
+                        float? val = null;
+                        switch (j)
+                        {
+                            case 0:
+                                val = GetParameters.GetXParameter(line);
+                                break;
+                            case 1:
+                                val = GetParameters.GetYParameter(line);
+                                break;
+                            case 2:
+                                val = GetParameters.GetZParameter(line);
+                                break;
+                            case 3:
+                                val = GetParameters.GetAParameter(line);
+                                break;
+                            case 4:
+                                val = GetParameters.GetBParameter(line);
+                                break;
+                            case 5:
+                                val = GetParameters.GetCParameter(line);
+                                break;
+                            case 6:
+                                val = GetParameters.GetUParameter(line);
+                                break;
+                            case 7:
+                                val = GetParameters.GetVParameter(line);
+                                break;
+                            case 8:
+                                val = GetParameters.GetWParameter(line);
+                                break;
+                        }
+                        position[j] = val.HasValue ? val.Value : 0.0F;
+                    }
+                    break;
+                }
+            }
+            return position;
+        }
+
+        /// <summary>
+        /// Returns the live array, not a copy, so changes made by the caller alter this object's
+        /// axis flags.
+        /// </summary>
+        public bool[] GetAxesValid()
+        {
+            return axesValid;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using PlasmaTalrolorStandalone.Commands;
+using System.Windows.Controls;
+
+namespace PlasmaTalrolorStandalone.View
+{
+   public partial class InsertMenuView : UserControl
+   {
+      /// <summary>
+      /// Only builds the XAML controls; this view adds no behaviour.
+      /// </summary>
+      public InsertMenuView()
+      {
+         InitializeComponent();
+      }
+   }
+}
