@@ -1,4 +1,4 @@
-using CNCPipe.InboundComm;
+using static MivoLor.CNCPipe.InboundComm;
 using System;
 
 namespace MivoLor

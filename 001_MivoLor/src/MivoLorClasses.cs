@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.IO.Pipes;
-using CNCPipe;
-using CNCPipe.InboundComm;
+using static MivoLor.CNCPipe;
+using static MivoLor.CNCPipe.InboundComm;
 
 namespace MivoLor
 {
@@ -915,5 +915,14 @@ using System.Runtime.InteropServices;
         /// iterating.
         /// </summary>
         SV_PLC_BIT_MAX,
+    }
+    /// <summary>
+    /// The PC-to-MPU system variable bits that callers read by name. 401 is the job-running bit
+    /// the profile manager checks before it saves on exit.
+    /// </summary>
+    public enum PcToMpuSysVarBit
+    {
+        AutoOperationInProgressPcToMpuFlag = 401,
+        ProgramRunningPcToMpuFlag
     }
 }

@@ -1,4 +1,4 @@
-using CNCPipe;
+using static MivoLor.CNCPipe;
 using System.Runtime.InteropServices;
 
 namespace MivoLor

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Net;
+using MivoLor;
 
 namespace CncSkinning
 {
