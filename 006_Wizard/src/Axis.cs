@@ -1,5 +1,4 @@
 using MivoLor;
-using Wizard.ControlLibrary;
 using Wizard.DriveType;
 using Wizard.Resources.Strings;
 using static Wizard.Utility.GeneralUtils;

@@ -1,14 +1,12 @@
-using MivoLor.CNCPipe.Mac;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
 using System.IO;
-using Wizard.ValueObjectConverters;
 using System.Windows.Controls;
 using Wizard.Utility;
-using MivoLor.CNCPipe;
+using static MivoLor.CNCPipe;
 
 namespace Wizard
 {

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using MivoLor.CNCPipe;
+using static MivoLor.CNCPipe;
 using Wizard.Utility;
 
 namespace Wizard

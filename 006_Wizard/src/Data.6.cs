@@ -5,14 +5,8 @@ using System.Drawing;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Wizard.Action;
-using Wizard.Actions;
-using Wizard.App;
 using Wizard.Plc;
-using Wizard.Settings;
-using Wizard.Settings.Helpers;
 using Wizard.Utility;
-using Wizard.wizard.Action.Helpers;
 
 namespace Wizard
 {

@@ -1,6 +1,4 @@
-using ZENLELIX.Utility;
 using Wizard.Utility;
-using Wizard.CustomExtensions;
 
 namespace Wizard
 {

@@ -6,10 +6,8 @@ using System.Xml;
 using Wizard.DriveType;
 using Wizard.Plc;
 using Wizard.Plc.Function;
-using Wizard.Properties;
 using Wizard.Utility;
 using static Wizard.Utility.GeneralUtils;
-using HomeFileType = Wizard.HomeFile.HomeFileType;
 
 namespace Wizard
     {

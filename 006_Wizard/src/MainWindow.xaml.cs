@@ -11,7 +11,6 @@ using Wizard.Homing;
 using Wizard.Plc;
 using Wizard.Pages;
 using Wizard.Pages.Views;
-using Wizard.Properties;
 using Wizard.Resources.Strings;
 using Wizard.Utility;
 using MessageBox = System.Windows.MessageBox;

@@ -1,18 +1,13 @@
 using System;
 using System.Windows.Documents;
 using System.Windows;
-using Wizard.CustomExtensions;
 using Wizard.Resources;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
-using Wizard.UserControls;
 using System.Threading.Tasks;
 using Wizard.Utility;
-using CNCAppUtilities;
-using PaperWork;
 using System.Windows.Controls.Primitives;
-using Information = PaperWork.Information;
 
 namespace Wizard
 {

@@ -1,6 +1,3 @@
-using QuatelioWpfUserControls;
-using SharpDX;
-using Wizard.CustomExtensions;
 using Wizard.Utility;
 namespace Wizard
 {

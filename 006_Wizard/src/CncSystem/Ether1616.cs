@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Windows.Forms;
 
-using MivoLor.CNCPipe.Sys;
+using static MivoLor.CNCPipe.Sys;
 
 namespace Wizard.CncSystem
 {

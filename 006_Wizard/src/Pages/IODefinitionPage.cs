@@ -33,7 +33,7 @@ namespace Wizard.Pages
 
         #region Methods
 
-        protected virtual void LoadConfiguration(Configuration.Manager configuration) => throw new NotImplementedException();
+        protected virtual void LoadConfiguration(Plc.Configuration.Manager configuration) => throw new NotImplementedException();
         /// <summary>
         /// This does not refresh; OnMouseMove refreshes after selecting. Unselect refreshes itself
         /// because the warning path there does not.

@@ -51,6 +51,10 @@ namespace Wizard.Pages.Views
             this.fourSensorRadioButton.Visibility = Visibility.Collapsed;
         }
 
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             return true;

@@ -1,7 +1,6 @@
 /*
 * Description: WPF Page for setting up the ATCTypes and its parameters.
 */
-using Wizard.Scripts;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -256,6 +256,10 @@ namespace Wizard.Pages.Views
         }
 
         // Save the ui framework controll data into the local data.
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             // Each combobox stores a value like mfunc0.mac in the combox, that value is stored as a "m code" so the code 

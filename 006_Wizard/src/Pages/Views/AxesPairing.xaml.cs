@@ -37,6 +37,10 @@ namespace Wizard.Pages.Views
 			Load(data);
 		}
 
+		public void Refresh()
+		{
+		}
+
 		public bool Save()
 		{
 			// Must run before SelectedIndex is copied. It only changes the homing file type while

@@ -11,7 +11,6 @@ using System.Windows.Media;
 using System.Windows.Navigation;
 using Wizard.Utility;
 using Wizard.Plc;
-using Wizard.Pages.ViewModels;
 using Wizard.Resources.Strings;
 
 namespace Wizard.Pages.Views

@@ -106,6 +106,10 @@ namespace Wizard.Pages.Views
         /// Saves the data interface from the form
         /// </summary>
         /// <returns>Whether the form is saved</returns>
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             if (this.PreformDataValidation()) {

@@ -84,6 +84,10 @@ namespace Wizard.Pages.Views
         /// Save GUI data to application
         /// </summary>
         /// <returns>false if unable to save, true if able to save data</returns>
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             // Every handler writes into data as soon as a value changes, so there is nothing left

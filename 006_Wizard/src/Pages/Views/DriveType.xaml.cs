@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Pages.Views
 {
@@ -12,7 +12,7 @@ namespace Wizard.Pages.Views
 	{
 		DriveTypeData driveTypeData;
         string previousDrive;
-        public DriveType(Data.Data data)
+        public DriveType(Data data)
 		{
 			InitializeComponent();
 
@@ -24,7 +24,7 @@ namespace Wizard.Pages.Views
 			this.Load(data);
 		}
 
-		public void Load(Data.Data data)
+		public void Load(Data data)
 		{
 			// Order matters. Handlers run in subscription order, so Disableloaddrive sees the name
 			// DoLoadDrive just set. If they were reversed, the button would stay enabled after a

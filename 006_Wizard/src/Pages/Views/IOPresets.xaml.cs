@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Pages.Views
 {
@@ -12,7 +12,7 @@ namespace Wizard.Pages.Views
 	{
 		DriveTypeData driveTypeData;
         string previousIO;
-        public IOPresets(Data.Data data)
+        public IOPresets(Data data)
 		{
 			InitializeComponent();
 
@@ -23,7 +23,7 @@ namespace Wizard.Pages.Views
 			this.Load(data);
 		}
 
-		public void Load(Data.Data data)
+		public void Load(Data data)
 		{
 			// DoLoadIO must stay subscribed before DisableLoadDrive. Handlers run in that order,
 			// and the check relies on LoadedIO already being updated.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Wizard.DefinitionsData;
 using Wizard.Plc.Function;
 
 namespace Wizard.Pages.Views

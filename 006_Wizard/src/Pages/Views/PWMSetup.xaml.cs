@@ -8,14 +8,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.TextFormatting;
-using Centroid;
 using System.Xml.Serialization;
 using System.Windows.Markup;
 using System.ComponentModel;
 using System.Xaml;
 using Wizard.Plc;
 using Wizard.Utility.Validation;
-using CentroidMessageBoxUI;
 using Wizard.Utility;
 
 namespace Wizard.Pages.Views

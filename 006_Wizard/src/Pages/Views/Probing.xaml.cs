@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using Wizard.Pages.Parm;
 using Wizard.Resources.Strings;
 using Wizard.Utility.Validation;
 

@@ -40,6 +40,10 @@ namespace Wizard.Pages.Views
             rigidTappingMFuncBottomOfHole74TextBox.Text = "M" + data.SpindleSetup.mfuncToRunBottomOfG74.ToString();
         }
 
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             // Save rigid tapping options in data

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using static Wizard.MainWindow;
-using static Wizard.Utility.StringUtilities;
-using static Wizard.Utility.Bindings;
-using static Wizard.Utility.Validation;
+using Wizard.Utility.Validation;
 
 namespace Wizard.Pages.Views
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using static Wizard.MainWindow;
-using static Wizard.Utility.StringUtilities;
 
 namespace Wizard.Pages.Views
 {

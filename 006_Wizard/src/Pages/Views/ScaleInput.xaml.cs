@@ -5,7 +5,6 @@ using System.Windows.Data;
 
 using Wizard.Utility;
 using Wizard.Resources.Strings;
-using Wizard.Facades;
 using Validation = Wizard.Utility.Validation;
 
 

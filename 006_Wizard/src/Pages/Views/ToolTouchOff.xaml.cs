@@ -1,4 +1,3 @@
-using CentroidWiz;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using CentroidWizard;
 using System;
 using System.Windows;
 using System.Windows.Controls;

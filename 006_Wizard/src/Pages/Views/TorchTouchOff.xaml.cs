@@ -1,5 +1,3 @@
-using CentroidWizard;
-using Centroid_8_3_Project_Name_Here.Centroid_Pages.Machine_Operation_And_Setup_Pages.I_O_Work_Piece_Configuration_Pages;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -73,6 +73,10 @@ namespace Wizard.Pages.Views
         /// Writes the selected indices back as enums; with no selection the index is -1 and that is
         /// cast unchecked.
         /// </summary>
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             data.WirelessMpg.UsbMpgType = (UsbMpgType)usbMpgControlPanelBox.SelectedIndex;

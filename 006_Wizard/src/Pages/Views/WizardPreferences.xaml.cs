@@ -70,6 +70,10 @@ namespace Wizard.Pages.Views
         /// <summary>
         /// Writes straight into the shared settings and always reports success.
         /// </summary>
+        public void Refresh()
+        {
+        }
+
         public bool Save()
         {
             MainWindow.wizardSettings.WizardStartLocation = (StartLocation)ComboBoxStartLocation.SelectedIndex;

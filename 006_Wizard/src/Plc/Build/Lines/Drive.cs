@@ -5,8 +5,8 @@ namespace Wizard.Plc.Build.Lines
 {
     internal class Drive : LineRegion
     {
-        private readonly Configuration.Manager configuration;
-        public Drive(Configuration.Manager configuration) => this.configuration = configuration;
+        private readonly Plc.Configuration.Manager configuration;
+        public Drive(Plc.Configuration.Manager configuration) => this.configuration = configuration;
         public override List<string> Content { get; set; }
         public override string DefineLine => throw new System.NotImplementedException();
         public override WizardRegion.RegionName RegionName { get => WizardRegion.RegionName.Drive; }

@@ -3,7 +3,6 @@ using Wizard.Plc;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using Wizard.Dialogs.Developer.Events;
 using Wizard.Plc.Function;
 using Wizard.Resources.Strings;
 using Wizard.Utility;

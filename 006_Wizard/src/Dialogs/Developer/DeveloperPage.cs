@@ -1,0 +1,7 @@
+namespace Wizard.Dialogs.Developer
+{
+    enum DeveloperPage
+    {
+        FunctionEditor,
+    }
+}
