@@ -149,20 +149,20 @@ namespace Wizard
             MainWindow.skin.axis.GetLashComp(skinningAxis, out double lashCompInUnits);
             LashComp = lashCompInUnits;
 
-            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.RAPID, out double rapidRate);
+            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS, out double rapidRate);
             FastJogPositiveRate = rapidRate;
-            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.RAPID2, out double rapidMinusRate);
+            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS, out double rapidMinusRate);
             FastJogMinusRate = rapidMinusRate;
-            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.HOMING, out double homingRate);
+            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.HOME_JOG, out double homingRate);
             HomingRate = homingRate;
 
-            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.JOGGING, out double fastJogRate);
+            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG, out double fastJogRate);
             FastJogRate = fastJogRate;
 
             MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.SLOW_JOG, out double slowJogRate);
             SlowJogRate = slowJogRate;
 
-            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.MAXIMUM, out double maxRate);
+            MainWindow.skin.axis.GetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.MAX, out double maxRate);
             MaxRate = maxRate;
 
             MainWindow.skin.axis.GetAccelTime(skinningAxis, out double accel);
@@ -264,11 +264,11 @@ namespace Wizard
             MainWindow.skin.axis.SetScrewPitch(skinningAxis, TurnRatio);
             MainWindow.skin.axis.SetCountsPerTurn(skinningAxis, StepsPerRev);
             MainWindow.skin.axis.SetLashComp(skinningAxis, LashComp);
-            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.RAPID, FastJogPositiveRate);
-            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.RAPID2, FastJogMinusRate);
-            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.HOMING, HomingRate);
+            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS, FastJogPositiveRate);
+            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS, FastJogMinusRate);
+            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.HOME_JOG, HomingRate);
             MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.SLOW_JOG, SlowJogRate);
-            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.MAXIMUM, MaxRate);
+            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.MAX, MaxRate);
             MainWindow.skin.axis.SetAccelTime(skinningAxis, AccelRate);
             MainWindow.skin.axis.SetAxisReversal(skinningAxis, AxisReversed);
             MainWindow.skin.axis.SetLabel(skinningAxis, Label);

@@ -77,8 +77,8 @@ namespace Wizard
                 RigidTappingSyncDistance = GeneralUtils.GetParameterValue(CNC12Parameters.THREADING_AND_TAPPING_ACCEL_DECEL_ROT_DEG_STEP_AMT_PARM);
                 // Both speeds come through the controller state rather than the parameter store,
                 // selected by High and Low. Save writes them back the same way.
-                MainWindow.skin.state.GetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.High, out spindleMaxSpeed);
-                MainWindow.skin.state.GetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.Low, out spindleMinSpeed);
+                MainWindow.skin.state.GetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.MAX, out spindleMaxSpeed);
+                MainWindow.skin.state.GetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.MIN, out spindleMinSpeed);
                 // The cast drops any fraction, so a stored 1024.6 loads as 1024.
                 SpindleEncoderCounts = (int)GeneralUtils.GetParameterValue(CNC12Parameters.SPINDLE_COUNTS_REV_PARM);
                 SpindleLowRatio = GeneralUtils.GetParameterValue(CNC12Parameters.LOW_GEAR_RATIO_PARM);
@@ -154,8 +154,8 @@ namespace Wizard
                 {
                     GeneralUtils.SetParameterValue(CNC12Parameters.PLC_ANALOG_PARM, Convert.ToDouble(Analogsetto5));
                 }
-                MainWindow.skin.state.SetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.High, spindleMaxSpeed);
-                MainWindow.skin.state.SetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.Low, spindleMinSpeed);
+                MainWindow.skin.state.SetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.MAX, spindleMaxSpeed);
+                MainWindow.skin.state.SetHighRangeSpindleSpeed(MivoLor.CNCPipe.State.Value.MIN, spindleMinSpeed);
                     
                 GeneralUtils.SetParameterValue(CNC12Parameters.SPINDLE_COUNTS_REV_PARM, SpindleEncoderCounts);
                 GeneralUtils.SetParameterValue(CNC12Parameters.LOW_GEAR_RATIO_PARM, SpindleLowRatio);
@@ -270,7 +270,7 @@ namespace Wizard
             {
               
                 // Finds all selected inputs
-                List<Definition> Selectedinputs = MainWindow.data.Plc.Definitions.All.FindAll(x => x.Function is Function.Input);
+                List<Definition> Selectedinputs = MainWindow.data.Plc.Definitions.All.FindAll(x => x.Function is Wizard.Plc.Function.Input);
                 bool rpmSensorIsSelected = false;
 
 

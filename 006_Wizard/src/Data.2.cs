@@ -265,7 +265,7 @@ namespace Wizard
 
             foreach (Plc.Definition plc in plcTable.Inputs)
             {
-                MivoLor.CNCPipe.Plc.InversionState inversionState = plc.State == State.ActiveLow ? MivoLor.CNCPipe.Plc.InversionState.Enabled : MivoLor.CNCPipe.Plc.InversionState.Disabled;
+                MivoLor.CNCPipe.Plc.InversionState inversionState = plc.State == InputType.NormallyClosed ? MivoLor.CNCPipe.Plc.InversionState.Inverted : MivoLor.CNCPipe.Plc.InversionState.NotInverted;
                 int ioNumber = plc.IONumber;
 
                 //HICKORY FIX

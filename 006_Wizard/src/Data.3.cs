@@ -535,20 +535,20 @@ namespace Wizard
                         return;
                     case HomeFileType.Automatic:
                     case HomeFileType.Custom:
-                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.Repeatability);
+                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.HOMESWITCH);
                         return;
                     case HomeFileType.Simple:
-                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.ReferenceMark);
+                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.REFMARKHS);
                         return;
                     case HomeFileType.ClearPathHardStop:
                     case HomeFileType.RefMark_HS:
-                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.HardStop);
+                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.HOMESWITCH);
                         return;
                     case HomeFileType.AbsoluteEncoder:
-                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.AbsoluteEncoder);
+                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.ABSOLUTEHOME);
                         return;
                     case HomeFileType.NoHome:
-                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.NoHome);
+                        MainWindow.skin.state.SetMachineHomeAtPowerUp(State.HomingType.HOMEINPLACE);
                         return;
                 }
             }
@@ -558,7 +558,7 @@ namespace Wizard
                 // One flag per axis from X to A5, indexed by the (int) value of Axes. This holds
                 // only while that range spans exactly five values starting at 0.
                 var reversed = new bool[5];
-                for (var i = Axes.X; i <= Axes.A5; i++)
+                for (var i = MivoLor.CNCPipe.Axes.AXIS_1; i <= MivoLor.CNCPipe.Axes.AXIS_5; i++)
                 { 
                     MainWindow.skin.axis.GetAxisReversal(i, out reversed[(int)i]);
                 }

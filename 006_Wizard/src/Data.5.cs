@@ -54,15 +54,15 @@ namespace Wizard
 				// console type.
 				if (MainWindow.wizardSettings.VCPorJogPanel == JogPanelorVCP.JogPanelOnly)
 				{
-					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.ex_only);
+					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.JOGBOARD);
 				}
 				else if (MainWindow.wizardSettings.VCPorJogPanel == JogPanelorVCP.VCPOnly)
 				{
-					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.vcp_only);
+					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.VIRTUAL);
 				}
 				else
 				{
-					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.vcp_exjog);
+					MainWindow.skin.state.SetConsoleType(MivoLor.CNCPipe.State.ConsoleTypes.JOGBOARD_WITH_VCP);
 				}
 
 			}
@@ -405,7 +405,7 @@ namespace Wizard
 			{
 				using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
 				{
-					if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+					if (folderBrowserDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 					{
 						Manager.ExportDrive(SelectedDrive, folderBrowserDialog.SelectedPath);                        
 					}
@@ -421,7 +421,7 @@ namespace Wizard
 			{
 				using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
 				{
-					if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+					if (folderBrowserDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 					{
 						Manager.ExportIO(SelectedIO, folderBrowserDialog.SelectedPath);
 					}
@@ -438,7 +438,7 @@ namespace Wizard
 				using (System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog())
 				{
 					openFileDialog.Filter = "Drive Files (*.xml)|*.xml;";
-					if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+					if (openFileDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 					{
 						Manager.ImportNewDrive(openFileDialog.FileName);
                         // The lists are rebuilt so the imported drive shows up. The selected and
@@ -458,7 +458,7 @@ namespace Wizard
 				using (System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog())
 				{
 					openFileDialog.Filter = "PLC Preset Files (*.xml)|*.xml;";
-					if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+					if (openFileDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 					{
 						Manager.ImportNewIO(openFileDialog.FileName);
                         // The lists are rebuilt so the imported preset shows up. The selected and

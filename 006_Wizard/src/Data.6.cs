@@ -440,9 +440,9 @@ namespace Wizard
         // Axes.
         for (int i = 0; i < 8; ++i)
         {
-          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeSlow, out ProbeSlowJog[i]);
-          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeFastMinus, out ProbeFastMinusJog[i]);
-          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeFastPlus, out ProbeFastPlusJog[i]);
+          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.SLOW_JOG_PROBE, out ProbeSlowJog[i]);
+          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS_PROBE, out ProbeFastMinusJog[i]);
+          MainWindow.skin.axis.GetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS_PROBE, out ProbeFastPlusJog[i]);
         }
       }
       public void Save()
@@ -484,9 +484,9 @@ namespace Wizard
         //set the rates!
         for (int i = 0; i < 8; ++i)
         {
-          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeSlow, ProbeSlowJog[i]);
-          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeFastMinus, ProbeFastMinusJog[i]);
-          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.ProbeFastPlus, ProbeFastPlusJog[i]);
+          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.SLOW_JOG_PROBE, ProbeSlowJog[i]);
+          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS_PROBE, ProbeFastMinusJog[i]);
+          MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)i, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS_PROBE, ProbeFastPlusJog[i]);
         }
 
         //implement probe as reference tool logic if the current value has changed to on if it was off or off if it was on!

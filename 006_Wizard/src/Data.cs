@@ -85,6 +85,8 @@ namespace Wizard
 
         public LubePumpData LubePump { get; set; }
 
+        public PairedAxesData PairedAxes { get; set; }
+
         public List<IPageData> DataCollection { get; set; }
 
         public DriveTypeData DriveType { get; set; }
@@ -202,6 +204,7 @@ namespace Wizard
             {
             LoadSystemUnits();
             LoadAxisData();
+            PairedAxes.Load();
             // Rack-mount bins and carousel settings are used only on mills and routers, and
             // SaveToCncSoftware applies the same test.
             if (MainWindow.mainWindow.IsMill || MainWindow.mainWindow.IsRouter)
@@ -524,6 +527,7 @@ namespace Wizard
             VCPConfig = new VCPConfigData();
             InputDevices = new InputDevicesData();
             AxisHoming = new AxisHomingData();
+            PairedAxes = new PairedAxesData();
 
             ATCSetup = new ATCSetupData(this);
             Probing = new ProbingData();
@@ -564,39 +568,39 @@ namespace Wizard
 
         private void LoadAxisData()
             {
-            MivoLor.CNCPipe.Axes axis = MivoLor.CNCPipe.Axes.Axis1;
+            MivoLor.CNCPipe.Axes axis = MivoLor.CNCPipe.Axes.AXIS_1;
             CNC12Parameters baseParm = CNC12Parameters.ESTOP_INPUT_PARM;
             foreach (Axis currAxis in Axes)
                 {
                 switch (currAxis.AxisNumber)
                     {
                     case 1:
-                        axis = MivoLor.CNCPipe.Axes.Axis1;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_1;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_BASE_PARM;
                         break;
 
                     case 2:
-                        axis = MivoLor.CNCPipe.Axes.Axis2;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_2;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_2;
                         break;
 
                     case 3:
-                        axis = MivoLor.CNCPipe.Axes.Axis3;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_3;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_3;
                         break;
 
                     case 4:
-                        axis = MivoLor.CNCPipe.Axes.Axis4;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_4;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_4;
                         break;
 
                     case 5:
-                        axis = MivoLor.CNCPipe.Axes.Axis5;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_5;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_BASE_PARM2;
                         break;
 
                     case 6:
-                        axis = MivoLor.CNCPipe.Axes.Axis6;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_6;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_6;
                         break;
 
@@ -779,7 +783,7 @@ namespace Wizard
                 UpdateHomeLimitTable();
                 }
 
-            MivoLor.CNCPipe.Axes axis = MivoLor.CNCPipe.Axes.Axis1;
+            MivoLor.CNCPipe.Axes axis = MivoLor.CNCPipe.Axes.AXIS_1;
             CNC12Parameters baseParm = CNC12Parameters.ESTOP_INPUT_PARM;
             Axis.LowResolutionMode = false;
             // These settings live on the Axis type rather than on each axis, so they are saved
@@ -797,32 +801,32 @@ namespace Wizard
                 switch (currAxis.AxisNumber)
                     {
                     case 1:
-                        axis = MivoLor.CNCPipe.Axes.Axis1;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_1;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_BASE_PARM;
                         break;
 
                     case 2:
-                        axis = MivoLor.CNCPipe.Axes.Axis2;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_2;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_2;
                         break;
 
                     case 3:
-                        axis = MivoLor.CNCPipe.Axes.Axis3;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_3;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_3;
                         break;
 
                     case 4:
-                        axis = MivoLor.CNCPipe.Axes.Axis4;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_4;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_4;
                         break;
 
                     case 5:
-                        axis = MivoLor.CNCPipe.Axes.Axis5;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_5;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_BASE_PARM2;
                         break;
 
                     case 6:
-                        axis = MivoLor.CNCPipe.Axes.Axis6;
+                        axis = MivoLor.CNCPipe.Axes.AXIS_6;
                         baseParm = CNC12Parameters.AXIS_PROPERTY_AXIS_6;
                         break;
 
@@ -841,11 +845,11 @@ namespace Wizard
                 int negativeHomeLimit = AdjustLimit(HomeLimitTable[currAxis.AxisNumber - 1,
                     (int)Boundary.Directions.Minus + 2]);
 
-                MainWindow.skin.axis.SetLimit(axis, MivoLor.CNCPipe.Axis.Direction.Positive, positiveLimit);
-                MainWindow.skin.axis.SetLimit(axis, MivoLor.CNCPipe.Axis.Direction.Negative, negativeLimit);
-                MainWindow.skin.axis.SetHomeLimit(axis, MivoLor.CNCPipe.Axis.Direction.Positive,
+                MainWindow.skin.axis.SetLimit(axis, MivoLor.CNCPipe.Axis.Direction.PLUS, positiveLimit);
+                MainWindow.skin.axis.SetLimit(axis, MivoLor.CNCPipe.Axis.Direction.MINUS, negativeLimit);
+                MainWindow.skin.axis.SetHomeLimit(axis, MivoLor.CNCPipe.Axis.Direction.PLUS,
                     positiveHomeLimit);
-                MainWindow.skin.axis.SetHomeLimit(axis, MivoLor.CNCPipe.Axis.Direction.Negative,
+                MainWindow.skin.axis.SetHomeLimit(axis, MivoLor.CNCPipe.Axis.Direction.MINUS,
                     negativeHomeLimit);
                 currAxis.Save(axis, baseParm);
                 }

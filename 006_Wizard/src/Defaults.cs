@@ -12,6 +12,10 @@ namespace Wizard
             public GenericPlate GenericTouchPlate { get; set; } = new GenericPlate();
             public AvidPlate AvidTouchPlate { get; set; } = new AvidPlate();
             public Plate SurfacePlate { get; set; } = new Plate();
+            public double FastRate { get; set; }
+            public double SlowRate { get; set; }
+            public double MaxDistance { get; set; }
+            public double RetractDistance { get; set; }
         }
 
         public class Plate

@@ -127,14 +127,14 @@ namespace Wizard
             IsAcornSix = false;
             IsHickory = false;
             IsAcorn = false;
-            if (mType == CNCPipe.Sys.MachineTypes.kAcornMachineType)
+            if (mType == CNCPipe.Sys.MachineTypes.ACORN)
             {
                 IsAcorn = true;
                 // Only Acorn reads the board revision from the control. Other machine types keep
                 // the value from the startup options.
                 AcornBoardRevisionSetup();
             }
-            else if (mType == CNCPipe.Sys.MachineTypes.kAcornSixMachineType)
+            else if (mType == CNCPipe.Sys.MachineTypes.ACORNSIX)
             {
                 IsAcornSix = true;
                 // check number of plc exp1616 attached
@@ -142,7 +142,7 @@ namespace Wizard
                 skin.system.GetPLCEXP1616NumberofDevices(out numDevices);
                 mainWindow.NumberOfPLCEXP1616Attached = numDevices;
             }
-            else if (mType == CNCPipe.Sys.MachineTypes.kHickoryMachineType)
+            else if (mType == CNCPipe.Sys.MachineTypes.HICKORY)
             {
                 IsHickory = true;
                 // check number of ecat1616 attached
@@ -150,7 +150,7 @@ namespace Wizard
                 skin.system.GetECAT1616NumberOfDevices(out numDevices);
                 NumberOfECAT1616Attached = numDevices;
             }
-            else if (mType == CNCPipe.Sys.MachineTypes.kServoMachineType)
+            else if (mType == CNCPipe.Sys.MachineTypes.ALLINONEDC)
             {
                 IsServo = true;
             }
@@ -911,7 +911,7 @@ namespace Wizard
             }
             else
             {
-                MessageUtils.ShowInfoMessage(Strings.Messages.SaveComplete);
+                MessageUtils.ShowInfoMessage(Strings.Messages.SaveComplete, MessageBoxButton.OK);
             }
             Welcome welcomePage = new Welcome();
             FrameMain.Navigate(welcomePage);
@@ -1012,7 +1012,7 @@ namespace Wizard
                     {
                         if (data.Plc.Configuration.DoUpdate(data))
                         {
-                            MessageUtils.ShowInfoMessage(Strings.Messages.UpdateSuccess);
+                            MessageUtils.ShowInfoMessage(Strings.Messages.UpdateSuccess, MessageBoxButton.OK);
                         }
                         else
                         {

@@ -19,8 +19,8 @@ namespace Wizard
                 UseG28 = GeneralUtils.IsBitSet((int)parmValue, 3);
                 // Only the X and Y values of the G28 reference point are read and written; other
                 // axes are left alone.
-                Xposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, (int)Axes.X);
-                Yposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, (int)Axes.Y);
+                Xposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_1);
+                Yposition = GeneralUtils.GetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_2);
                 // The cast drops any fractional part of the stored port number.
                 THCEncoderPort = (int)GeneralUtils.GetParameterValue(CNC12Parameters.THC_ENCODER_INPUT_PARM);
             }
@@ -28,8 +28,8 @@ namespace Wizard
             {
                 var parmValue = GeneralUtils.ModifyBitOfParameter(UseG28, 5, 3);
                 GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, parmValue);
-                GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)Axes.X, Xposition);
-                GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)Axes.Y, Yposition);
+                GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_1, Xposition);
+                GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_2, Yposition);
                 GeneralUtils.SetParameterValue(CNC12Parameters.THC_ENCODER_INPUT_PARM, THCEncoderPort);
                
             }

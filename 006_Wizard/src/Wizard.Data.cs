@@ -628,7 +628,7 @@ namespace Wizard
                     // Linear counts are divided by 25.4 when the controller's default units are
                     // metric. Rotary axes are never scaled. For example, 2540 stored counts show
                     // as 100.
-                    if (units == MivoLor.CNCPipe.State.UnitsOfMeasure.Metric && !Utility.GeneralUtils.IsAxisRotary(num))
+                    if (units == MivoLor.CNCPipe.State.UnitsOfMeasure.METRIC_UNITS && !Utility.GeneralUtils.IsAxisRotary(num))
                     {
                         count_scale = 25.40;
                     }
@@ -698,22 +698,22 @@ namespace Wizard
                 Axis axis;
                 switch (axisNum)
                 {
-                    case MivoLor.CNCPipe.Axes.X:
+                    case MivoLor.CNCPipe.Axes.AXIS_1:
                         axis = MainWindow.data.Axis1;
                         break;
-                    case MivoLor.CNCPipe.Axes.Y:
+                    case MivoLor.CNCPipe.Axes.AXIS_2:
                         axis = MainWindow.data.Axis2;
                         break;
-                    case MivoLor.CNCPipe.Axes.Z:
+                    case MivoLor.CNCPipe.Axes.AXIS_3:
                         axis = MainWindow.data.Axis3;
                         break;
-                    case MivoLor.CNCPipe.Axes.Fourth:
+                    case MivoLor.CNCPipe.Axes.AXIS_4:
                         axis = MainWindow.data.Axis4;
                         break;
-                    case MivoLor.CNCPipe.Axes.Fifth:
+                    case MivoLor.CNCPipe.Axes.AXIS_5:
                         axis = MainWindow.data.Axis5;
                         break;
-                    case MivoLor.CNCPipe.Axes.Sixth:
+                    case MivoLor.CNCPipe.Axes.AXIS_6:
                         axis = MainWindow.data.Axis6;
                         break;
                     // Axes without a matching wizard axis return here, so their scale counts are
@@ -725,7 +725,7 @@ namespace Wizard
                 // Linear axes are multiplied by 25.4 unless the wizard's units are inch, which
                 // undoes the division done on load. Rotary counts are written unchanged. For
                 // example, 100 becomes 2540.
-                if (axis.LinearOrRotary != AxisMotionType.Rotary && MainWindow.data.Units != UnitsOfMeasure.Inch)
+                if (axis.LinearOrRotary != AxisMotionType.Rotary && MainWindow.data.Units != Unit.Imperial)
                 {
                     counts *= 25.4;
                 }

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Wizard.Resources;
+using Strings = Wizard.Resources.Strings;
 
 namespace Wizard
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 
-using Wizard.Resources;
+using Strings = Wizard.Resources.Strings;
 using Wizard.Utility;
 
 namespace Wizard.DriveType

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
 using Wizard.Utility;
-using Wizard.Resources;
+using Strings = Wizard.Resources.Strings;
 
 namespace Wizard.Homing
 {

@@ -2,7 +2,7 @@ using Wizard.Plc.Build;
 using System;
 using System.Collections.Generic;
 using Wizard.Plc.Configuration;
-using Wizard.Resources;
+using Strings = Wizard.Resources.Strings;
 using Wizard.Utility;
 
 namespace Wizard.Plc

@@ -70,5 +70,14 @@ namespace Wizard.Utility
         {
             return ShowWarningMessage(message, MessageBoxButton.OK);
         }
+
+        /// <summary>
+        /// Warning with OK and Cancel; Cancel means the caller undoes the entry. A link, when
+        /// given, is shown under the message.
+        /// </summary>
+        internal static MessageBoxResult ShowContinueWarningMessage(string message, string link = null)
+        {
+            return ShowWarningMessage(link == null ? message : message + Environment.NewLine + Environment.NewLine + link, MessageBoxButton.OKCancel);
+        }
     }
 }

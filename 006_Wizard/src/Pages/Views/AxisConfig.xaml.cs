@@ -517,7 +517,7 @@ namespace Wizard.Pages.Views
             // per turn, so a stored 1/36 ≈ 0.02778 shows as 36. The display is rounded to 3
             // decimals, so a stored 0.003 shows as 333.333 and is saved back as 1/333.333. Units
             // come from MainWindow.data, not this page's data.
-            if (axisMotionType == AxisMotionType.Rotary && (int)MainWindow.data.Units == (int)Unit.English)
+            if (axisMotionType == AxisMotionType.Rotary && (int)MainWindow.data.Units == (int)Unit.Imperial)
             {
                 turnRatioInput = Convert.ToString(Math.Round(1 / sentTurnRatio, 3, MidpointRounding.AwayFromZero));
             }
@@ -534,7 +534,7 @@ namespace Wizard.Pages.Views
             double turnRatio;
             // The inverse of GetTurnRatio: entering 36 on a rotary axis in English units stores
             // 1/36 ≈ 0.027778. All other types, and metric units, are stored as entered.
-            if (motionTypeBox.SelectedAxisMotionType() == AxisMotionType.Rotary && (int)MainWindow.data.Units == (int)Unit.English)
+            if (motionTypeBox.SelectedAxisMotionType() == AxisMotionType.Rotary && (int)MainWindow.data.Units == (int)Unit.Imperial)
             {
                 turnRatio = 1d / Convert.ToDouble(turnRatioInput);
             }
@@ -2081,7 +2081,7 @@ namespace Wizard.Pages.Views
             // English units holds degrees per turn, so its reciprocal is taken. Every other case
             // uses the text as entered.
             var linearOrRotaryTurnRatio = (linearRotaryBox.SelectedAxisMotionType() == AxisMotionType.Rotary)
-                ? ((int)MainWindow.data.Units == (int)Unit.English ? 1 / Convert.ToDouble(axisTurnRatioInput.Text) : Convert.ToDouble(axisTurnRatioInput.Text))
+                ? ((int)MainWindow.data.Units == (int)Unit.Imperial ? 1 / Convert.ToDouble(axisTurnRatioInput.Text) : Convert.ToDouble(axisTurnRatioInput.Text))
                 : Convert.ToDouble(axisTurnRatioInput.Text);
             // Metric ceiling = steps per minute / (steps per rev / circularMoveRatio / ratio).
             // Example: 12,000,000 steps/min, 8000 steps/rev and 5 mm per turn give 12,000,000 /

@@ -14,6 +14,7 @@ using Svg2Xaml;
 using Wizard.Utility;
 using System.Windows.Navigation;
 using Wizard.Utility.Validation;
+using Limit = Wizard.Utility.Validation.Limit;
 
 namespace Wizard.Pages.Views
 {

@@ -171,7 +171,7 @@ namespace Wizard.Pages.Views
       // The arguments are maximum first, then minimum. If the check rejects the text, the stored
       // rate is left unchanged and the text is not reset.
       if (Limit.CheckLimitValue(1000000, 0, fastProbeRateValue
-        , parseAsScientific: true, limitsAreStrict: false))
+        , true, false))
       {
         // The limit check has already accepted this text. A failed parse would store 0.
         Double.TryParse(fastProbeRateValue, out var fastProbeRateValue_double);
@@ -258,7 +258,7 @@ namespace Wizard.Pages.Views
       var slowProbeRateValue = ((TextBox) sender).Text;
 
       if (Limit.CheckLimitValue(1000000, 0, slowProbeRateValue
-        , parseAsScientific: true, limitsAreStrict: false))
+        , true, false))
       {
         Double.TryParse(slowProbeRateValue, out var slowProbeRateValue_double);
         data.Probing.SlowProbeRate = slowProbeRateValue_double;
@@ -306,14 +306,14 @@ namespace Wizard.Pages.Views
       var jogRate = ((TextBox) sender).Text; 
 
       if (!Limit.CheckLimitValue(probeJoggingRateMax, probeJoggingRateMin
-        , jogRate, parseAsScientific: true, limitsAreStrict: false))
+        , jogRate, true, false))
       {
         ((TextBox) sender).Text = "0";
       }
       else
       {
         // Write the value immediately to the CNC axis.
-        MainWindow.skin.axis.SetCountsPerTurn(MivoLor.CNCPipe.Axes.Z, Convert.ToDouble(jogRate));
+        MainWindow.skin.axis.SetCountsPerTurn(MivoLor.CNCPipe.Axes.AXIS_3, Convert.ToDouble(jogRate));
       }
     }
 

@@ -229,7 +229,7 @@ namespace Wizard.Pages.Views
             TextBox tb = (TextBox)sender;
             string value = tb.Text;
             // The accepted maximum spindle speed is 0 to 500000.
-            bool IsValidLimit = CheckLimitValue(500000, 0, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(500000, 0, value, true, false);
             if (IsValidLimit == false)
             {
                 // The revert reads from data, so Load must have run before any LostFocus fires.
@@ -243,7 +243,7 @@ namespace Wizard.Pages.Views
             string value = tb.Text;
             // The upper bound is the current max-speed text, so the minimum can never exceed the
             // maximum. With a max of 24000, a min of 24000 is accepted and 24001 is reverted.
-            bool IsValidLimit = CheckLimitValue(Convert.ToDouble(spindleMaxSpeedInput.Text), 0, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(Convert.ToDouble(spindleMaxSpeedInput.Text), 0, value, true, false);
             if (IsValidLimit == false)
             {
                 tb.Text = data.SpindleSetup.spindleMinSpeed.ToString();  //revert to original
@@ -254,7 +254,7 @@ namespace Wizard.Pages.Views
         {
             TextBox tb = (TextBox)sender;
             string value = tb.Text;
-            bool IsValidLimit = CheckLimitValue(1000000, -1000000, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(1000000, -1000000, value, true, false);
             if (IsValidLimit == false)
             {
                 tb.Text = data.SpindleSetup.SpindleEncoderCounts.ToString();  //revert to original
@@ -268,7 +268,7 @@ namespace Wizard.Pages.Views
             // A lathe gets a lower bound of 0 for the ratio, while other machines get -1. The
             // upper bound is 1 in both cases.
             double min = (MainWindow.mainWindow.IsLathe == true) ? 0 : -1;
-            bool IsValidLimit = CheckLimitValue(1, min, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(1, min, value, true, false);
             if (IsValidLimit == false)
             {
                 tb.Text = data.SpindleSetup.SpindleMediumRatio.ToString();  //revert to original
@@ -280,7 +280,7 @@ namespace Wizard.Pages.Views
             TextBox tb = (TextBox)sender;
             string value = tb.Text;
             double min = (MainWindow.mainWindow.IsLathe == true) ? 0 : -1;
-            bool IsValidLimit = CheckLimitValue(1, min, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(1, min, value, true, false);
             if (IsValidLimit == false)
             {
                 tb.Text = data.SpindleSetup.SpindleLowRatio.ToString();
@@ -346,7 +346,7 @@ namespace Wizard.Pages.Views
         {
             TextBox tb = (TextBox)sender;
             string value = tb.Text;
-            bool IsValidLimit = CheckLimitValue(1000000, 0, value, checkPositiveLimit: true, checkNegativeLimit: false);
+            bool IsValidLimit = CheckLimitValue(1000000, 0, value, true, false);
             if (IsValidLimit == false)
             {
                 // This handler is shared by the OK delay, cooling fan delay, both variation cycle

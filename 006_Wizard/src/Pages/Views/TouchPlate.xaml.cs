@@ -278,7 +278,7 @@ namespace Wizard.Pages.Views
         {
             // Defaults are held in inches and scaled only for millimetres. For example, a 0.5
             // default becomes 12.7. Plate type and check boxes are not reset.
-            double toUnit = MainWindow.data.Units == Units.Inches ? 1.0 : 25.4;
+            double toUnit = MainWindow.data.Units == Unit.Imperial ? 1.0 : 25.4;
             var defaults = new Defaults.TouchPlateDefaults();
             GenericDiameterEcho.Text = GenericDiameterInput.Text = (defaults.GenericTouchPlate.Diameter * toUnit).ToString();
             GenericHeightInput.Text = (defaults.GenericTouchPlate.Height * toUnit).ToString();

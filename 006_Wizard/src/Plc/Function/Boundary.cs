@@ -12,6 +12,11 @@ namespace Wizard.Plc.Function
 
         #endregion Public properties
 
+        /// <summary>
+        /// Home/limit table columns; numbered like Wizard.Direction, which Data casts into them.
+        /// </summary>
+        public enum Directions { Minus, Plus, InPlace, None }
+
         #region Construction
 
         protected Boundary()

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Wizard.Resources;
+using Strings = Wizard.Resources.Strings;
 
 namespace Wizard.Plc.Build.Lines
 {

@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using Wizard.Plc.Function;
 using Wizard.Resources.Strings;
 using Wizard.Utility;
+using Limit = Wizard.Plc.Function.Limit;
 
 namespace Wizard.Dialogs.Developer.Views.Dialogs
 {
