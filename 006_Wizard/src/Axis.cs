@@ -183,7 +183,7 @@ namespace Wizard
             // Only bit 0 is read here. The knife and focus-head roles come from separate
             // parameters below.
             LinearOrRotary = (AxisMotionType)(AxisParamValue & 1);
-            RotaryDRODisplay = IsBitSet((int)AxisParamValue, 1) ? RotaryDRODisplayType.WrapAround : RotaryDRODisplayType.Linear;
+            RotaryDRODisplay = IsBitSet((int)AxisParamValue, 1) ? RotaryDRODisplayType.WrapAround : RotaryDRODisplayType.ShowRotations;
             // A C axis needs both bit 0 and bit 4.
             IsCAxis = IsBitSet((int)AxisParamValue, 0) && IsBitSet((int)AxisParamValue, 4);
             PreventDivideBy360ForCAxis = IsBitSet((int)AxisParamValue, 7);

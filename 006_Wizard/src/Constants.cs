@@ -16,6 +16,16 @@ namespace Wizard
         public static int NumInputs { get; } = 8;
         public static int NumOutputs { get; } = 8;
         public static int TooltipDelay { get; } = 20000;
+        /// <summary>
+        /// ToolBits holds one entry per bin and ToolBitCount of them are written, so it must not
+        /// exceed RackMountBins.
+        /// </summary>
+        public static int RackMountBins { get; } = 16;
+        public static int ToolBitCount { get; } = 16;
+        /// <summary>
+        /// First IO number of the USB boards (128 + 16 * 4, past the four ECAT slots).
+        /// </summary>
+        public static int UsbInputIndex { get; } = 192;
 
 
     }

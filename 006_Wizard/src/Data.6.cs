@@ -667,6 +667,7 @@ namespace Wizard
       public bool LockOutZx100 { get; set; }
       public bool UseMacro1AsTorchOn { get; set; }
       public bool ShowWMPGShutOffReminder { get; set; }
+      public UsbMpgPerformance UsbMpgPerformance { get; set; }
       #endregion
     }
 

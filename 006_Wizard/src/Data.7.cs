@@ -45,6 +45,7 @@ namespace Wizard
                     UseMacro1AsTorchOn = GeneralUtils.IsBitSet((int)parmValue, 3);
 
                 ShowWMPGShutOffReminder = GeneralUtils.IsBitSet((int)parmValue, 4);
+                UsbMpgPerformance = (UsbMpgPerformance)(int)GeneralUtils.GetParameterValue(CNC12Parameters.MPG_PERFORMANCE_MODE_PARAM);
             }
 
             public void Save()
@@ -89,6 +90,7 @@ namespace Wizard
                 mpgEnableValue = GeneralUtils.ModifyBit(mpgEnableValue, 4, ShowWMPGShutOffReminder);
 
                 GeneralUtils.SetParameterValue(CNC12Parameters.MPG_ENABLE_PARM, mpgEnableValue);
+                GeneralUtils.SetParameterValue(CNC12Parameters.MPG_PERFORMANCE_MODE_PARAM, (double)(int)UsbMpgPerformance);
             }
         }
     }

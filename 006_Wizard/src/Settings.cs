@@ -47,6 +47,7 @@ namespace Wizard
         public bool AlwaysOnTop { get; set; }
         public bool Password { get; set; }
         public bool CustomPLC { get; set; }
+        public bool XYJogging { get; set; }
         public int JTechON { get; set; }
         public bool CustomVCP { get; set; }
         public int VCPSkinIndex { get; set; }
@@ -157,6 +158,8 @@ namespace Wizard
                         new XAttribute("value", ForcePlcWrite.ToString())),
                     new XElement("CustomPLC",
                         new XAttribute("value", CustomPLC.ToString())),
+                    new XElement("XYJogging",
+                        new XAttribute("value", XYJogging.ToString())),
                     new XElement("CustomVCP",
                         new XAttribute("value", CustomVCP.ToString())),
                     new XElement("VCPorJogPanel",
@@ -234,6 +237,7 @@ namespace Wizard
                 AlwaysOnTop = bool.Parse(settingsFile.Root.Element("AlwaysOnTop").Attribute("value").Value);
                 ForcePlcWrite = bool.Parse(settingsFile.Root.Element("ForcePlcWrite").Attribute("value").Value);
                 CustomPLC = bool.Parse(settingsFile.Root.Element("CustomPLC").Attribute("value").Value);
+                XYJogging = bool.Parse(settingsFile.Root.Element("XYJogging").Attribute("value").Value);
                 CustomVCP = bool.Parse(settingsFile.Root.Element("CustomVCP").Attribute("value").Value);
                 // Stored as the enum's integer, not its name, to pair with Convert.ToInt32 in
                 // Create and Save.
@@ -302,6 +306,7 @@ namespace Wizard
             settingsFile.Root.Element("AlwaysOnTop").Attribute("value").Value = AlwaysOnTop.ToString();
             settingsFile.Root.Element("ForcePlcWrite").Attribute("value").Value = ForcePlcWrite.ToString();
             settingsFile.Root.Element("CustomPLC").Attribute("value").Value = CustomPLC.ToString();
+            settingsFile.Root.Element("XYJogging").Attribute("value").Value = XYJogging.ToString();
             settingsFile.Root.Element("CustomVCP").Attribute("value").Value = CustomVCP.ToString();
             settingsFile.Root.Element("VCPorJogPanel").Attribute("value").Value = Convert.ToInt32(VCPorJogPanel).ToString();
             settingsFile.Root.Element("JTechON").Attribute("value").Value = JTechON.ToString();

@@ -62,7 +62,7 @@ namespace Wizard
 
                 // Zero means Left and any other value means Right. Save writes the enum's numeric
                 // value.
-                HeaderSelection = (Utility.GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == 0) ? Header.Left : Header.Right;
+                HeaderSelection = (Utility.GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == 0) ? Header.ScrewTerminal : Header.DB25Port;
             }
 
             public void Save()
@@ -120,7 +120,7 @@ namespace Wizard
                 // The first handwheel is written as enabled only when no USB handwheel is set and
                 // the spindle encoder is off. Otherwise its input is set to 15 and its axis to 0,
                 // whatever the page shows.
-                if (MPG1EncoderPort && MainWindow.data.WirelessMpg.UsbMpgType == UsbMpgType.NONE && !MainWindow.data.SpindleSetup.IsSpindleEncoderEnabled)
+                if (MPG1EncoderPort && MainWindow.data.WirelessMpg.UsbMpgType == UsbMpgType.None && !MainWindow.data.SpindleSetup.IsSpindleEncoderEnabled)
                 {
                     Utility.GeneralUtils.SetParameterValue(CNC12Parameters.MPG_1_ENCODER_INPUT, 1d);
                     Utility.GeneralUtils.SetParameterValue(CNC12Parameters.MPG_1_MPG_DETENTS, MPG1DetentsPerRev);

@@ -14,7 +14,7 @@ namespace Wizard.Plc
 
         public Compiler()
         {
-            plcFileName = Manager.PLCFilename;
+            plcFileName = Configuration.Manager.PLCFilename;
         }
 
         public void Run()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using System.Windows;
 using Wizard.Utility;
@@ -49,6 +50,22 @@ namespace Wizard.Vcp
         /// </summary>
         private static bool lathe_4th_axis = false;
         public static List<string> MFuncComboBoxItems = new List<string>();
+        /// <summary>
+        /// The skin files under resources\vcp\skins, by name in sorted order, so a stored
+        /// VCPSkinIndex keeps pointing at the same skin.
+        /// </summary>
+        public static List<string> VCPSkinComboBoxItems
+        {
+            get
+            {
+                string dir = Path.GetDirectoryName(skin_mill_dir);
+                if (!Directory.Exists(dir))
+                    return new List<string>();
+                List<string> names = Directory.GetFiles(dir, "*.vcp").Select(Path.GetFileNameWithoutExtension).ToList();
+                names.Sort(StringComparer.Ordinal);
+                return names;
+            }
+        }
         private static int macro_num = 100;
 
         /// <summary>

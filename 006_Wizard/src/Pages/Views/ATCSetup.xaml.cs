@@ -76,7 +76,7 @@ namespace Wizard.Pages.Views
             HandleSettings();
 
             // This runs alongside the XAML LostFocus handler, which re-runs HandleSettings.
-            numberofbinsInput.LostFocus += Validation.Number.IsTextBoxTextInteger;
+            numberofbinsInput.LostFocus += Utility.Validation.Number.IsTextBoxTextInteger;
         }
 
         /// <summary>

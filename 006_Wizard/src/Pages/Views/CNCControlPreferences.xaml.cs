@@ -72,7 +72,7 @@ namespace Wizard.Pages.Views
             this.data = data;
 
             this.ComboBoxPasswordConfig.IsChecked = data.CncControlPreferences.UsePassword;
-            this.ComboboxsimplePLCDiag.IsChecked = data.CncControlPreferences.DefaultSmiplePLCDiagnostics;
+            this.ComboboxsimplePLCDiag.IsChecked = data.CncControlPreferences.DefaultSimplePLCDiagnostics;
             // The password is held as an int, so leading zeros do not survive: 0123 shows as
             // "123".
             this.TextBoxPasswordInput.Text = data.CncControlPreferences.Password.ToString();
@@ -116,7 +116,7 @@ namespace Wizard.Pages.Views
                 // The Parse calls throw on empty or non-numeric text and use the current culture's
                 // number format.
                 this.data.CncControlPreferences.FilterDate = double.Parse(this.TextBoxCleanfilter.Text);
-                this.data.CncControlPreferences.DefaultSmiplePLCDiagnostics = this.ComboboxsimplePLCDiag.IsChecked.Value;
+                this.data.CncControlPreferences.DefaultSimplePLCDiagnostics = this.ComboboxsimplePLCDiag.IsChecked.Value;
                 // Reverses the int conversion from Load; leading zeros typed here are dropped.
                 this.data.CncControlPreferences.Password = int.Parse(this.TextBoxPasswordInput.Text);
                 this.data.CncControlPreferences.UsePassword = this.ComboBoxPasswordConfig.IsChecked.Value;

@@ -22,22 +22,22 @@ namespace Wizard.Pages.Views
         public void Load(Data data)
         {
             this.data = data;
-            rigidTappingEnableCheckBox.IsChecked = data.SpindleSetup.rigidTappingIsEnabled;
-            rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked = data.SpindleSetup.doNotWaitForIndexPulse;
-            rigidTappingAllowSpindleOverrideCheckBox.IsChecked = data.SpindleSetup.allowSpindleOverride;
+            rigidTappingEnableCheckBox.IsChecked = data.SpindleSetup.RigidTappingIsEnabled;
+            rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked = data.SpindleSetup.DoNotWaitForIndexPulse;
+            rigidTappingAllowSpindleOverrideCheckBox.IsChecked = data.SpindleSetup.AllowSpindleOverride;
             // The encoder box is disabled in the layout, so this page only displays the encoder
             // setting and Save never writes it back.
-            rigidTappingSpindleEncoderEnabledCheckBox.IsChecked = data.SpindleSetup.isSpindleEncoderEnabled;
-            rigidTappingMinRigidTappingSpinSpeedTextBox.Text = data.SpindleSetup.minimumRigidTappingRpm.ToString();
-            rigidTappingDurationOfMinSpinSpeedTextBox.Text = data.SpindleSetup.durationforMinTappingRpm.ToString();
-            rigidTappingSpindleDriftTextBox.Text = data.SpindleSetup.spindleDrift.ToString();
-            rigidTappingSpindleAccelTextBox.Text = data.SpindleSetup.spindleDecelTime.ToString();
-            rigidTappingAccelDistTextBox.Text = data.SpindleSetup.rigidTappingAccelDistance.ToString();
-            rigidTappingZSyncDistTextBox.Text = data.SpindleSetup.rigidTappingSyncDistance.ToString();
+            rigidTappingSpindleEncoderEnabledCheckBox.IsChecked = data.SpindleSetup.IsSpindleEncoderEnabled;
+            rigidTappingMinRigidTappingSpinSpeedTextBox.Text = data.SpindleSetup.MinimumRigidTappingRpm.ToString();
+            rigidTappingDurationOfMinSpinSpeedTextBox.Text = data.SpindleSetup.DurationforMinTappingRpm.ToString();
+            rigidTappingSpindleDriftTextBox.Text = data.SpindleSetup.SpindleDrift.ToString();
+            rigidTappingSpindleAccelTextBox.Text = data.SpindleSetup.SpindleDecelTime.ToString();
+            rigidTappingAccelDistTextBox.Text = data.SpindleSetup.RigidTappingAccelDistance.ToString();
+            rigidTappingZSyncDistTextBox.Text = data.SpindleSetup.RigidTappingSyncDistance.ToString();
             // M codes are shown with an "M" prefix; Save strips the first character, so the prefix
             // must stay the first character of the text.
-            rigidTappingMFuncBottomOfHole84TextBox.Text = "M" + data.SpindleSetup.mfuncToRunBottomOfG84.ToString();
-            rigidTappingMFuncBottomOfHole74TextBox.Text = "M" + data.SpindleSetup.mfuncToRunBottomOfG74.ToString();
+            rigidTappingMFuncBottomOfHole84TextBox.Text = "M" + data.SpindleSetup.MfuncToRunBottomOfG84.ToString();
+            rigidTappingMFuncBottomOfHole74TextBox.Text = "M" + data.SpindleSetup.MfuncToRunBottomOfG74.ToString();
         }
 
         public void Refresh()
@@ -49,32 +49,32 @@ namespace Wizard.Pages.Views
             // Save rigid tapping options in data
             if ((bool)rigidTappingEnableCheckBox.IsChecked)
             {
-                data.SpindleSetup.rigidTappingIsEnabled = true;
+                data.SpindleSetup.RigidTappingIsEnabled = true;
             }
             else
             {
-                data.SpindleSetup.rigidTappingIsEnabled = false;
+                data.SpindleSetup.RigidTappingIsEnabled = false;
             }
-            data.SpindleSetup.minimumRigidTappingRpm = Convert.ToDouble(rigidTappingMinRigidTappingSpinSpeedTextBox.Text);
-            data.SpindleSetup.durationforMinTappingRpm = Convert.ToDouble(rigidTappingDurationOfMinSpinSpeedTextBox.Text);
-            data.SpindleSetup.spindleDrift = Convert.ToDouble(rigidTappingSpindleDriftTextBox.Text);
-            data.SpindleSetup.spindleDecelTime = Convert.ToDouble(rigidTappingSpindleAccelTextBox.Text);
-            data.SpindleSetup.rigidTappingAccelDistance = Convert.ToDouble(rigidTappingAccelDistTextBox.Text);
-            data.SpindleSetup.rigidTappingSyncDistance = Convert.ToDouble(rigidTappingZSyncDistTextBox.Text);
+            data.SpindleSetup.MinimumRigidTappingRpm = Convert.ToDouble(rigidTappingMinRigidTappingSpinSpeedTextBox.Text);
+            data.SpindleSetup.DurationforMinTappingRpm = Convert.ToDouble(rigidTappingDurationOfMinSpinSpeedTextBox.Text);
+            data.SpindleSetup.SpindleDrift = Convert.ToDouble(rigidTappingSpindleDriftTextBox.Text);
+            data.SpindleSetup.SpindleDecelTime = Convert.ToDouble(rigidTappingSpindleAccelTextBox.Text);
+            data.SpindleSetup.RigidTappingAccelDistance = Convert.ToDouble(rigidTappingAccelDistTextBox.Text);
+            data.SpindleSetup.RigidTappingSyncDistance = Convert.ToDouble(rigidTappingZSyncDistTextBox.Text);
             // Substring(1) drops the first character whatever it is, so an entry typed without the
             // leading "M" loses its first digit. An empty box throws here.
-            data.SpindleSetup.mfuncToRunBottomOfG84 = Convert.ToDouble(rigidTappingMFuncBottomOfHole84TextBox.Text.Substring(1)); // Truncate "M" from input text
-            data.SpindleSetup.mfuncToRunBottomOfG74 = Convert.ToDouble(rigidTappingMFuncBottomOfHole74TextBox.Text.Substring(1)); // Truncate "M" from input text
-            data.SpindleSetup.doNotWaitForIndexPulse = (bool)rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked;
-            data.SpindleSetup.allowSpindleOverride = (bool)rigidTappingAllowSpindleOverrideCheckBox.IsChecked;
+            data.SpindleSetup.MfuncToRunBottomOfG84 = Convert.ToDouble(rigidTappingMFuncBottomOfHole84TextBox.Text.Substring(1)); // Truncate "M" from input text
+            data.SpindleSetup.MfuncToRunBottomOfG74 = Convert.ToDouble(rigidTappingMFuncBottomOfHole74TextBox.Text.Substring(1)); // Truncate "M" from input text
+            data.SpindleSetup.DoNotWaitForIndexPulse = (bool)rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked;
+            data.SpindleSetup.AllowSpindleOverride = (bool)rigidTappingAllowSpindleOverrideCheckBox.IsChecked;
 
             // Accumulate the settings bits
-            data.SpindleSetup.rigidTappingEnabledBits = 0;
+            data.SpindleSetup.RigidTappingEnabledBits = 0;
             // This reads the fields assigned above, so the flags must be packed after the checkbox
             // values are stored.
-            if (data.SpindleSetup.rigidTappingIsEnabled) data.SpindleSetup.rigidTappingEnabledBits += 1;
-            if (data.SpindleSetup.doNotWaitForIndexPulse) data.SpindleSetup.rigidTappingEnabledBits += 2;
-            if (data.SpindleSetup.allowSpindleOverride) data.SpindleSetup.rigidTappingEnabledBits += 4;
+            if (data.SpindleSetup.RigidTappingIsEnabled) data.SpindleSetup.RigidTappingEnabledBits += 1;
+            if (data.SpindleSetup.DoNotWaitForIndexPulse) data.SpindleSetup.RigidTappingEnabledBits += 2;
+            if (data.SpindleSetup.AllowSpindleOverride) data.SpindleSetup.RigidTappingEnabledBits += 4;
 
             return true;
         }

@@ -85,7 +85,7 @@ namespace Wizard.Pages.Views
                     }
 
                     // Check the DRO display box if a rotary axis displays degrees
-                    if (data.Axes[i].RotaryDRODisplay == RotaryDRODisplayType.Degrees && data.Axes[i].LinearOrRotary == AxisMotionType.Rotary) DRODisplayTypeComboBox.IsChecked = true;
+                    if (data.Axes[i].RotaryDRODisplay == RotaryDRODisplayType.WrapAround && data.Axes[i].LinearOrRotary == AxisMotionType.Rotary) DRODisplayTypeComboBox.IsChecked = true;
                 }
             }
 
@@ -195,7 +195,7 @@ namespace Wizard.Pages.Views
                 if ((data.Axes[i].Label != 'N') && (data.Axes[i].LinearOrRotary == AxisMotionType.Rotary))
                 {
                     // The one checkbox is written to every rotary axis, not only the selected one.
-                    data.Axes[i].RotaryDRODisplay = DRODisplayTypeComboBox.IsChecked == true ? RotaryDRODisplayType.Degrees : RotaryDRODisplayType.Distance;
+                    data.Axes[i].RotaryDRODisplay = DRODisplayTypeComboBox.IsChecked == true ? RotaryDRODisplayType.WrapAround : RotaryDRODisplayType.ShowRotations;
                 }
             }
 
