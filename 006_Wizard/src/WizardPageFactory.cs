@@ -26,7 +26,7 @@ namespace Wizard
                 case PageType.OutputDefinitions:
                     return new OutputDefinitions(data);
                 case PageType.DriveType:
-                    return new DriveType(data);
+                    return new Pages.Views.DriveType(data);
                 case PageType.IOPresets:
                     return new IOPresets(data);
                 case PageType.Probing:

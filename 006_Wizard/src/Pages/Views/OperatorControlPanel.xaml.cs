@@ -21,7 +21,7 @@ namespace Wizard.Pages.Views
     /// <summary>
     /// Interaction logic for OperatorControlPanel.xaml
     /// </summary>
-    public partial class OperatorControlPanel : IODefinitionPage
+    public partial class OperatorControlPanel : IODefinitionPage, IWizardPage
     {
         Data data = null;
         private ParmVisibility parmVisibility = new ParmVisibility();
