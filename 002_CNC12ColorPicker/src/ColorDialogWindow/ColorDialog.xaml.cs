@@ -1,8 +1,7 @@
 using System;
 using System.Windows;
-using PlasmaTalrolorStandalone.Commands;
 
-namespace PlasmaTalrolorStandalone.ColorDialogWindow
+namespace ColorPicker
 {
     public partial class ColorDialog : Window
     {
@@ -13,6 +12,26 @@ namespace PlasmaTalrolorStandalone.ColorDialogWindow
             InitializeComponent();
             // Each new dialog replaces the one held here.
             colorDialog = this;
+        }
+
+        public ColorDialog(string hexcode) : this()
+        {
+            SetStartingHexcode(hexcode);
+        }
+
+        /// <summary>
+        /// Six digits (RRGGBB) or eight (AARRGGBB), without '#'.
+        /// </summary>
+        public void SetStartingHexcode(string hexcode)
+        {
+            colorPicker.SelectedColor = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#" + hexcode);
+        }
+
+        public void SetStartingPosition(double left, double top)
+        {
+            WindowStartupLocation = WindowStartupLocation.Manual;
+            Left = left;
+            Top = top;
         }
 
         void Window_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
