@@ -64,7 +64,7 @@ namespace CncSkinningUserControls
             if (LicenseManager.UsageMode != LicenseUsageMode.Designtime)
             {
                 // Set before the threads start so the first GetDro call has a coordinate type.
-                DroType = DroCoordinates.ABSOLUTE;
+                DroType = DroCoordinates.DRO_LOCAL;
                 axesLoadBarArray = new[]
                 {
                     axis1_load, axis2_load, axis3_load, axis4_load, axis5_load, axis6_load,
@@ -254,7 +254,7 @@ namespace CncSkinningUserControls
             var wcsParts = WcsNumber.ToString().Split('_');
             switch (DroType)
             {
-                case DroCoordinates.ABSOLUTE:
+                case DroCoordinates.DRO_LOCAL:
                     if (int.Parse(wcsParts[1]) < 7)
                     {
                         droName.Text = $"{wcsParts[0]} #{wcsParts[1]} (G5{int.Parse(wcsParts[1]) + 3})";
@@ -266,12 +266,12 @@ namespace CncSkinningUserControls
 
                     break;
 
-                case DroCoordinates.MACHINE:
+                case DroCoordinates.DRO_MACHINE:
                     droName.Text = machineDroTitle;
                     break;
 
                 // Hides the units column and the load bars. The other cases do not restore them.
-                case DroCoordinates.DISTANCE_TO_GO:
+                case DroCoordinates.DRO_DISTANCE_TO_GO:
                     droName.Text = distToGoDroTitle;
                     droUnits.Text = string.Empty;
                     DroTitleGrid.ColumnDefinitions[1].Width = new GridLength(0);
@@ -290,11 +290,11 @@ namespace CncSkinningUserControls
         {
             switch (units)
             {
-                case UnitsOfMeasure.INCHES:
+                case UnitsOfMeasure.INCH_UNITS:
                     droUnits.Text = droUnitsTitleImperial;
                     break;
 
-                case UnitsOfMeasure.METRIC:
+                case UnitsOfMeasure.METRIC_UNITS:
                     droUnits.Text = droUnitsTitleMetric;
                     break;
 

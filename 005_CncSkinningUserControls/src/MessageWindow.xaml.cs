@@ -79,9 +79,9 @@ namespace CncSkinningUserControls
 
             good_pipe_info = false;
             new_info = false;
-            // Only ErrorNoMoreData counts as a complete read. Any other code leaves both flags
+            // Only SUCCESS counts as a complete read. Any other code leaves both flags
             // false, so nothing is shown for that poll.
-            if (Skin.message_window.GetMessages(out messages) == Skinning.ReturnCode.ErrorNoMoreData)
+            if (Skin.message_window.GetMessages(out messages) == Skinning.ReturnCode.SUCCESS)
             {
                 good_pipe_info = true;
                 if (!messages.SequenceEqual(previous_messages))
