@@ -1522,6 +1522,7 @@ namespace MivoLor
                 JOB_CONCLUDED,
                 M2XX_MESSAGE_ACTIVE,
                 M2XX_MESSAGE_CLEARED,
+                ExitWaveFlagSet,
             };
 
             internal enum GCodeRespondingTo

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Enums = CentroidMessageBox.Enums;
 namespace CNC12PLCDiagnosticScreen 
 {
     /// <summary>
@@ -30,7 +31,7 @@ namespace CNC12PLCDiagnosticScreen
         private const int WM_SIZING = 0x0214;
         private const int WM_EXITSIZEMOVE = 0x0232;
         private readonly Colors colors;
-        private static MivoLor.CNCPipe.Sys.MachineTypes board_type = MivoLor.CNCPipe.Sys.MachineTypes.None;
+        private static MivoLor.CNCPipe.Sys.MachineTypes board_type = MivoLor.CNCPipe.Sys.MachineTypes.UNKNOWN;
         readonly double[] startingInvertedStates = new double[30];
         private bool isUsbMenuOpen = false;
         private List<int> forcedOnOutputs = new List<int>(), 
@@ -61,15 +62,15 @@ namespace CNC12PLCDiagnosticScreen
             LoadOptions();
 
             // Set up the grid for the different machine types and load the inputs and outputs
-            if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Hickory)
+            if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.HICKORY)
             {
                 HickorySetup();
             }
-            else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.CNCM6)
+            else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORNSIX)
             {
                 AcornSixSetup();
             }
-            else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Acorn)
+            else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORN)
             {
                 AcornSetup();
             }
@@ -571,14 +572,14 @@ namespace CNC12PLCDiagnosticScreen
                     }
                     else if (button.UsbInputNumber != 0)
                     {
-                        bitEntry.type = MivoLor.CNCPipe.Plc.BitType.ExternUsb;
+                        bitEntry.type = MivoLor.CNCPipe.Plc.BitType.UsbInput;
                         bitEntry.number = button.UsbInputNumber;
                     }
 
 
 
                     // The state stays Unknown until the first poll fills it in.
-                    bitEntry.state = MivoLor.CNCPipe.Plc.IOState.Unknown;
+                    bitEntry.state = MivoLor.CNCPipe.Plc.IOState.IO_STATE_UNKNOWN;
 
                     watchList.Add(bitEntry);
                 }
@@ -649,12 +650,12 @@ namespace CNC12PLCDiagnosticScreen
                             if (button.InvertedRect.Visibility == Visibility.Hidden)
                             {
                                 button.InvertedRect.Visibility = Visibility.Visible;
-                                m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.On);
+                                m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.Inverted);
                             }
                             else if (button.InvertedRect.Visibility == Visibility.Visible)
                             {
                                 button.InvertedRect.Visibility = Visibility.Hidden;
-                                m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.Off);
+                                m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.NotInverted);
                             }
                         }
                         else if (button.UsbInputNumber != 0)
@@ -688,12 +689,12 @@ namespace CNC12PLCDiagnosticScreen
                             if (button.ForcedRect.Visibility == Visibility.Hidden)
                             {
                                 button.ForcedRect.Visibility = Visibility.Visible;
-                                m_skin.plc.SetInputForceState(button.InputNumber, MivoLor.CNCPipe.Plc.ForceState.On);
+                                m_skin.plc.SetInputForceState(button.InputNumber, MivoLor.CNCPipe.Plc.ForceState.ForcedOn);
                             }
                             else if (button.ForcedRect.Visibility == Visibility.Visible)
                             {
                                 button.ForcedRect.Visibility = Visibility.Hidden;
-                                m_skin.plc.SetInputForceState(button.InputNumber, MivoLor.CNCPipe.Plc.ForceState.Disabled);
+                                m_skin.plc.SetInputForceState(button.InputNumber, MivoLor.CNCPipe.Plc.ForceState.NotForced);
                             }
                         }
 
@@ -712,7 +713,7 @@ namespace CNC12PLCDiagnosticScreen
                             if (button.ForcedRect.Visibility == Visibility.Hidden)
                             {
                                 button.ForcedRect.Visibility = Visibility.Visible;
-                                m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.On);
+                                m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.ForcedOn);
                                 button.ForcedState = IOStateButton.IOForcedState.ON;
                                 forcedOnOutputs.Add(button.OutputNumber);
                             }
@@ -721,14 +722,14 @@ namespace CNC12PLCDiagnosticScreen
                                 if (button.ForcedState == IOStateButton.IOForcedState.ON)
                                 {
                                     button.ForcedRect.Visibility = Visibility.Visible;
-                                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.Off);
+                                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.ForcedOff);
                                     button.ForcedState = IOStateButton.IOForcedState.OFF;
                                     forcedOffOutputs.Add(button.OutputNumber);
                                 }
                                 else
                                 {
                                     button.ForcedRect.Visibility = Visibility.Hidden;
-                                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.Disabled);
+                                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.NotForced);
                                     button.ForcedState = IOStateButton.IOForcedState.NORMAL;
                                 }
                             }
@@ -803,12 +804,12 @@ namespace CNC12PLCDiagnosticScreen
                 if (button.InvertedRect.Visibility == Visibility.Hidden)
                 {
                     button.InvertedRect.Visibility = Visibility.Visible;
-                    m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.On);
+                    m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.Inverted);
                 }
                 else if (button.InvertedRect.Visibility == Visibility.Visible)
                 {
                     button.InvertedRect.Visibility = Visibility.Hidden;
-                    m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.Off);
+                    m_skin.plc.SetInputInversionState(button.InputNumber, MivoLor.CNCPipe.Plc.InversionState.NotInverted);
                 }
             }
 
@@ -822,7 +823,7 @@ namespace CNC12PLCDiagnosticScreen
                 if (button.ForcedRect.Visibility == Visibility.Hidden)
                 {
                     button.ForcedRect.Visibility = Visibility.Visible;
-                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.On);
+                    m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.ForcedOn);
                     button.ForcedState = IOStateButton.IOForcedState.ON;
                     forcedOnOutputs.Add(button.OutputNumber);
                 }
@@ -831,14 +832,14 @@ namespace CNC12PLCDiagnosticScreen
                     if (button.ForcedState == IOStateButton.IOForcedState.ON)
                     {
                         button.ForcedRect.Visibility = Visibility.Visible;
-                        m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.Off);
+                        m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.ForcedOff);
                         button.ForcedState = IOStateButton.IOForcedState.OFF;
                         forcedOffOutputs.Add(button.OutputNumber);
                     }
                     else
                     {
                         button.ForcedRect.Visibility = Visibility.Hidden;
-                        m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.Disabled);
+                        m_skin.plc.SetIoForceState(button.OutputNumber, MivoLor.CNCPipe.Plc.BitType.Output, MivoLor.CNCPipe.Plc.ForceState.NotForced);
                         button.ForcedState = IOStateButton.IOForcedState.NORMAL;
                     }
                 }
@@ -925,17 +926,17 @@ namespace CNC12PLCDiagnosticScreen
                 m_skin.plc.SetWatchList(ref watchList);
                 UsbbobPLCInfoGrid.Visibility = Visibility.Collapsed;
                 UsbbobLogoLabel.Visibility = Visibility.Collapsed;
-                if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.CNCM6)
+                if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORNSIX)
                 {
                     AcornSixPLCInfoGrid.Visibility = Visibility.Visible;
                     activeGrid = AcornSixFirstHalfInputsGrid;
                 }
-                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Hickory)
+                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.HICKORY)
                 {
                     HickoryPLCInfoGrid.Visibility = Visibility.Visible;
                     activeGrid = HickoryFirstQuarterInputsGrid;
                 }
-                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Acorn)
+                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORN)
                 {
                     AcornPLCInfoGrid.Visibility = Visibility.Visible;
                     activeGrid = AcornInputsGrid;
@@ -994,7 +995,7 @@ namespace CNC12PLCDiagnosticScreen
                 {
                     IOStateButton button = (IOStateButton)bitObj.vcpButton;
                     // Anything other than On, including Unknown, is drawn with the off color.
-                    if (bitObj.state == MivoLor.CNCPipe.Plc.IOState.On)
+                    if (bitObj.state == MivoLor.CNCPipe.Plc.IOState.IO_LOGICAL_1)
                     {
                         this.SetState(button, IOStateButton.IOState.ON);
 
@@ -1364,7 +1365,7 @@ namespace CNC12PLCDiagnosticScreen
 
         private void UpdateForcedIO()
         {
-            if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Acorn)
+            if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORN)
             {
                 LoadInvertedIO(AcornInputsGrid, 911, 0);
                 // Forced
@@ -1383,7 +1384,7 @@ namespace CNC12PLCDiagnosticScreen
             }
             else
             {
-                if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.CNCM6)
+                if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.ACORNSIX)
                 {
                     LoadInvertedIO(AcornSixFirstHalfInputsGrid, 911, 0);
                     LoadInvertedIO(SecondHalfAcornSixInputsGrid, 911, 8);
@@ -1392,7 +1393,7 @@ namespace CNC12PLCDiagnosticScreen
                     LoadForcedIO(AcornSixFirstHalfOutputsGrid, 921, 0);
                     LoadForcedIO(SecondHalfAcornSixOutputsGrid, 921, 8);
                 }
-                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.Hickory)
+                else if (board_type == MivoLor.CNCPipe.Sys.MachineTypes.HICKORY)
                 {
                     LoadInvertedIO(HickoryFirstQuarterInputsGrid, 911, 0);
                     LoadInvertedIO(HickorySecondQuarterInputsGrid, 911, 8);
@@ -1425,7 +1426,7 @@ namespace CNC12PLCDiagnosticScreen
                 // Both messages end the process at once. Every other message is left unhandled for
                 // other listeners.
                 case MivoLor.CNCPipe.InboundComm.CommunicationTypes.ExitWaveFlagSet:
-                case MivoLor.CNCPipe.InboundComm.CommunicationTypes.CNCShuttingDown:
+                case MivoLor.CNCPipe.InboundComm.CommunicationTypes.CNC12_SHUT_DOWN:
 
                     e.Handled = true;
                     System.Environment.Exit(0);

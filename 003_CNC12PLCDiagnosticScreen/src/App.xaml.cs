@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CNC12PLCDiagnosticScreen
+{
+    public partial class App : Application
+    {
+    }
+}
