@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -289,6 +290,47 @@ namespace ConfiguratorUI
                         break;
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// Greets the user, lists the network adapters on Verify, and asks before a rerun and before closing.
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        private bool verified;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            new GreetingWindow(this) { Owner = this }.ShowDialog();
+        }
+
+        private void VerifyButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (verified && new RerunAllWindow(this) { Owner = this }.ShowDialog() != true)
+            {
+                return;
+            }
+            AdapterGrid.ItemsSource = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select((n, i) => new NetworkAdapter
+            {
+                ID = i + 1,
+                Name = n.Name,
+                Type = n.NetworkInterfaceType.ToString(),
+                Status = n.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up,
+                Address = n.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork).Select(a => a.Address.ToString()).FirstOrDefault(),
+                Description = n.Description
+            }).ToList();
+            verified = true;
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            e.Cancel = new ExitWindow(this) { Owner = this }.ShowDialog() != true;
         }
     }
 }

@@ -1,4 +1,3 @@
-using ConfiguratorUI.AdminLogic;
 using Svg2Xaml;
 using System.IO;
 using System.Linq;
