@@ -1523,6 +1523,8 @@ namespace MivoLor
                 M2XX_MESSAGE_ACTIVE,
                 M2XX_MESSAGE_CLEARED,
                 ExitWaveFlagSet,
+                CNCStarted,
+                CNCStopping,
             };
 
             internal enum GCodeRespondingTo

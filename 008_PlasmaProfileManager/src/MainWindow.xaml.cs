@@ -275,10 +275,10 @@ namespace PlasmaProfileManager
             // false on start-up.
             switch (unit)
             {
-                case CNCPipe.State.UnitsOfMeasure.Inches:
+                case CNCPipe.State.UnitsOfMeasure.INCH_UNITS:
                     IsMetric = false;
                     break;
-                case CNCPipe.State.UnitsOfMeasure.Metric:
+                case CNCPipe.State.UnitsOfMeasure.METRIC_UNITS:
                     IsMetric = true;
                     break;
                 default:

@@ -39,9 +39,9 @@ namespace PlasmaProfileManager.Profile
                 msg.SetBackgroundColor(data.BackgroundColor);
                 msg.SetForegroundColor(data.BodyFontColor);
                 msg.ShowDialog();
-                // Only the first button, "Select Profile Set", is reported as Other. Any other
+                // The first button, "Select Profile Set", is reported as Button1. Any other
                 // result quits the process with exit code 1.
-                if (msg.Result == Enums.MessageBoxResult.Other)
+                if (msg.Result == Enums.MessageBoxResult.Button1)
                 {
                     var dialog = new CommonOpenFileDialog();
                     dialog.IsFolderPicker = true;

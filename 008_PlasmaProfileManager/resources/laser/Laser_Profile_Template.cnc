@@ -1,0 +1,16 @@
+#33303 = 0.12 ;pierce delay
+#33304 = 0.025 ;cut height
+#33305 = 0.25 ;pierce height
+#33306 = -2 ;cutting focus
+#33307 = 0 ;pierce focus
+#33310 = 1 ;skip pierce height
+#33312 = 1 ;smoothing
+#33313 = 1000 ;cutting power
+#33314 = 1000 ;pierce power
+#33315 = 0 ;touch off
+#33316 = 150 ;feedrate
+#33317 = 0 ;THC mode
+#33318 = 0 ;gas selection
+#33319 = 5000 ;pierce frequency
+#33320 = 5000 ;cutting frequency
+#33321 = 1 ;safe height

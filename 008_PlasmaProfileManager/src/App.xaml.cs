@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PlasmaProfileManager
+{
+    public partial class App : Application
+    {
+    }
+}
