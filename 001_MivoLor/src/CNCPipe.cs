@@ -1522,6 +1522,9 @@ namespace MivoLor
                 JOB_CONCLUDED,
                 M2XX_MESSAGE_ACTIVE,
                 M2XX_MESSAGE_CLEARED,
+                ExitWaveFlagSet,
+                CNCStarted,
+                CNCStopping,
             };
 
             internal enum GCodeRespondingTo
