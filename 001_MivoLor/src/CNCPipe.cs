@@ -2286,6 +2286,7 @@ namespace MivoLor
                 Output,
                 Memory,
                 UsbInput,
+                VCP,
             }
 
             public enum InversionState
@@ -2398,6 +2399,7 @@ namespace MivoLor
                     switch (bitList[i].type)
                     {
                         case BitType.Memory:
+                        case BitType.VCP:
                             watchItem.type = 'M';
                             break;
                         case BitType.Output:

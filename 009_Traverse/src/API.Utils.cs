@@ -140,7 +140,7 @@ namespace Traverse
 			ConsoleManager.WriteLine(CallNumber + " Getting DRO");
 			// The first three DRO entries are taken as X, Y, Z in that order. A list with fewer
 			// than three entries throws.
-			RestartSkinning.dro.GetDro(MivoLor.CNCPipe.Dro.DroCoordinates.TOOL_AND_PROGRAM, out var values);
+			RestartSkinning.dro.GetDro(MivoLor.CNCPipe.Dro.DroCoordinates.DRO_LOCAL, out Tuple<string, string, string>[] values);
 			// The value goes through a string. ToString and float.Parse both use the current
 			// culture, so the decimal separator matches on the way back.
 			x = float.Parse(values[0].Item2.ToString());
@@ -217,7 +217,7 @@ namespace Traverse
 		public static void GetWorkpieceReference(int ret, int axis, out double reference)
 		{
 			ConsoleManager.WriteLine(CallNumber + $" Getting Workpiece Reference. Return: {ret} Axis: {axis}");
-			RestartSkinning.wcs.GetWorkpieceReference(1, 1, out reference);
+			RestartSkinning.wcs.GetWorkpieceReference(ret, axis, out reference);
 			ConsoleManager.WriteLine($"Got Workpiece Reference. Reference: {reference}");
 		}
 

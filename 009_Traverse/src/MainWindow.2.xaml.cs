@@ -9,16 +9,9 @@ using System.Windows.Documents;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using Microsoft.Win32;
-using OpenTK.Wpf;
 using System.Windows.Threading;
-using System.Windows.Xps.Packaging;
 using Control = System.Windows.Controls.Control;
-using H3DEllipse = HelixToolkit.Wpf.EllipseVisual3D;
-using Message = ws.Message;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Media.Media3D;
-using HelixToolkit.Wpf;
-using WebSocketSharp;
 namespace Traverse {
     /// <summary>
     /// MainWindow.xaml 的互動邏輯

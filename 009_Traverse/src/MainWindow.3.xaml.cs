@@ -4,10 +4,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using MivoLor;
-using Application = MivoLor.Application;
 using System.Threading;
 using System.Threading.Tasks;
-using MivoLor.CNCPipe.Plc;
+using static MivoLor.CNCPipe.Plc;
 using System.IO;
 using OpenTK;
 using OpenTK.Graphics;
@@ -134,8 +133,6 @@ namespace Traverse
         #endregion
 
         #endregion
-        public event
-            PropertyChangedEventHandler PropertyChanged;
 
         public MainWindow()
         {
@@ -218,13 +215,13 @@ namespace Traverse
                 IOMBit temp = new IOMBit();
                 temp.type = BitType.VCP;
                 temp.number = i;
-                temp.state = IOState.Unknown;
+                temp.state = IOState.IO_STATE_UNKNOWN;
                 watchList.Add(temp);
             }
             IOMBit restartMemoryState = new IOMBit();
             restartMemoryState.type = BitType.VCP;
             restartMemoryState.number = 39;
-            restartMemoryState.state = IOState.Unknown;
+            restartMemoryState.state = IOState.IO_STATE_UNKNOWN;
             watchList.Add(restartMemoryState);
             // The list is passed by reference. GetWatchList in MonitorIO refreshes the bit states
             // each poll.
@@ -306,7 +303,7 @@ namespace Traverse
             // buttons read inactive.
             if (!holdOn)
             {
-                if (watchList[0].state == IOState.PositiveLogic)
+                if (watchList[0].state == IOState.IO_LOGICAL_1)
                 {
                     ConsoleManager.WriteLine("Cycle Start Pressed");
                     CycleStartLogicOne();
@@ -319,34 +316,34 @@ namespace Traverse
                 // cycle cancel and breakaway branches are not reached in that poll.
                 if (restartLightOn)
                 {
-                    if (isTorchChecking && disableTraverseButtons && watchList[1].state == IOState.PositiveLogic)
+                    if (isTorchChecking && disableTraverseButtons && watchList[1].state == IOState.IO_LOGICAL_1)
                     {
                         ConsoleManager.WriteLine("Torch Check Pressed (2nd instance)");
                         TorchCheckLogicOneHitTwo();
                     }
-                    else if (!disableTraverseButtons && (watchList[1].state == IOState.PositiveLogic || watchList[6].state == IOState.PositiveLogic))
+                    else if (!disableTraverseButtons && (watchList[1].state == IOState.IO_LOGICAL_1 || watchList[6].state == IOState.IO_LOGICAL_1))
                     {
                         ConsoleManager.WriteLine("Torch Check Pressed (1st instance)");
                         TorchCheckLogicOneHitOne();
                     }
 
-                    else if (!disableTraverseButtons && forwards.Count >= 8 && !forwardButtonHeld && !reverseButtonHeld && leftButton == IOState.PositiveLogic)
+                    else if (!disableTraverseButtons && forwards.Count >= 8 && !forwardButtonHeld && !reverseButtonHeld && leftButton == IOState.IO_LOGICAL_1)
                     {
                         ConsoleManager.WriteLine("Forward Traverse Pressed");
                         ForwardLogicOne();
                     }
-                    else if (!disableTraverseButtons && forwards.Count >= 8 && forwardButtonHeld && leftButton == IOState.NegativeLogic)
+                    else if (!disableTraverseButtons && forwards.Count >= 8 && forwardButtonHeld && leftButton == IOState.IO_LOGICAL_0)
                     {
                         ConsoleManager.WriteLine("Forward Traverse Released");
                         ForwardLogicZero();
                     }
 
-                    else if (!disableTraverseButtons && backwards.Count >= 8 && !reverseButtonHeld && !forwardButtonHeld && rightButton == IOState.PositiveLogic)
+                    else if (!disableTraverseButtons && backwards.Count >= 8 && !reverseButtonHeld && !forwardButtonHeld && rightButton == IOState.IO_LOGICAL_1)
                     {
                         ConsoleManager.WriteLine("Reverse Traverse Pressed");
                         ReverseLogicOne();
                     }
-                    else if (!disableTraverseButtons && backwards.Count >= 8 && reverseButtonHeld && rightButton == IOState.NegativeLogic)
+                    else if (!disableTraverseButtons && backwards.Count >= 8 && reverseButtonHeld && rightButton == IOState.IO_LOGICAL_0)
                     {
                         ConsoleManager.WriteLine("Reverse Traverse Released");
                         ReverseLogicZero();
@@ -359,17 +356,17 @@ namespace Traverse
                        DrawDotsAndUpdateMessages();
                     }
 
-                    else if (isTorchChecking && disableTraverseButtons && watchList[4].state == IOState.PositiveLogic)
+                    else if (isTorchChecking && disableTraverseButtons && watchList[4].state == IOState.IO_LOGICAL_1)
                     {
                         ConsoleManager.WriteLine("Cycle Cancel Pressed");
                         CycleCancelLogicOne();
                     }
-                    else if (!breakawayNeedsCleared && watchList[5].state == IOState.PositiveLogic)
+                    else if (!breakawayNeedsCleared && watchList[5].state == IOState.IO_LOGICAL_1)
                     {
                         ConsoleManager.WriteLine("Breakaway detected!");
                         BreakawayLogicOne();
                     }
-                    else if (breakawayNeedsCleared && watchList[5].state == IOState.NegativeLogic)
+                    else if (breakawayNeedsCleared && watchList[5].state == IOState.IO_LOGICAL_0)
                     {
                         ConsoleManager.WriteLine("Breakaway cleared (phew)");
                         BreakawayLogicZero();
@@ -706,7 +703,7 @@ namespace Traverse
             disableTraverseButtons = true;
             // The macro is used only when bit 3 of machine parameter 5 is set and bit 0 is clear.
             // Otherwise the operator jogs manually and presses Torch Check again.
-            if (PLCBit.IsBitSet((int)parameter5, 3) && !PLCBit.IsBitSet((int)parameter5, 0))
+            if (GetParameters.IsBitSet((int)parameter5, 3) && !GetParameters.IsBitSet((int)parameter5, 0))
             {
                 useTorchCheckMacro = true;
             }

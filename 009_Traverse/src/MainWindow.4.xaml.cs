@@ -550,7 +550,7 @@ namespace Traverse
             // start.
             IOState jobState;
             do APIUtils.GetPcSystemVariableBit(PcToMpuSysVarBit.AutoOperationInProgressPcToMpuFlag, out jobState);
-            while (jobState != IOState.On);
+            while (jobState != IOState.IO_LOGICAL_1);
 
             loadingRSM = false;
             cycleStartHit = true;
@@ -602,7 +602,7 @@ namespace Traverse
         {
             IOState jobState;
             do APIUtils.GetPcSystemVariableBit(PcToMpuSysVarBit.ProgramRunningPcToMpuFlag, out jobState);
-            while (JobInProgress() || jobState == IOState.On);
+            while (JobInProgress() || jobState == IOState.IO_LOGICAL_1);
         }
 
         private void CycleStartForTempJob()
@@ -630,10 +630,10 @@ namespace Traverse
         /// </summary>
         private double GetFeedRate()
         {
-            APIUtils.GetRate(Axes.X, Axis.Rate.JogOver, out double xJOV);
-            APIUtils.GetRate(Axes.X, Axis.Rate.Manual, out double xReg);
-            APIUtils.GetRate(Axes.Y, Axis.Rate.JogOver, out double yJOV);
-            APIUtils.GetRate(Axes.Y, Axis.Rate.Manual, out double yReg);
+            APIUtils.GetRate(Axes.AXIS_1, Axis.Rate.FAST_JOG, out double xJOV);
+            APIUtils.GetRate(Axes.AXIS_1, Axis.Rate.SLOW_JOG, out double xReg);
+            APIUtils.GetRate(Axes.AXIS_2, Axis.Rate.FAST_JOG, out double yJOV);
+            APIUtils.GetRate(Axes.AXIS_2, Axis.Rate.SLOW_JOG, out double yReg);
             xJOV = Math.Max(1.0, xJOV);
             xReg = Math.Max(1.0, xReg);
             yJOV = Math.Max(1.0, yJOV);
@@ -644,7 +644,7 @@ namespace Traverse
         private bool JobInProgress()
         {
             APIUtils.GetPcSystemVariableBit(PcToMpuSysVarBit.AutoOperationInProgressPcToMpuFlag, out IOState jobState);
-            return (jobState == IOState.On);
+            return (jobState == IOState.IO_LOGICAL_1);
         }
 
         private void ExitRestartMode()

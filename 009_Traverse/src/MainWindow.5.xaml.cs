@@ -665,7 +665,7 @@ namespace Traverse
         {
             // Only X, Y and Z of a status message are kept. The backing fields are set first, then
             // change notices are raised on the UI thread.
-            if (e.Data.CommunicationType == CommunicationTypes.SPECIAL_STATUS)
+            if (e.Data.CommunicationType == CommunicationTypes.DRO_UPDATE)
             {
                 _drox = e.Data.Positions[0];
                 _droy = e.Data.Positions[1];
@@ -678,8 +678,8 @@ namespace Traverse
                     OnPropertyChanged("DROZ");
                 });
             }
-            else if (e.Data.CommunicationType == CommunicationTypes.QUIT ||
-                e.Data.CommunicationType == CommunicationTypes.CLOSE)
+            else if (e.Data.CommunicationType == CommunicationTypes.CNC12_SHUT_DOWN ||
+                e.Data.CommunicationType == CommunicationTypes.PC_SHUT_DOWN)
             {
                 e.Handled = true;
                 // Quit or close ends the whole process at once, with no further cleanup here.

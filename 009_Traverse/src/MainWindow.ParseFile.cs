@@ -47,12 +47,12 @@ namespace Traverse
 
 							double linearChangeInRotaryCoverage = 0;
 
-							if (fwdRev.GetAxesValid()[(int) Axes.Channel.AAxis])
+							if (fwdRev.GetAxesValid()[Constants.AAxis])
 							{
 								start.GenericRotary = start.A;
 								end.GenericRotary = end.A;
 							}
-							else if (fwdRev.GetAxesValid()[(int) Axes.Channel.BAxis])
+							else if (fwdRev.GetAxesValid()[Constants.BAxis])
 							{
 								start.GenericRotary = start.B;
 								end.GenericRotary = end.B;

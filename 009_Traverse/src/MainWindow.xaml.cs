@@ -19,6 +19,7 @@ using OpenTK;
 using OpenTK.Graphics.OpenGL;
 
 using CheckBox = System.Windows.Controls.CheckBox;
+using EventType = Traverse.Data.Shape;
 
 namespace Traverse
 {
@@ -282,7 +283,7 @@ namespace Traverse
             GL.Clear(ClearBufferMask.ColorBufferBit);
 
             GL.Enable(EnableCap.Blend);
-            GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
 
             GL.BindBuffer(BufferTarget.ArrayBuffer, dataBufferPointer);
             GL.EnableClientState(ArrayCap.ColorArray);
@@ -578,7 +579,7 @@ namespace Traverse
                 this.circleBufferList.AddRange(vertexList);
             }
 
-            var p1p2 = ParseGCode.CalculateBezierPoints(center, p0, radius, 360, isLeadIn: true);
+            var p1p2 = ParseGCode.CalculateBezierPoints(center, p0, radius, 360, clockwise: true);
             var p3 = p0;
             // Four quarter arcs, each a cubic Bezier given by three points (two controls and the
             // end). Each starts where the previous ended, beginning at the top of the circle.

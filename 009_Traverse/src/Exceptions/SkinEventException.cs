@@ -1,4 +1,4 @@
-using MivoLor.CNCPipe;
+using static MivoLor.CNCPipe;
 
 namespace Traverse.Exceptions
 {
