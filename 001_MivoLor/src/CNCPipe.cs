@@ -2289,6 +2289,7 @@ namespace MivoLor
                 Output,
                 Memory,
                 UsbInput,
+                VCP,
             }
 
             public enum InversionState
@@ -2401,6 +2402,7 @@ namespace MivoLor
                     switch (bitList[i].type)
                     {
                         case BitType.Memory:
+                        case BitType.VCP:
                             watchItem.type = 'M';
                             break;
                         case BitType.Output:
