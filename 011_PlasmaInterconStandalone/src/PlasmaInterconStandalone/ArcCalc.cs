@@ -16,7 +16,6 @@ namespace PlasmaInterconStandalone
     using Color = System.Windows.Media.Color;
     using Pen = System.Windows.Media.Pen;
     using Point = System.Windows.Point;
-    using ClipperLib;
 
 	// Contains calculations used when setting arc point values
 	internal static class ArcCalc

@@ -34,23 +34,6 @@ namespace PlasmaInterconStandalone
             PerpLine,
         }
 
-        public enum PositionTypes : uint
-        {
-            Center,
-            UpperLeft,
-            UpperRight,
-            LowerLeft,
-            LowerRight,
-        }
-
-        public enum FrameTypes : uint
-        {
-            Inside,
-            Center,
-            Outside,
-            Marking,
-        }
-
         public enum GroupApplications : uint
         {
             FirstLast,

@@ -1,6 +1,5 @@
 using CncSkinning;
 using Microsoft.Win32;
-using NestingLibPort;
 using PlasmaInterconStandalone.MessageBox;
 using PlasmaInterconStandalone.SaveDialog;
 using PlasmaInterconStandalone.ViewModel;

@@ -11,8 +11,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
-using PlasmaInterconStandalone.Math;
-using NestingLibPort;
 
 namespace PlasmaInterconStandalone
 {

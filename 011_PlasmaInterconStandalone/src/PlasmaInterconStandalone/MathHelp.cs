@@ -1,4 +1,3 @@
-using netDxf.Tables;
 using Svg2Xaml;
 using System;
 using System.Drawing.Text;

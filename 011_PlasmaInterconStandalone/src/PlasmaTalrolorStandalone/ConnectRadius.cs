@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using PlasmaTalrolorStandalone;
-using PlasmaTalrolorStandalone.MessageBox;
-using static PlasmaTalrolorStandalone.HelperFunctions;
-using static PlasmaTalrolorStandalone.Geometry;
+using PlasmaInterconStandalone;
+using PlasmaInterconStandalone.MessageBox;
+using static PlasmaInterconStandalone.HelperFunctions;
+using static PlasmaInterconStandalone.Geometry;
 
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     class ConnectRadius
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 using netDxf;
 using netDxf.Entities;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     class ExportDXF
     {

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     class Grapher
     {
@@ -25,7 +25,7 @@ namespace PlasmaTalrolorStandalone
         const double width = 854;
         const double height = 805;
 
-        readonly PlasmaTalrolorStandalone.ViewModel.MainViewModel mainWindowContext;
+        readonly PlasmaInterconStandalone.ViewModel.MainViewModel mainWindowContext;
         List<int> highlightedEventNumbers;
         readonly double strokeThickness = 2.0;
 
@@ -35,7 +35,7 @@ namespace PlasmaTalrolorStandalone
         /// <summary>
         /// Make a reference to the context
         /// </summary>
-        public Grapher(ref PlasmaTalrolorStandalone.ViewModel.MainViewModel context, List<Data> data)
+        public Grapher(ref PlasmaInterconStandalone.ViewModel.MainViewModel context, List<Data> data)
         {
             mainWindowContext = context;
             // Sub-events are flattened once so the drawing and the bounding box see the same list.

@@ -10,9 +10,9 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Xml.Linq;
 
-using static PlasmaTalrolorStandalone.ViewModel.MainViewModel;
+using static PlasmaInterconStandalone.ViewModel.MainViewModel;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     /// <summary>
     /// Builds the help overlay: picks an embedded SVG for the current menu, lays labels and

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using PlasmaTalrolorStandalone.ViewModel;
+using PlasmaInterconStandalone.ViewModel;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     class HelperFunctions
     {
@@ -115,7 +115,7 @@ namespace PlasmaTalrolorStandalone
             for (int i = currentIndex - 1; i > 0; i--)
             {
                 //If Group and Collapsed return last SubEvent
-                if (data[i].Type == PlasmaTalrolorStandalone.Data.Shape.Group && data[i].Collapsed)
+                if (data[i].Type == PlasmaInterconStandalone.Data.Shape.Group && data[i].Collapsed)
                 {
                     // A collapsed group's last entry is taken to be its closing GroupEnd, so Count
                     // - 2 is the last real sub event. A collapsed group with fewer than two sub
@@ -123,7 +123,7 @@ namespace PlasmaTalrolorStandalone
                     return data[i].SubEvents[data[i].SubEvents.Count - 2];
                 }
                 //If other than group or GroupEnd
-                else if (data[i].Type != PlasmaTalrolorStandalone.Data.Shape.Group && data[i].Type != PlasmaTalrolorStandalone.Data.Shape.GroupEnd)
+                else if (data[i].Type != PlasmaInterconStandalone.Data.Shape.Group && data[i].Type != PlasmaInterconStandalone.Data.Shape.GroupEnd)
                 {
                     return data[i];
                 }
@@ -139,12 +139,12 @@ namespace PlasmaTalrolorStandalone
             for (int i = currentIndex + 1; i < data.Count; i++)
             {
                 //If Group and Collapsed return first SubEvent
-                if (data[i].Type == PlasmaTalrolorStandalone.Data.Shape.Group && data[i].Collapsed)
+                if (data[i].Type == PlasmaInterconStandalone.Data.Shape.Group && data[i].Collapsed)
                 {
                     return data[i].SubEvents[0];
                 }
                 //If other than group or GroupEnd
-                else if (data[i].Type != PlasmaTalrolorStandalone.Data.Shape.Group && data[i].Type != PlasmaTalrolorStandalone.Data.Shape.GroupEnd)
+                else if (data[i].Type != PlasmaInterconStandalone.Data.Shape.Group && data[i].Type != PlasmaInterconStandalone.Data.Shape.GroupEnd)
                 {
                     return data[i];
                 }

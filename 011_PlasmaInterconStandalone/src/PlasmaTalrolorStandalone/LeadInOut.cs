@@ -1,14 +1,14 @@
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 
-using PlasmaTalrolorStandalone.ViewModel;
+using PlasmaInterconStandalone.ViewModel;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using static PlasmaTalrolorStandalone.ViewModel.MainViewModel;
+using static PlasmaInterconStandalone.ViewModel.MainViewModel;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     /// <summary>
     /// Lead-in and lead-out geometry for each cut shape. Direction and type arguments are compared

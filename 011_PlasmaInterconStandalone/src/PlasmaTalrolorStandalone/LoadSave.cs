@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using PlasmaTalrolorStandalone.Eng;
-using PlasmaTalrolorStandalone.ViewModel;
+using PlasmaInterconStandalone.ViewModel;
  
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     static class LoadSave
     {
@@ -1190,7 +1189,7 @@ namespace PlasmaTalrolorStandalone
  
         public static void Populate_Arc_Data(Data currData, BinaryReader reader, Version fileVersion)
         {
-            currData.ArcType = (ArcMenuViewModel.ArcTypes)reader.ReadUInt32();
+            currData.ArcType = (Constants.ArcTypes)reader.ReadUInt32();
             currData.ArcMidX = reader.ReadDouble();
             currData.ArcMidY = reader.ReadDouble();
             currData.ArcCentX = reader.ReadDouble();

@@ -7,28 +7,22 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Linq;
-using PlasmaTalrolorStandalone.ViewModel;
-using CncSkinningNamespace;
+using PlasmaInterconStandalone.ViewModel;
+using CncSkinning;
 using System.Xml.Serialization;
 using System.IO;
 using System.Windows.Resources;
 using System.Windows.Shapes;
-using PlasmaTalrolorStandalone.TeachWindow;
+using PlasmaInterconStandalone.TeachWindow;
 using Path = System.IO.Path;
-using IWshRuntimeLibrary;
 using File = System.IO.File;
-using KeylokManagedDll;
-using PlasmaTalrolorStandalone.Localization;
-using ClipperLib;
-using PlasmaTalrolorStandalone.Nesting;
 using System.Windows.Controls.Primitives;
 using Svg2Xaml;
 using System.Xaml;
-using PlasmaTalrolorStandalone.Commands;
+using PlasmaInterconStandalone.Commands;
 using System.Drawing;
-using PlasmaTalrolorStandalone.UserControls;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     /// <summary>
     /// Interaction logic for MainWindow.xaml

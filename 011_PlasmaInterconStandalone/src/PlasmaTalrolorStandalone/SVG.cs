@@ -5,12 +5,12 @@ using System.Windows;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 using System.Linq;
-using PlasmaTalrolorStandalone.ViewModel;
-using PlasmaTalrolorStandalone;
+using PlasmaInterconStandalone.ViewModel;
+using PlasmaInterconStandalone;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
    public class SVG
    {

@@ -1,4 +1,4 @@
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     using System;
     using System.Collections.Generic;

@@ -1,10 +1,10 @@
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using static PlasmaTalrolorStandalone.ViewModel.RotateMenuViewModel;
+    using static PlasmaInterconStandalone.ViewModel.RotateMenuViewModel;
 
     /// <summary>
     /// Describes one geometric operation and applies it to cut-path shapes. Every operation except

@@ -1,5 +1,5 @@
 using System;
-using static Geometry;
+using static PlasmaInterconStandalone.Geometry;
 using System.Windows;
 
 namespace PlasmaInterconStandalone.ViewModel

@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using PlasmaTalrolorStandalone.Commands;
+using PlasmaInterconStandalone.Commands;
 
-namespace PlasmaTalrolorStandalone.ColorDialogWindow
+namespace PlasmaInterconStandalone.ColorDialogWindow
 {
     public partial class ColorDialog : Window
     {

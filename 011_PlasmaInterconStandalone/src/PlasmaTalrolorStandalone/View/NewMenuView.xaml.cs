@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace PlasmaTalrolorStandalone.View
+namespace PlasmaInterconStandalone.View
 {
    public partial class NewMenuView : UserControl
    {

@@ -1,7 +1,7 @@
-using PlasmaTalrolorStandalone.Commands;
+using PlasmaInterconStandalone.Commands;
 using System.Windows.Controls;
 
-namespace PlasmaTalrolorStandalone.View
+namespace PlasmaInterconStandalone.View
 {
    public partial class InsertMenuView : UserControl
    {

@@ -1,9 +1,9 @@
-using PlasmaTalrolorStandalone.Commands;
+using PlasmaInterconStandalone.Commands;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace PlasmaTalrolorStandalone.View
+namespace PlasmaInterconStandalone.View
 {
    public partial class IntersectionArcArcMenuView : UserControl
    {

@@ -3,11 +3,9 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Policy;
 using System.Windows;
-using PlasmaTalrolorStandalone.MessageBox;
-using PlasmaTalrolorStandalone.Tables;
-using PlasmaTalrolorStandalone.Utility;
+using PlasmaInterconStandalone.MessageBox;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     /// <summary>
     /// View model for the arc-arc intersection panel. Each circle value is kept twice: as a double

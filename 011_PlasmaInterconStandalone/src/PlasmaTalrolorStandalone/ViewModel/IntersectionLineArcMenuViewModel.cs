@@ -1,8 +1,8 @@
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 using System;
 using System.Windows;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     /// <summary>
     /// View model for the line–circle intersection menu. Each input has three parts: a number

@@ -4,10 +4,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using PlasmaTalrolorStandalone.Commands;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.Commands;
+using PlasmaInterconStandalone.MessageBox;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     /// <summary>
     /// View model for the rapid-move editor. Each coordinate exists twice: a double (RapidEndX and

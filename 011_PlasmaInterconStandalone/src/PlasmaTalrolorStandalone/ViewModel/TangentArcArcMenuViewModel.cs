@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     public class TangentArcArcMenuViewModel : MainViewModel
     {

@@ -1,9 +1,8 @@
-using PlasmaTalrolorStandalone;
-using PlasmaTalrolorStandalone.Classes;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone;
+using PlasmaInterconStandalone.MessageBox;
 using System;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     /// <summary>
     /// This menu is specific to calculate Tangent Line between two Arcs
@@ -209,7 +208,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         // On failure, neither the stored string nor the numeric value changes, and
                         // the flag is raised for the main window.
@@ -243,7 +242,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -300,7 +299,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -325,7 +324,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -381,7 +380,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -406,7 +405,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -461,7 +460,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -486,7 +485,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -541,7 +540,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -566,7 +565,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -620,7 +619,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double err = x[0];
                     if (err == 1)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("Invalid data entered");
+                        RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -645,7 +644,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     bool trans1 = double.TryParse(value, out double mytest);
                     if (trans1 == false)
                     {
-                        PELVETORMessageBox messageBox = new PELVETORMessageBox("The X value for End-point must be a number");
+                        RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;

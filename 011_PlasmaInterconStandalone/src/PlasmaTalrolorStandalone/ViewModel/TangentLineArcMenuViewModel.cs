@@ -12,20 +12,19 @@ using Point = System.Windows.Point;
 using Vector = System.Windows.Vector;
 using Line = System.Windows.Shapes.Line;
 using Microsoft.Win32;
-using Plasma_Talrolor;
+using PlasmaInterconStandalone;
 
 using System.Drawing.Drawing2D;
 using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
-using clipper = ClipperLib;
 using System.Drawing;
 using System.Windows.Ink;
 using System.Collections.Concurrent;
 using Color = System.Windows.Media.Color;
-using PlasmaTalrolorStandalone;
-using PlasmaTalrolorStandalone.View;
+using PlasmaInterconStandalone;
+using PlasmaInterconStandalone.View;
 
-namespace PlasmaTalrolorStandalone.ViewModel
+namespace PlasmaInterconStandalone.ViewModel
 {
     public class TangentLineArcMenuViewModel : MainViewModel
     {
@@ -208,7 +207,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double error = answer[0];
                     if (error == 1)
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("Invalid data entered");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Invalid data entered");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -237,7 +236,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double dummy;
                     if (!Double.TryParse(value, out dummy))
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -291,7 +290,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double error = answer[0];
                     if (error == 1)
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("Invalid data entered");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Invalid data entered");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -313,7 +312,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double dummy;
                     if (!Double.TryParse(value, out dummy))
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -365,7 +364,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double error = answer[0];
                     if (error == 1)
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("Invalid data entered");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Invalid data entered");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -387,7 +386,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double dummy;
                     if (!Double.TryParse(value, out dummy))
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -439,7 +438,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double error = answer[0];
                     if (error == 1)
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("Invalid data entered");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Invalid data entered");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -461,7 +460,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double dummy;
                     if (!Double.TryParse(value, out dummy))
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -513,7 +512,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double error = answer[0];
                     if (error == 1)
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("Invalid data entered");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Invalid data entered");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;
@@ -535,7 +534,7 @@ namespace PlasmaTalrolorStandalone.ViewModel
                     double dummy;
                     if (!Double.TryParse(value, out dummy))
                     {
-                        PlasmaTalrolorStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaTalrolorStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
+                        PlasmaInterconStandalone.MessageBox.RYOMessageBox ryoMessageBox = new PlasmaInterconStandalone.MessageBox.RYOMessageBox("The X value for End-point must be a number");
                         ryoMessageBox.ShowDialog();
                         MainWindow.isNumberIssue = true;
                         return;

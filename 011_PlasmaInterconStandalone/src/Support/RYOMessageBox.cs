@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone.MessageBox
+{
+    public class RYOMessageBox
+    {
+    }
+}

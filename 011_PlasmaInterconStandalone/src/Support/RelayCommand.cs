@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone.Commands
+{
+    public class RelayCommand
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone
+{
+    public class RenderTools
+    {
+    }
+}

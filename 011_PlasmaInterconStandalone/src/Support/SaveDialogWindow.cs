@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone.SaveDialog
+{
+    public class SaveDialogWindow
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone.TeachWindow
+{
+    public class TeachMode
+    {
+    }
+}

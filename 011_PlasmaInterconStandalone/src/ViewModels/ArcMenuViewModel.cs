@@ -1,0 +1,6 @@
+namespace PlasmaInterconStandalone.ViewModel
+{
+    public class ArcMenuViewModel : MainViewModel
+    {
+    }
+}
