@@ -16,6 +16,7 @@ namespace PlasmaInterconStandalone
     using Color = System.Windows.Media.Color;
     using Pen = System.Windows.Media.Pen;
     using Point = System.Windows.Point;
+    using Vector = System.Windows.Vector;
 
 	// Contains calculations used when setting arc point values
 	internal static class ArcCalc

@@ -83,7 +83,7 @@ namespace PlasmaInterconStandalone
         public static double LineLength(double x1, double y1, double x2, double y2) => Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
         public static double LineLength(Point p1, Point p2) => LineLength(p1.X, p1.Y, p2.X, p2.Y);
 
-        public static bool PointsEqual(Point p1, Point p2, double tolerance) => RoundoffEqual(p1.X, p2.X, tolerance) && RoundoffEqual(p1.Y, p2.Y, tolerance);
+        public static bool PointsEqual(Point p1, Point p2, double tolerance = Roundoff) => RoundoffEqual(p1.X, p2.X, tolerance) && RoundoffEqual(p1.Y, p2.Y, tolerance);
 
         public static bool RoundoffEqual(double a, double b, double tolerance = Roundoff) => Math.Abs(a - b) <= tolerance;
         public static bool RoundoffZero(double a) => Math.Abs(a) <= Roundoff;

@@ -26,7 +26,7 @@ namespace PlasmaInterconStandalone
 
             // Geometry starts at the origin; glyphs run in WPF screen coordinates with Y pointing
             // down.
-            Geometry textGeometry = formattedText.BuildGeometry(new Point(0, 0));
+            System.Windows.Media.Geometry textGeometry = formattedText.BuildGeometry(new Point(0, 0));
 
             // Flattening turns glyph curves into line segments, so the path string holds only M
             // and L style commands.

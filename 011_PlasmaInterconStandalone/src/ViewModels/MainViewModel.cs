@@ -9,6 +9,8 @@ namespace PlasmaInterconStandalone.ViewModel
         public enum PositionTypes : uint { Center, UpperLeft, UpperRight, LowerLeft, LowerRight }
         public enum FrameTypes : uint { Inside, Center, Outside, Marking }
 
+        public virtual void CutDirClick() { }
+
         public event PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged([CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
     }

@@ -1,6 +1,0 @@
-namespace PlasmaInterconStandalone
-{
-    public class IconHelper
-    {
-    }
-}
