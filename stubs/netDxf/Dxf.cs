@@ -150,5 +150,16 @@ namespace netDxf.Entities
         public List<double> Knots { get; }
         public short Degree { get; }
         public Spline(List<SplineVertex> controlPoints, List<double> knots, short degree) { ControlPoints = controlPoints; Knots = knots; Degree = degree; }
+
+        // A clamped uniform knot vector: the curve starts on the first point and ends on the last.
+        public Spline(List<SplineVertex> controlPoints, short degree)
+        {
+            ControlPoints = controlPoints;
+            Degree = degree;
+            Knots = new List<double>();
+            int n = controlPoints.Count, spans = Math.Max(1, n - degree);
+            for (int i = 0; i < n + degree + 1; i++)
+                Knots.Add(i <= degree ? 0 : i >= n ? 1 : (double)(i - degree) / spans);
+        }
     }
 }

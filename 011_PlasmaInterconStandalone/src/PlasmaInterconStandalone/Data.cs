@@ -23,6 +23,7 @@ namespace PlasmaInterconStandalone
         public bool SkipEvent { get; set; }
         public bool Collapsed { get; set; }
         public string PostComment { get; set; } = "";
+        public string Text { get; set; } = "";
 
         public string FileName { get; set; } = "";
         public string JobName { get; set; } = "";
@@ -140,6 +141,12 @@ namespace PlasmaInterconStandalone
         public double NestSpacing { get; set; } = .2;
 
         public int Degree { get; set; }
+
+        // Row colours and decimal places of the step list; FontColor and BackgroundColor hold
+        // brushes (object keeps this class free of WPF types).
+        public object FontColor { get; set; }
+        public object BackgroundColor { get; set; }
+        public int DecAcc { get; set; } = 4;
 
         // A deep copy: lists, arrays and sub-events are copied, not shared.
         public Data Clone()

@@ -41,6 +41,12 @@ namespace PlasmaInterconStandalone
             public Point p1, p2;
             public double GetSlope() => (p2.Y - p1.Y) / (p2.X - p1.X);
             public double GetYIntercept() => p1.Y - GetSlope() * p1.X;
+            public Vector ToVector() => new Vector(p2.X - p1.X, p2.Y - p1.Y);
+            public void Translate(double dx, double dy)
+            {
+                p1 = new Point(p1.X + dx, p1.Y + dy);
+                p2 = new Point(p2.X + dx, p2.Y + dy);
+            }
         }
 
         public class Vector
@@ -59,6 +65,9 @@ namespace PlasmaInterconStandalone
                 set { double m = Magnitude; X = m * Math.Cos(value); Y = m * Math.Sin(value); }
             }
             public void Normalize() { double m = Magnitude; if (m != 0) { X /= m; Y /= m; } }
+            public static Vector operator -(Vector v) => new Vector(-v.X, -v.Y);
+            public static Vector operator *(Vector v, double s) => new Vector(v.X * s, v.Y * s);
+            public static implicit operator System.Windows.Vector(Vector v) => new System.Windows.Vector(v.X, v.Y);
         }
 
         public static double Degrees(double radians) => radians * 180.0 / Math.PI;

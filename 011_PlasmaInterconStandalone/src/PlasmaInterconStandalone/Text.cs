@@ -40,7 +40,7 @@ namespace PlasmaInterconStandalone
         {
             List<Data> dataList;
             // Relies on PathGeometry.ToString giving path markup text for ParsePath to read.
-            dataList = SVG.ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString());
+            dataList = new SVG().ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString());
             // Text geometry has Y pointing down, so it is flipped to match the drawing's Y-up
             // orientation.
             dataList = SVG.FlipImage(dataList);

@@ -466,7 +466,7 @@ namespace PlasmaInterconStandalone
          units = (string)node.Attribute("{http://www.inkscape.org/namespaces/inkscape}document-units");
          return units;
       }
-      private List<Data> ParsePath(string path)
+      internal List<Data> ParsePath(string path)
       {
          List<Data> eventResult = new List<Data>();
          // lastControl keeps the second control point of the last cubic, or the control point of

@@ -1,6 +1,89 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+
 namespace PlasmaInterconStandalone
 {
+    /// <summary>
+    /// Kerf compensation before posting: the steps are flattened (sub-steps inline, skipped steps
+    /// left out) and each cut is moved half the kerf to its KerfOff side of the travel direction.
+    /// Lines, arcs and circles are offset; joined lines meet at the crossing of their offset
+    /// lines; rapids are then rebuilt to reach the moved starts.
+    /// </summary>
     public class CutterComp
     {
+        public List<Data> OffsetData { get; }
+
+        public CutterComp(List<Data> data, double kerfWidth, double bezierTolerance, int lookAhead, double gapTolerance)
+        {
+            var skipped = data.Count > 0 ? new HashSet<int>(data[data.Count - 1].SkipEventList) : new HashSet<int>();
+            var steps = HelperFunctions.InlineSubEvents(data).Where(d => d.Type == Data.Shape.Header || d.Type == Data.Shape.EndProg || !skipped.Contains(d.UID) || d.UID == 0).Select(d => d.Clone()).ToList();
+            var original = steps.Select(d => d.Clone()).ToList();
+            foreach (var d in steps) Offset(d, kerfWidth / 2);
+            for (int i = 0; i + 1 < steps.Count; i++)
+            {
+                Data a = steps[i], b = steps[i + 1];
+                if (a.Type != Data.Shape.Line || b.Type != Data.Shape.Line || a.KerfOff == "Center") continue;
+                if (!Geometry.PointsEqual(new Point(original[i].ShadowEndX, original[i].ShadowEndY), new Point(original[i + 1].ShadowStartX, original[i + 1].ShadowStartY), gapTolerance)) continue;
+                var la = new Geometry.Line2D { p1 = new Point(a.ShadowStartX, a.ShadowStartY), p2 = new Point(a.ShadowEndX, a.ShadowEndY) };
+                var lb = new Geometry.Line2D { p1 = new Point(b.ShadowStartX, b.ShadowStartY), p2 = new Point(b.ShadowEndX, b.ShadowEndY) };
+                var hit = Geometry.TG_IntLines(la, lb);
+                if (hit.Item1 == 1) continue;
+                a.ShadowEndX = b.ShadowStartX = hit.Item2.X;
+                a.ShadowEndY = b.ShadowStartY = hit.Item2.Y;
+            }
+            if (steps.Count > 0) HelperFunctions.FixRapids(steps, new Point(steps[0].ShadowEndX, steps[0].ShadowEndY));
+            OffsetData = steps;
+        }
+
+        static int Side(string kerfOff) => kerfOff == "Left" ? 1 : kerfOff == "Right" ? -1 : 0;
+
+        static void Offset(Data d, double half)
+        {
+            int side = Side(d.KerfOff);
+            if (side == 0 || half == 0) return;
+            switch (d.Type)
+            {
+                case Data.Shape.Line:
+                    var dir = new Vector(d.ShadowEndX - d.ShadowStartX, d.ShadowEndY - d.ShadowStartY);
+                    if (dir.Length == 0) return;
+                    dir.Normalize();
+                    var n = new Vector(-dir.Y, dir.X) * (side * half);
+                    StepMap.StartAndEnd(d, p => p + n);
+                    StepMap.LeadIn(d, p => p + n);
+                    StepMap.LeadOut(d, p => p + n);
+                    break;
+                case Data.Shape.Arc:
+                    Radial(d, new Point(d.ArcCentX, d.ArcCentY), d.ArcRad, d.ArcDir, side, half, r => d.ArcRad = r);
+                    break;
+                case Data.Shape.Circ:
+                    Radial(d, new Point(d.CircFrameCentX, d.CircFrameCentY), d.CircFrameDia / 2, d.CutDir, side, half, r => d.CircFrameDia = 2 * r);
+                    break;
+            }
+        }
+
+        // Left of a counter-clockwise path is toward the centre.
+        static void Radial(Data d, Point c, double r, string dir, int side, double half, System.Action<double> setRadius)
+        {
+            if (r <= 0) return;
+            double r2 = r + (dir == "CW" ? side : -side) * half;
+            if (r2 <= 0) return;
+            StepMap.StartAndEnd(d, p => c + (p - c) * (r2 / r));
+            setRadius(r2);
+        }
+
+        // The steps in reverse order, each walked from its end to its start.
+        public static Data[] FlipEnds(Data[] steps)
+        {
+            return steps.Reverse().Select(s =>
+            {
+                var d = s.Clone();
+                d.StartX = s.EndX; d.StartY = s.EndY; d.EndX = s.StartX; d.EndY = s.StartY;
+                d.ShadowStartX = s.ShadowEndX; d.ShadowStartY = s.ShadowEndY; d.ShadowEndX = s.ShadowStartX; d.ShadowEndY = s.ShadowStartY;
+                d.Angle = Geometry.NormalizeDegrees(s.Angle + 180);
+                if (d.Type == Data.Shape.Arc) d.ArcDir = s.ArcDir == "CW" ? "CCW" : "CW";
+                return d;
+            }).ToArray();
+        }
     }
 }

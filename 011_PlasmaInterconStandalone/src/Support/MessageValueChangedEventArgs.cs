@@ -1,6 +1,9 @@
+using System;
+
 namespace PlasmaInterconStandalone
 {
-    public class MessageValueChangedEventArgs
+    public class MessageValueChangedEventArgs : EventArgs
     {
+        public string PropertyName { get; set; }
     }
 }

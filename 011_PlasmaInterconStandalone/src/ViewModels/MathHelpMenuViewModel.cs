@@ -2,5 +2,9 @@ namespace PlasmaInterconStandalone.ViewModel
 {
     public class MathHelpMenuViewModel : MainViewModel
     {
+        public MathHelpMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
     }
 }

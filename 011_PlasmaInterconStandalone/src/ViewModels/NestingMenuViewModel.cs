@@ -2,5 +2,9 @@ namespace PlasmaInterconStandalone.ViewModel
 {
     public class NestingMenuViewModel : MainViewModel
     {
+        public NestingMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
     }
 }

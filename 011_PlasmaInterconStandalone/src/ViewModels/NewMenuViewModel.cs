@@ -2,5 +2,9 @@ namespace PlasmaInterconStandalone.ViewModel
 {
     public class NewMenuViewModel : MainViewModel
     {
+        public NewMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
     }
 }

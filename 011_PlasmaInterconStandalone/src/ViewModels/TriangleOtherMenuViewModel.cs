@@ -2,5 +2,9 @@ namespace PlasmaInterconStandalone.ViewModel
 {
     public class TriangleOtherMenuViewModel : MainViewModel
     {
+        public TriangleOtherMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
     }
 }
