@@ -105,7 +105,7 @@ namespace PlasmaInterconStandalone
         #endregion
 
         #region Window Load / Unload / Etc
-        private readonly SimpleMessenger simpleMessenger = new SimpleMessenger();
+        private readonly SimpleMessenger simpleMessenger = SimpleMessenger.Instance;
 
         private WindowState lastState;
 
