@@ -20,20 +20,34 @@ namespace PlasmaInterconStandalone
             var steps = HelperFunctions.InlineSubEvents(data).Where(d => d.Type == Data.Shape.Header || d.Type == Data.Shape.EndProg || !skipped.Contains(d.UID) || d.UID == 0).Select(d => d.Clone()).ToList();
             var original = steps.Select(d => d.Clone()).ToList();
             foreach (var d in steps) Offset(d, kerfWidth / 2);
+            int chainStart = 0;
             for (int i = 0; i + 1 < steps.Count; i++)
             {
-                Data a = steps[i], b = steps[i + 1];
-                if (a.Type != Data.Shape.Line || b.Type != Data.Shape.Line || a.KerfOff == "Center") continue;
-                if (!Geometry.PointsEqual(new Point(original[i].ShadowEndX, original[i].ShadowEndY), new Point(original[i + 1].ShadowStartX, original[i + 1].ShadowStartY), gapTolerance)) continue;
-                var la = new Geometry.Line2D { p1 = new Point(a.ShadowStartX, a.ShadowStartY), p2 = new Point(a.ShadowEndX, a.ShadowEndY) };
-                var lb = new Geometry.Line2D { p1 = new Point(b.ShadowStartX, b.ShadowStartY), p2 = new Point(b.ShadowEndX, b.ShadowEndY) };
-                var hit = Geometry.TG_IntLines(la, lb);
-                if (hit.Item1 == 1) continue;
-                a.ShadowEndX = b.ShadowStartX = hit.Item2.X;
-                a.ShadowEndY = b.ShadowStartY = hit.Item2.Y;
+                if (!Join(steps, original, i, i + 1, gapTolerance))
+                {
+                    // A chain that ends where it began is closed at its first corner too.
+                    if (i > chainStart) Join(steps, original, i, chainStart, gapTolerance);
+                    chainStart = i + 1;
+                }
             }
             if (steps.Count > 0) HelperFunctions.FixRapids(steps, new Point(steps[0].ShadowEndX, steps[0].ShadowEndY));
             OffsetData = steps;
+        }
+
+        // Moves the shared corner of offset lines a and b (a's end meeting b's start before the
+        // offset) to the crossing of their offset lines.
+        static bool Join(List<Data> steps, List<Data> original, int ia, int ib, double gapTolerance)
+        {
+            Data a = steps[ia], b = steps[ib];
+            if (a.Type != Data.Shape.Line || b.Type != Data.Shape.Line || a.KerfOff == "Center") return false;
+            if (!Geometry.PointsEqual(new Point(original[ia].ShadowEndX, original[ia].ShadowEndY), new Point(original[ib].ShadowStartX, original[ib].ShadowStartY), gapTolerance)) return false;
+            var la = new Geometry.Line2D { p1 = new Point(a.ShadowStartX, a.ShadowStartY), p2 = new Point(a.ShadowEndX, a.ShadowEndY) };
+            var lb = new Geometry.Line2D { p1 = new Point(b.ShadowStartX, b.ShadowStartY), p2 = new Point(b.ShadowEndX, b.ShadowEndY) };
+            var hit = Geometry.TG_IntLines(la, lb);
+            if (hit.Item1 == 1) return true;
+            a.ShadowEndX = b.ShadowStartX = Geometry.ConvertWithinRoundoff(hit.Item2.X);
+            a.ShadowEndY = b.ShadowStartY = Geometry.ConvertWithinRoundoff(hit.Item2.Y);
+            return true;
         }
 
         static int Side(string kerfOff) => kerfOff == "Left" ? 1 : kerfOff == "Right" ? -1 : 0;

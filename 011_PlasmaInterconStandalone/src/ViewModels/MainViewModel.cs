@@ -19,11 +19,10 @@ namespace PlasmaInterconStandalone.ViewModel
         public event PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged([CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
-        protected T Set<T>(ref T field, T value, [CallerMemberName] string name = null)
+        protected void Set<T>(ref T field, T value, [CallerMemberName] string name = null)
         {
             field = value;
             OnPropertyChanged(name);
-            return value;
         }
 
         // A menu takes the window's colours and decimal places.
@@ -51,8 +50,8 @@ namespace PlasmaInterconStandalone.ViewModel
         public object SelectedViewModel { get => _selectedViewModel; set => Set(ref _selectedViewModel, value); }
         public object LeftSelectedViewModel { get => _leftSelectedViewModel; set => Set(ref _leftSelectedViewModel, value); }
         public object RightSelectedViewModel { get => _rightSelectedViewModel; set => Set(ref _rightSelectedViewModel, value); }
-        Visibility _devOptionInUseVis = Visibility.Hidden;
-        public Visibility DevOptionInUseVis { get => _devOptionInUseVis; set => Set(ref _devOptionInUseVis, value); }
+        object _devOptionInUseVis;
+        public Visibility DevOptionInUseVis { get => (Visibility)(_devOptionInUseVis ??= Visibility.Hidden); set => Set(ref _devOptionInUseVis, value); }
         #endregion
 
         #region Settings
@@ -90,25 +89,25 @@ namespace PlasmaInterconStandalone.ViewModel
         #endregion
 
         #region Colours and fonts
+        // WPF values are kept in object fields and made on first read, so the settings (and the
+        // posting that reads them) load where WPF is absent, as in the tests.
         static Brush Hex(string hex) => new SolidColorBrush((Color)ColorConverter.ConvertFromString(hex));
-        Brush _centroidBlueColor = Hex("#071f31"), _centroidYellowColor = Hex("#fff200"), _centroidWhiteColor = Hex("#ffffff"),
-            _functionBlueColor = Hex("#071f31"), _functionBorderColor = Hex("#f9f07b"), _graphBack = Hex("#000000"), _graphTHCOn = Hex("#fff200"),
-            _graphTHCOff = Hex("#00aeef"), _graphRapid = Hex("#d2232a"), _graphScales = Hex("#ffffff"), _graphHighlight = Hex("#0099ff"),
-            _divLines = Hex("#b1c0c9"), _highlight = Hex("#f9f07b");
-        public Brush centroidBlueColor { get => _centroidBlueColor; set => Set(ref _centroidBlueColor, value); }
-        public Brush centroidYellowColor { get => _centroidYellowColor; set => Set(ref _centroidYellowColor, value); }
-        public Brush centroidWhiteColor { get => _centroidWhiteColor; set => Set(ref _centroidWhiteColor, value); }
-        public Brush FunctionBlueColor { get => _functionBlueColor; set => Set(ref _functionBlueColor, value); }
-        public Brush FunctionBorderColor { get => _functionBorderColor; set => Set(ref _functionBorderColor, value); }
-        public Brush GraphBack { get => _graphBack; set => Set(ref _graphBack, value); }
-        public Brush GraphTHCOn { get => _graphTHCOn; set => Set(ref _graphTHCOn, value); }
-        public Brush GraphTHCOff { get => _graphTHCOff; set => Set(ref _graphTHCOff, value); }
-        public Brush GraphRapid { get => _graphRapid; set => Set(ref _graphRapid, value); }
-        public Brush GraphScales { get => _graphScales; set => Set(ref _graphScales, value); }
-        public Brush GraphHighlight { get => _graphHighlight; set => Set(ref _graphHighlight, value); }
-        public Brush DivLines { get => _divLines; set => Set(ref _divLines, value); }
-        public Brush Highlight { get => _highlight; set => Set(ref _highlight, value); }
-        public FontFamily MonoFontFam { get; set; } = new FontFamily("Consolas");
+        object _centroidBlueColor, _centroidYellowColor, _centroidWhiteColor, _FunctionBlueColor, _FunctionBorderColor, _GraphBack, _GraphTHCOn, _GraphTHCOff, _GraphRapid, _GraphScales, _GraphHighlight, _DivLines, _Highlight;
+        public Brush centroidBlueColor { get => (Brush)(_centroidBlueColor ??= Hex("#071f31")); set => Set(ref _centroidBlueColor, value); }
+        public Brush centroidYellowColor { get => (Brush)(_centroidYellowColor ??= Hex("#fff200")); set => Set(ref _centroidYellowColor, value); }
+        public Brush centroidWhiteColor { get => (Brush)(_centroidWhiteColor ??= Hex("#ffffff")); set => Set(ref _centroidWhiteColor, value); }
+        public Brush FunctionBlueColor { get => (Brush)(_FunctionBlueColor ??= Hex("#071f31")); set => Set(ref _FunctionBlueColor, value); }
+        public Brush FunctionBorderColor { get => (Brush)(_FunctionBorderColor ??= Hex("#f9f07b")); set => Set(ref _FunctionBorderColor, value); }
+        public Brush GraphBack { get => (Brush)(_GraphBack ??= Hex("#000000")); set => Set(ref _GraphBack, value); }
+        public Brush GraphTHCOn { get => (Brush)(_GraphTHCOn ??= Hex("#fff200")); set => Set(ref _GraphTHCOn, value); }
+        public Brush GraphTHCOff { get => (Brush)(_GraphTHCOff ??= Hex("#00aeef")); set => Set(ref _GraphTHCOff, value); }
+        public Brush GraphRapid { get => (Brush)(_GraphRapid ??= Hex("#d2232a")); set => Set(ref _GraphRapid, value); }
+        public Brush GraphScales { get => (Brush)(_GraphScales ??= Hex("#ffffff")); set => Set(ref _GraphScales, value); }
+        public Brush GraphHighlight { get => (Brush)(_GraphHighlight ??= Hex("#0099ff")); set => Set(ref _GraphHighlight, value); }
+        public Brush DivLines { get => (Brush)(_DivLines ??= Hex("#b1c0c9")); set => Set(ref _DivLines, value); }
+        public Brush Highlight { get => (Brush)(_Highlight ??= Hex("#f9f07b")); set => Set(ref _Highlight, value); }
+        object _monoFontFam;
+        public FontFamily MonoFontFam { get => (FontFamily)(_monoFontFam ??= new FontFamily("Consolas")); set => _monoFontFam = value; }
         public double fontSizeSmall { get; set; } = 12;
         // Graph extents in program units, set by the grapher.
         public double XAxisX1 { get; set; }
