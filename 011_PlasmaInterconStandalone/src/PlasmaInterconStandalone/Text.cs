@@ -26,7 +26,7 @@ namespace PlasmaInterconStandalone
 
             // Geometry starts at the origin; glyphs run in WPF screen coordinates with Y pointing
             // down.
-            Geometry textGeometry = formattedText.BuildGeometry(new Point(0, 0));
+            System.Windows.Media.Geometry textGeometry = formattedText.BuildGeometry(new Point(0, 0));
 
             // Flattening turns glyph curves into line segments, so the path string holds only M
             // and L style commands.
@@ -40,7 +40,7 @@ namespace PlasmaInterconStandalone
         {
             List<Data> dataList;
             // Relies on PathGeometry.ToString giving path markup text for ParsePath to read.
-            dataList = SVG.ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString());
+            dataList = new SVG().ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString());
             // Text geometry has Y pointing down, so it is flipped to match the drawing's Y-up
             // orientation.
             dataList = SVG.FlipImage(dataList);

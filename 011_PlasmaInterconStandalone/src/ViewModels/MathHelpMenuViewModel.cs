@@ -1,0 +1,10 @@
+namespace PlasmaInterconStandalone.ViewModel
+{
+    public class MathHelpMenuViewModel : MainViewModel
+    {
+        public MathHelpMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
+    }
+}

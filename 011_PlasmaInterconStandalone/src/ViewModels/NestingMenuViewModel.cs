@@ -1,0 +1,10 @@
+namespace PlasmaInterconStandalone.ViewModel
+{
+    public class NestingMenuViewModel : MainViewModel
+    {
+        public NestingMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
+    }
+}

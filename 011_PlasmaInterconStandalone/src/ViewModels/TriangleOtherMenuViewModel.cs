@@ -1,0 +1,10 @@
+namespace PlasmaInterconStandalone.ViewModel
+{
+    public class TriangleOtherMenuViewModel : MainViewModel
+    {
+        public TriangleOtherMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
+    }
+}

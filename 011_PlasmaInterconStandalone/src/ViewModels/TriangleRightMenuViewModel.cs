@@ -1,0 +1,10 @@
+namespace PlasmaInterconStandalone.ViewModel
+{
+    public class TriangleRightMenuViewModel : MainViewModel
+    {
+        public TriangleRightMenuViewModel(MainViewModel context)
+        {
+            TakeSettings(context);
+        }
+    }
+}
