@@ -1522,6 +1522,9 @@ namespace MivoLor
                 JOB_CONCLUDED,
                 M2XX_MESSAGE_ACTIVE,
                 M2XX_MESSAGE_CLEARED,
+                ExitWaveFlagSet,
+                CNCStarted,
+                CNCStopping,
             };
 
             internal enum GCodeRespondingTo
@@ -2286,6 +2289,7 @@ namespace MivoLor
                 Output,
                 Memory,
                 UsbInput,
+                VCP,
             }
 
             public enum InversionState
@@ -2398,6 +2402,7 @@ namespace MivoLor
                     switch (bitList[i].type)
                     {
                         case BitType.Memory:
+                        case BitType.VCP:
                             watchItem.type = 'M';
                             break;
                         case BitType.Output:

@@ -5,12 +5,12 @@ using System.Windows;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
-using PlasmaTalrolorStandalone.MessageBox;
+using PlasmaInterconStandalone.MessageBox;
 using System.Linq;
-using PlasmaTalrolorStandalone.ViewModel;
-using PlasmaTalrolorStandalone;
+using PlasmaInterconStandalone.ViewModel;
+using PlasmaInterconStandalone;
 
-namespace PlasmaTalrolorStandalone
+namespace PlasmaInterconStandalone
 {
    public class SVG
    {
@@ -466,7 +466,7 @@ namespace PlasmaTalrolorStandalone
          units = (string)node.Attribute("{http://www.inkscape.org/namespaces/inkscape}document-units");
          return units;
       }
-      private List<Data> ParsePath(string path)
+      internal List<Data> ParsePath(string path)
       {
          List<Data> eventResult = new List<Data>();
          // lastControl keeps the second control point of the last cubic, or the control point of
