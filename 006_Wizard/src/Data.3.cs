@@ -444,6 +444,17 @@ namespace Wizard
             public bool Is5thAxisPairingEnabled { get; set; }
             public int FourthAxisPairedTo { get; set; }
             public int FifthAxisPairedTo { get; set; }
+            /// <summary>
+            /// The control's power-up homing mode: home switches, or anything else read as jog.
+            /// </summary>
+            public HomeType HomingType
+            {
+                get
+                {
+                    MainWindow.skin.state.GetMachineHomeAtPowerUp(out State.HomingType homingType);
+                    return homingType == State.HomingType.HOMESWITCH ? HomeType.Switch : HomeType.Jog;
+                }
+            }
             public double SlaveAxisPairingValue { get; set; }
             public double SlaveInput { get; set; }
             

@@ -52,3 +52,12 @@ namespace Wizard
         public const int Machine = 0;
     }
 }
+
+namespace Wizard
+{
+    public enum HomeType
+    {
+        Switch,
+        Jog
+    }
+}

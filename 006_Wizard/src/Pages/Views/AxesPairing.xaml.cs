@@ -83,19 +83,19 @@ namespace Wizard.Pages.Views
 					// Custom homing files stay custom. Automatic squaring only switches them to
 					// the custom paired variant and never replaces them with the stock paired
 					// file.
-					if ((data.AxisHoming.HomingFileType != HomeFileType.Custom)
-					 && (data.AxisHoming.HomingFileType != HomeFileType.CustomPairedAutoSquaring))
+					if ((MainWindow.wizardSettings.HomingFileType != HomeFileType.Custom)
+					 && (MainWindow.wizardSettings.HomingFileType != HomeFileType.Custom))
 					{
-						data.AxisHoming.HomingFileType = HomeFileType.PairedAxesAutoSquaring;
+						MainWindow.wizardSettings.HomingFileType = HomeFileType.Automatic;
 					}
 					else
 					{
-						data.AxisHoming.HomingFileType = HomeFileType.CustomPairedAutoSquaring;
+						MainWindow.wizardSettings.HomingFileType = HomeFileType.Custom;
 					}
 				}
 				else
 				{
-					data.AxisHoming.HomingFileType = HomeFileType.Default;
+					MainWindow.wizardSettings.HomingFileType = HomeFileType.Automatic;
 				}
 			}
 		}
