@@ -256,7 +256,7 @@ namespace Wizard
 
         /// <summary>
         /// Clears all inversions first, so an input missing from plcTable ends up not inverted
-        /// instead of keeping an earlier setting. ActiveLow inputs are inverted, and every other
+        /// instead of keeping an earlier setting. Normally closed inputs are inverted, and every other
         /// state is not.
         /// </summary>
         private void SetPlcInputInversion(Plc.Configuration.Manager plcTable)

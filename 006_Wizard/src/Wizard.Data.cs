@@ -60,7 +60,7 @@ namespace Wizard
                     map.PinNumber = (int)Utility.GeneralUtils.GetParameterValue((CNC12Parameters)map.ParamNumber);
                 }
 
-                // Zero means Left and any other value means Right. Save writes the enum's numeric
+                // Zero means ScrewTerminal and any other value means DB25Port. Save writes the enum's numeric
                 // value.
                 HeaderSelection = (Utility.GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_DB25_HEADER_SELECTION_PARM) == 0) ? Header.ScrewTerminal : Header.DB25Port;
             }
