@@ -393,7 +393,6 @@ namespace PlasmaInterconStandalone
             }
             subMenu = Menu.MathHelp;
             mathHelpMode = true;
-            InstructionList.Visibility = Visibility.Hidden;
             mathHelpMenu = navigator.LoadMathHelpMenuViewModel();
         }
 
@@ -432,7 +431,6 @@ namespace PlasmaInterconStandalone
             navigator.CloseLeftView();
             Help.RemoveChildrenFromHelp();
             context.GraphImageVis = Visibility.Hidden;
-            InstructionList.Visibility = Visibility.Visible;
             if (!all)
             {
                 rightFocusedElement?.Focus();

@@ -32,5 +32,9 @@ namespace PlasmaInterconStandalone.View
             Keyboard.Focus(Circle1XScreen);
          }
       }
+      private void Clear_Click(object sender, RoutedEventArgs e)
+      {
+         (DataContext as ViewModel.IntersectionArcArcMenuViewModel)?.ClearAll();
+      }
    }
 }

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using PlasmaInterconStandalone.ViewModel;
+
+namespace PlasmaInterconStandalone.View
+{
+    public partial class CircFrameView : UserControl
+    {
+        public CircFrameView()
+        {
+            InitializeComponent();
+            // The first field takes the keyboard once the view is in the window.
+            Loaded += (s, e) =>
+            {
+                FrameTypeButton.Focus();
+                Keyboard.Focus(FrameTypeButton);
+            };
+        }
+
+        private void CutDir_Click(object sender, RoutedEventArgs e)
+        {
+            (DataContext as MainViewModel)?.CutDirClick();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using PlasmaInterconStandalone.ViewModel;
+
+namespace PlasmaInterconStandalone.View
+{
+    public partial class GroupEndView : UserControl
+    {
+        public GroupEndView()
+        {
+            InitializeComponent();
+        }
+    }
+}

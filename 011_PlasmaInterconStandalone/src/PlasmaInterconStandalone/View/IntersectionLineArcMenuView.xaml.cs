@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using PlasmaInterconStandalone.ViewModel;
+
+namespace PlasmaInterconStandalone.View
+{
+    public partial class IntersectionLineArcMenuView : UserControl
+    {
+        public IntersectionLineArcMenuView()
+        {
+            InitializeComponent();
+            // The first field takes the keyboard once the view is in the window.
+            Loaded += (s, e) =>
+            {
+                CircleXScreen.Focus();
+                Keyboard.Focus(CircleXScreen);
+            };
+        }
+
+        private void Clear_Click(object sender, RoutedEventArgs e)
+        {
+            (DataContext as IntersectionLineArcMenuViewModel)?.ClearAll();
+        }
+    }
+}
