@@ -33,6 +33,7 @@ namespace PlasmaInterconStandalone
 
         public enum Menu
         {
+            None,
             Insert,
             Line,
             Arc,

@@ -166,7 +166,7 @@ namespace PlasmaInterconStandalone
             {
                 previewedMenu.PropertyChanged -= Menu_PropertyChanged;
             }
-            previewedMenu = context.RightSelectedViewModel;
+            previewedMenu = context.RightSelectedViewModel as ViewModel.MainViewModel;
             if (previewedMenu != null)
             {
                 previewedMenu.PropertyChanged += Menu_PropertyChanged;

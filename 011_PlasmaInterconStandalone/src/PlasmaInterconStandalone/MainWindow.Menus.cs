@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PlasmaInterconStandalone.MessageBox;
+using PlasmaInterconStandalone.SaveDialog;
 using PlasmaInterconStandalone.MoveOriginWindow;
 using PlasmaInterconStandalone.TeachWindow;
 using PlasmaInterconStandalone.ViewModel;
@@ -334,10 +335,8 @@ namespace PlasmaInterconStandalone
             {
                 case Menu.Rapid: rapidMenu.AbsInc(); break;
                 case Menu.Line: lineMenu.AbsInc(); break;
-                case Menu.Arc: arcMenu.AbsInc(); break;
                 case Menu.CircFrame: circMenu.AbsInc(); break;
                 case Menu.RecFrame: recMenu.AbsInc(); break;
-                case Menu.Rotate: rotateMenu.AbsInc(); break;
             }
             App.LastFocusedElement?.Focus();
         }
@@ -459,7 +458,7 @@ namespace PlasmaInterconStandalone
                 XYFunction();
                 return;
             }
-            teachWindow = new TeachMode();
+            teachWindow = new TeachMode(m_skin, context);
             teachWindow.Owner = this;
             teachWindow.Show();
             teachActive = true;

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Xml;
 using CncSkinning;
 using PlasmaInterconStandalone.MessageBox;
+using PlasmaInterconStandalone.SaveDialog;
 using PlasmaInterconStandalone.ViewModel;
 
 namespace PlasmaInterconStandalone
@@ -53,7 +54,7 @@ namespace PlasmaInterconStandalone
             startup = new StartupInfo();
             setupMenu = new SetupViewModel();
             prefSetupMenu = new PrefSetupViewModel();
-            navigator = new Navigator(context);
+            navigator = new Navigator(context, setupMenu, prefSetupMenu);
             editor = new UndoRedo();
             DataContext = context;
             context.PropertyChanged += Context_PropertyChanged;

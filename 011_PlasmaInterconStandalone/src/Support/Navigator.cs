@@ -6,7 +6,7 @@ namespace PlasmaInterconStandalone
     // Opens the menus: a shape menu goes on the right (RightSelectedViewModel), the insert menu on
     // the left, and the new-program and setup screens in the middle (SelectedViewModel). The
     // window's data templates pick each view model's view.
-    internal class Navigator
+    internal partial class Navigator
     {
         readonly MainViewModel context;
         readonly SetupViewModel setupMenu;

@@ -109,6 +109,11 @@ namespace PlasmaInterconStandalone.ViewModel
         object _monoFontFam;
         public FontFamily MonoFontFam { get => (FontFamily)(_monoFontFam ??= new FontFamily("Consolas")); set => _monoFontFam = value; }
         public double fontSizeSmall { get; set; } = 12;
+        public double FontSizeLarge { get; set; } = 20;
+        object _fontWeight, _fontFam, _graphImageVis;
+        public FontWeight fontWeight { get => (FontWeight)(_fontWeight ??= FontWeights.Bold); set => _fontWeight = value; }
+        public FontFamily fontFam { get => (FontFamily)(_fontFam ??= new FontFamily("Segoe UI")); set => _fontFam = value; }
+        public Visibility GraphImageVis { get => (Visibility)(_graphImageVis ??= Visibility.Hidden); set => Set(ref _graphImageVis, value); }
         // Graph extents in program units, set by the grapher.
         public double XAxisX1 { get; set; }
         public double XAxisX2 { get; set; }

@@ -22,15 +22,5 @@ namespace PlasmaInterconStandalone.View
         {
             (DataContext as TangentArcArcMenuViewModel)?.ClearAll();
         }
-
-        private void Previous_Click(object sender, RoutedEventArgs e)
-        {
-            (DataContext as TangentArcArcMenuViewModel)?.PreviousSolution();
-        }
-
-        private void Next_Click(object sender, RoutedEventArgs e)
-        {
-            (DataContext as TangentArcArcMenuViewModel)?.NextSolution();
-        }
     }
 }

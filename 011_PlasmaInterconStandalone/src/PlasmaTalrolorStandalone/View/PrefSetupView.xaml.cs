@@ -16,5 +16,11 @@ namespace PlasmaInterconStandalone.View
             Keyboard.Focus(CommentGenVal);
          };
       }
+
+      private void CommentGen_Click(object sender, RoutedEventArgs e)
+      {
+         var menu = (ViewModel.MainViewModel)DataContext;
+         menu.CommentGen = menu.CommentGen == "Enabled" ? "Disabled" : "Enabled";
+      }
    }
 }

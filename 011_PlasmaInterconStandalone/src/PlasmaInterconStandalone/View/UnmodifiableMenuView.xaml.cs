@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using PlasmaInterconStandalone.ViewModel;
+
+namespace PlasmaInterconStandalone.View
+{
+    public partial class UnmodifiableMenuView : UserControl
+    {
+        public UnmodifiableMenuView()
+        {
+            InitializeComponent();
+            // The first field takes the keyboard once the view is in the window.
+            Loaded += (s, e) =>
+            {
+                GroupName.Focus();
+                Keyboard.Focus(GroupName);
+            };
+        }
+    }
+}
