@@ -15,6 +15,7 @@ namespace PlasmaInterconStandalone
             EventManager.RegisterClassHandler(typeof(UIElement), Keyboard.GotKeyboardFocusEvent,
                 new KeyboardFocusChangedEventHandler((s, args) => { if (ReferenceEquals(s, args.NewFocus) && !((s as FrameworkElement)?.Name ?? "").EndsWith("Button")) LastFocusedElement = args.NewFocus; }));
             base.OnStartup(e);
+            new MainWindow().Show();
         }
     }
 }

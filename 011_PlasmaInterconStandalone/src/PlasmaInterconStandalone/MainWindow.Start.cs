@@ -71,10 +71,6 @@ namespace PlasmaInterconStandalone
             {
                 InitSettings();
             }
-            else
-            {
-                RestoreDefaultSettings();
-            }
             StripFileNameLast20();
 
             grapher = new Grapher(ref context, context.DataSet.ToList());

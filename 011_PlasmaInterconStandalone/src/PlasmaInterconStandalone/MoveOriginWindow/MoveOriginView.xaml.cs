@@ -32,6 +32,11 @@ namespace PlasmaInterconStandalone.MoveOriginWindow
             this.WindowState = WindowState.Minimized;
         }
 
+        private void Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            MainWindow.mainWindow.CloseMoveOrigin();
+        }
+
         private void Accept_Click(object sender, RoutedEventArgs e)
         {
             Accept_F10();

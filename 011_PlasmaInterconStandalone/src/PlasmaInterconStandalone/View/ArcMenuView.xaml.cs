@@ -13,8 +13,8 @@ namespace PlasmaInterconStandalone.View
             // The first field takes the keyboard once the view is in the window.
             Loaded += (s, e) =>
             {
-                MenuCycleButton.Focus();
-                Keyboard.Focus(MenuCycleButton);
+                MenuCycle.Focus();
+                Keyboard.Focus(MenuCycle);
             };
         }
     }

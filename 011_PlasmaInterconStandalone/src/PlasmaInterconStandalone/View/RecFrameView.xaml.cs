@@ -13,8 +13,8 @@ namespace PlasmaInterconStandalone.View
             // The first field takes the keyboard once the view is in the window.
             Loaded += (s, e) =>
             {
-                FrameTypeButton.Focus();
-                Keyboard.Focus(FrameTypeButton);
+                FrameType.Focus();
+                Keyboard.Focus(FrameType);
             };
         }
 
