@@ -476,12 +476,22 @@ namespace PlasmaInterconStandalone
             teachActive = false;
         }
 
+        /// <summary>
+        /// Writes a taught value into the menu's field of that name. A field shown as text is set
+        /// as typed; one shown from a number ("CenterXScreen" showing CenterX) gets the number.
+        /// </summary>
         private void SetValueFor(MainViewModel menu, string varName, string value)
         {
             var property = menu?.GetType().GetProperty(varName);
             if (property != null && property.CanWrite && property.PropertyType == typeof(string))
             {
                 property.SetValue(menu, value);
+                return;
+            }
+            property = varName.EndsWith("Screen") ? menu?.GetType().GetProperty(varName.Substring(0, varName.Length - 6)) : null;
+            if (property != null && property.CanWrite && property.PropertyType == typeof(double) && double.TryParse(value, out double number))
+            {
+                property.SetValue(menu, number);
             }
         }
 
