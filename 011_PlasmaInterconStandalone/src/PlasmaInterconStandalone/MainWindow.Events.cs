@@ -321,6 +321,7 @@ namespace PlasmaInterconStandalone
             int savedEvent = currEvent;
             bool wasModifying = modifyClicked;
             Menu savedMenu = currMenu;
+            int failedStep = 0;
             failed = false;
             checking = true;
             try
@@ -338,6 +339,7 @@ namespace PlasmaInterconStandalone
                     if (EventAcceptFunction() != 0 || checkFailed)
                     {
                         failed = true;
+                        failedStep = context.DataSet[i].EventNumber;
                     }
                 }
             }
@@ -353,7 +355,7 @@ namespace PlasmaInterconStandalone
             DisplayCommands();
             if (failed && !posting)
             {
-                new RYOMessageBox("ERROR\nStep " + context.DataSet[Math.Max(0, currEvent)].EventNumber + " could not be calculated").ShowDialog();
+                new RYOMessageBox("ERROR\nStep " + failedStep + " could not be calculated").ShowDialog();
             }
             if (toMainMenu || posting || wasModifying || !context.DataSet.Contains(Placeholder))
             {
