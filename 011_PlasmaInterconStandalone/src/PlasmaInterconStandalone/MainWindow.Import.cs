@@ -58,6 +58,13 @@ namespace PlasmaInterconStandalone
                 unmodMenu.LeadInType = context.DXFLeadInType.ToFriendlyString();
                 unmodMenu.LeadInDir = context.DXFLeadInDir.ToString();
             }
+            // The imported part is cut on its outside, so the kerf goes to the scrap side of its
+            // cut direction.
+            if (currMenu == Menu.Unmodifiable && context.DXFAutoAssignKerf)
+            {
+                unmodMenu.FrameType = MainViewModel.FrameTypes.Outside;
+                unmodMenu.CheckKerfOff();
+            }
             importedSteps = null;
         }
 
