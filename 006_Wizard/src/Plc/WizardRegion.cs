@@ -11,7 +11,7 @@ namespace Wizard.Plc
     /// </summary>
     public class WizardRegion
     {
-        public enum RegionName { Date, Inputs, Outputs, MemoryBits, Configuration, Drive, UsbInput, UsbOutput, None };
+        public enum RegionName { Date, Inputs, Outputs, MemoryBits, Configuration, Drive, UsbInput, UsbOutput };
 
         public int ContentBegin { get; }
         public int ContentEnd { get; }

@@ -110,10 +110,10 @@ namespace Wizard.Plc
         {
             foreach (WizardRegion.RegionName regionName in Enum.GetValues(typeof(WizardRegion.RegionName)))
             {
-                if (regionName == WizardRegion.RegionName.None)
-                    continue;
-
                 var region = Parser.FindWizardRegion(regionName, file);
+
+                if (regionName == WizardRegion.RegionName.Date)
+                    continue;
 
                 // The old lines are removed first, so the new content inserted at ContentBegin
                 // takes their place.
