@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Tests.MivoLor
 {
+    [Collection("control")]
     public class NoControlTests
     {
         [Fact]
