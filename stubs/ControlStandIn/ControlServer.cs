@@ -56,6 +56,7 @@ namespace ControlStandIn
             { "Wcs.GetReference", "Wcs.GetWorkpieceReference" }, { "Wcs.SetReference", "Wcs.SetWorkpieceReference" },
             { "Wcs.SelectNext", "Wcs.SelectNextWCS" }, { "Wcs.SelectPrev", "Wcs.SelectPrevWCS" },
             { "Wcs.GetOrigin", "Wcs.GetWorkpieceOrigin#" }, { "Wcs.SetOrigin", "Wcs.SetWorkpieceOrigin#" },
+            { "Plc.GetData", "Plc.GetWordValue" },
         };
 
         // A tool record, in the order of the tool library reply.
@@ -335,8 +336,18 @@ namespace ControlStandIn
             }
             else if (name == "GET" && args.Count > 0)
             {
-                name = args[0];
+                name = args[0].StartsWith("Get") ? args[0] : "Get" + args[0];
                 args.RemoveAt(0);
+            }
+            else if (Regex.IsMatch(name, "^(Get|Set)HighRangeSpindleSpeedM(ax|in)$"))
+            {
+                args.Insert(0, name.EndsWith("Max") ? "0" : "1");
+                name = name.Substring(0, name.Length - 3);
+            }
+            else if (name.StartsWith("SetHomingType"))
+            {
+                args.Add(Array.IndexOf(new[] { "Jog", "HomeSwitch", "RefMarkHS" }, name.Substring(13)).ToString(Inv));
+                name = "SetMachineHomeAtPowerUp";
             }
             else if (cls == "Dro" && Array.IndexOf(new[] { "Local", "Machine", "DistanceToGo" }, name) >= 0)
             {
@@ -351,7 +362,7 @@ namespace ControlStandIn
                 cls = alias.Split('.')[0];
                 name = alias.Split('.')[1].Replace("#", (args.Count + (name.StartsWith("Set") ? 1 : 0)).ToString(Inv));
             }
-            bool known = cls == "Axis" || Requests[Array.IndexOf(Classes, cls)].Any(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase) || Key(n) == Key(name) && n.StartsWith(name.Substring(0, 3)));
+            bool known = cls == "Axis" || Requests[Array.IndexOf(Classes, cls)].Any(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase) || Key(n) == Key(name) && n.StartsWith(name.Substring(0, Math.Min(3, name.Length))));
             int code = known ? Answer(cls, name, args, watch, out text) : InvalidRequest;
             if (name.EndsWith("WatchList") || name == "GetVcpLedStates")
                 return text;
@@ -470,7 +481,7 @@ namespace ControlStandIn
             else if (name.StartsWith("Get") || name.StartsWith("Is"))
             {
                 string otherwise;
-                if (key == "Axis.Label")
+                if (key.Equals("Axis.Label", StringComparison.OrdinalIgnoreCase))
                     otherwise = "XYZABCUV".Substring(int.Parse(a[0]), 1);
                 else if (key == "Job.StringSystemVariable" && a[0] == "400")
                     otherwise = WorkingDirectory;
