@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Input;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace PlasmaInterconStandalone
 {
     public partial class App : Application

@@ -197,6 +197,7 @@ namespace PlasmaInterconStandalone
 
         public static (int, Point, Point) TG_IntLineCircle(Line2D line, Circle2D circle) => LineCircle(line.p1, line.p2, circle.cp, circle.radius);
 
+        // The first point lies right of the line from c1 to c2 (the centre of a short clockwise arc).
         public static (int, Point, Point) TG_IntCircles(Circle2D c1, Circle2D c2, Point p1, Point p2)
         {
             double d = LineLength(c1.cp, c2.cp);
@@ -207,7 +208,7 @@ namespace PlasmaInterconStandalone
             var m = new Point(c1.cp.X + a * ux, c1.cp.Y + a * uy);
             if (h2 <= 1e-12) return (1, m, m);
             double h = Math.Sqrt(h2);
-            return (2, new Point(m.X - h * uy, m.Y + h * ux), new Point(m.X + h * uy, m.Y - h * ux));
+            return (2, new Point(m.X + h * uy, m.Y - h * ux), new Point(m.X - h * uy, m.Y + h * ux));
         }
 
         // Circles of radius r tangent to both infinite lines: error flag, count and up to four circles.

@@ -575,6 +575,7 @@ namespace PlasmaInterconStandalone
             int loadingIndex;
             string comments;
            
+            editor.Clear();
             List<Data> tempData = LoadSave.LoadICP(file, out comments, out loadingIndex);
 
             //store in the dataset

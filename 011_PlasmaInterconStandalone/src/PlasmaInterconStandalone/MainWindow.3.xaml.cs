@@ -70,7 +70,6 @@ namespace PlasmaInterconStandalone
         public static bool isNumberIssue = false;
         public static bool checking = false;
         public static bool insertingFromHeader = false;
-        public static bool outdatedFileNeedsHelp = false;
 
         private void RedoFunction()
         {

@@ -9,6 +9,7 @@ namespace PlasmaInterconStandalone
 {
     static class LoadSave
     {
+        public static bool outdatedFileNeedsHelp = false;
         #region Save to .ICP
 
         /// <summary>
@@ -797,7 +798,6 @@ namespace PlasmaInterconStandalone
             using (BinaryReader reader = new(file))
             {
                 ret.Clear();
-                MainWindow.editor.Clear();
                 string fileStart = new string(reader.ReadChars(4));
                 // The four bytes after the tag become major, minor, build and revision in that
                 // order. The writer stores 0, 0, 0, 14, so the revision number carries the format
@@ -889,9 +889,9 @@ namespace PlasmaInterconStandalone
                         // raises this flag. UIDs can only be resolved once the whole list is
                         // loaded, so the fix-up runs here and resets the flag first, ready for the
                         // next load.
-                        if (MainWindow.outdatedFileNeedsHelp)
+                        if (outdatedFileNeedsHelp)
                         {
-                            MainWindow.outdatedFileNeedsHelp = false;
+                            outdatedFileNeedsHelp = false;
                             HelpOutdatedFiles(ret);
                         }
                         break;
@@ -1436,7 +1436,7 @@ namespace PlasmaInterconStandalone
             }
             else
             {
-                MainWindow.outdatedFileNeedsHelp = true;
+                outdatedFileNeedsHelp = true;
             }
         }
  
@@ -1501,7 +1501,7 @@ namespace PlasmaInterconStandalone
             }
             else
             {
-                MainWindow.outdatedFileNeedsHelp = true;
+                outdatedFileNeedsHelp = true;
             }
         }
  
@@ -1548,7 +1548,7 @@ namespace PlasmaInterconStandalone
             }
             else
             {
-                MainWindow.outdatedFileNeedsHelp = true;
+                outdatedFileNeedsHelp = true;
             }
         }
  

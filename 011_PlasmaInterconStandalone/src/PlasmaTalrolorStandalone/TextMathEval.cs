@@ -203,9 +203,7 @@ namespace PlasmaInterconStandalone
                     // -1. That -1 is pushed as an ordinary operand.
                     if (secondVal == 0)
                     {
-                        var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", 0);
-                        myMessageBox.ShowDialog();
-                        System.Windows.Forms.MessageBox.Show("Cannot divide by 0.");
+                        ShowDivideByZero();
                     }
 
                     else
@@ -227,6 +225,14 @@ namespace PlasmaInterconStandalone
             }
 
             return -1;
+
+            // The message boxes sit in a local function so this method loads without WPF.
+            void ShowDivideByZero()
+                    {
+                        var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", 0);
+                        myMessageBox.ShowDialog();
+                        System.Windows.Forms.MessageBox.Show("Cannot divide by 0.");
+                    }
         }
 
         // isOp
