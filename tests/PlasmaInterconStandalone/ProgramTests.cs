@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Windows;
 using netDxf;
 using PlasmaInterconStandalone;
 using PlasmaInterconStandalone.ViewModel;
@@ -49,6 +50,22 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X0.5 Y1.05", "N0003", "M61", "G1 X1 Y1.05", "G1 X5 Y1.05",
                 "N0004", "G3 X5 Y4.95 I0 J1.95", "M62", "N0005", "M30" }, Posted("Inches"));
             Assert.Equal("G21", Posted("Millimeters")[2]);
+        }
+
+        // An inside circle (CCW, kerf left) shrinks and its lead arc still ends on it; an outside
+        // rectangle (CCW, kerf right) grows at every corner and at its start.
+        [Fact]
+        public void CutterComp_FramesOffsetByHalfKerf_LeadsFollow()
+        {
+            var circ = new Data { Type = Data.Shape.Circ, CutDir = "CCW", KerfOff = "Left", CircFrameDia = 2, ShadowStartY = 1, ShadowEndY = 1, LeadInType = "Arc", LeadInLengthOrRadius = 0.25, LeadInStartX = -0.25, LeadInStartY = 0.75, LeadInCentX = -0.25, LeadInCentY = 1 };
+            var rect = new Data { Type = Data.Shape.Rect, CutDir = "CCW", KerfOff = "Right", RecCorners = new[] { new Point(0, 0), new Point(0, 2), new Point(4, 2), new Point(4, 0) }, ShadowStartX = 2, ShadowStartY = 2, ShadowEndX = 2, ShadowEndY = 2 };
+            var steps = new CutterComp(new List<Data> { circ, rect }, 0.1, 0.01, 99, 0.0001).OffsetData;
+
+            Assert.Equal(1.9, steps[0].CircFrameDia, 9);
+            Assert.Equal(0.95, steps[0].ShadowStartY, 9);
+            Assert.Equal(0.25, Geometry.LineLength(steps[0].LeadInCentX, steps[0].LeadInCentY, steps[0].ShadowStartX, steps[0].ShadowStartY), 9);
+            Assert.Equal(new[] { new Point(-0.05, -0.05), new Point(-0.05, 2.05), new Point(4.05, 2.05), new Point(4.05, -0.05) }, steps[1].RecCorners);
+            Assert.Equal(new Point(2, 2.05), new Point(steps[1].ShadowStartX, steps[1].ShadowStartY));
         }
 
         [Fact]

@@ -73,7 +73,35 @@ namespace PlasmaInterconStandalone
                 case Data.Shape.Circ:
                     Radial(d, new Point(d.CircFrameCentX, d.CircFrameCentY), d.CircFrameDia / 2, d.CutDir, side, half, r => d.CircFrameDia = 2 * r);
                     break;
+                case Data.Shape.Rect:
+                    // Edges move out by o (in when negative): corners diagonally, the start on its
+                    // edge, fillet ends along their radius.
+                    double o = (d.CutDir == "CW" ? side : -side) * half;
+                    var c = new Point((d.RecCorners[0].X + d.RecCorners[2].X) / 2, (d.RecCorners[0].Y + d.RecCorners[2].Y) / 2);
+                    double hx = System.Math.Abs(d.RecCorners[0].X - c.X), hy = System.Math.Abs(d.RecCorners[0].Y - c.Y);
+                    Point Edge(Point p) => new Point(p.X + (System.Math.Abs(System.Math.Abs(p.X - c.X) - hx) < 1e-7 ? o * System.Math.Sign(p.X - c.X) : 0),
+                        p.Y + (System.Math.Abs(System.Math.Abs(p.Y - c.Y) - hy) < 1e-7 ? o * System.Math.Sign(p.Y - c.Y) : 0));
+                    Point Along(Point p, Point cent) { var v = p - cent; v.Normalize(); return p + v * o; }
+                    var s0 = new Point(d.ShadowStartX, d.ShadowStartY);
+                    var e0 = new Point(d.ShadowEndX, d.ShadowEndY);
+                    d.RecCorners = d.RecCorners.Select(Edge).ToArray();
+                    StepMap.StartAndEnd(d, Edge);
+                    if (d.RectFrameCornRad > 0)
+                    {
+                        d.ShadowRecCornersStart = d.ShadowRecCornersStart.Select((p, i) => Along(p, d.ShadowRecCornersCent[i])).ToArray();
+                        d.ShadowRecCornersEnd = d.ShadowRecCornersEnd.Select((p, i) => Along(p, d.ShadowRecCornersCent[i])).ToArray();
+                        d.RectFrameCornRad += o;
+                    }
+                    MoveLeads(d, s0, e0);
+                    break;
             }
+        }
+
+        // Leads keep their shape and move with the start and end they join.
+        static void MoveLeads(Data d, Point s0, Point e0)
+        {
+            StepMap.LeadIn(d, p => p + (new Point(d.ShadowStartX, d.ShadowStartY) - s0));
+            StepMap.LeadOut(d, p => p + (new Point(d.ShadowEndX, d.ShadowEndY) - e0));
         }
 
         // Left of a counter-clockwise path is toward the centre.
@@ -82,7 +110,10 @@ namespace PlasmaInterconStandalone
             if (r <= 0) return;
             double r2 = r + (dir == "CW" ? side : -side) * half;
             if (r2 <= 0) return;
+            var s0 = new Point(d.ShadowStartX, d.ShadowStartY);
+            var e0 = new Point(d.ShadowEndX, d.ShadowEndY);
             StepMap.StartAndEnd(d, p => c + (p - c) * (r2 / r));
+            MoveLeads(d, s0, e0);
             setRadius(r2);
         }
 
