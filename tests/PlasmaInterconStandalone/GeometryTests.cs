@@ -72,10 +72,14 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(5, moved.Length, 9);
 
             var arc = new Data { Type = Data.Shape.Arc, ShadowStartX = 1, StartX = 1, ShadowEndY = 1, EndY = 1, ArcRad = 1, ArcAngle = 90, ArcDir = "CCW" };
-            var turned = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = System.Math.PI / 2 }, arc)[0];
+            var turned = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90 }, arc)[0];
             Near(new Point(0, 1), new Point(turned.ShadowStartX, turned.ShadowStartY));
             Near(new Point(-1, 0), new Point(turned.ShadowEndX, turned.ShadowEndY));
             Near(new Point(-1, 0), turned.EventBezierPoints[turned.EventBezierPoints.Count - 1]);
+
+            var aboutPoint = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90, Point = new Point(3, 4) }, line)[0];
+            Near(new Point(3, 4), new Point(aboutPoint.ShadowEndX, aboutPoint.ShadowEndY));
+            Near(new Point(7, 1), new Point(aboutPoint.ShadowStartX, aboutPoint.ShadowStartY));
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace PlasmaInterconStandalone
         public Point Point { get; set; }
 
         /// <summary>
-        /// Radians, since ConvertToMatrix passes it directly to Math.Cos, Math.Sin and Math.Tan.
+        /// Degrees, as an SVG transform gives them; ConvertToMatrix turns them into radians.
         /// </summary>
         public double Angle { get; set; }
 
@@ -386,17 +386,17 @@ namespace PlasmaInterconStandalone
                     }
 
                     // Counter-clockwise rotation for positive Angle in a y-up system. For example,
-                    // Angle π/2 maps (1, 0) to (0, 1).
-                    matrix.Matrix = new[] { Math.Cos(transform.Angle), Math.Sin(transform.Angle), -Math.Sin(transform.Angle), Math.Cos(transform.Angle), 0.0, 0.0 };
+                    // Angle 90 maps (1, 0) to (0, 1).
+                    matrix.Matrix = new[] { Math.Cos(Geometry.Radians(transform.Angle)), Math.Sin(Geometry.Radians(transform.Angle)), -Math.Sin(Geometry.Radians(transform.Angle)), Math.Cos(Geometry.Radians(transform.Angle)), 0.0, 0.0 };
                     break;
                 case TransformTypes.SkewX:
-                    // SkewX shifts x by y*tan(Angle). For example, Angle π/4 maps (0, 1) to (1,
+                    // SkewX shifts x by y*tan(Angle). For example, Angle 45 maps (0, 1) to (1,
                     // 1).
-                    matrix.Matrix = new[] { 1.0, 0, Math.Tan(transform.Angle), 1.0, 0, 0 };
+                    matrix.Matrix = new[] { 1.0, 0, Math.Tan(Geometry.Radians(transform.Angle)), 1.0, 0, 0 };
                     break;
                 case TransformTypes.SkewY:
                     // SkewY shifts y by x*tan(Angle).
-                    matrix.Matrix = new[] { 1.0, Math.Tan(transform.Angle), 0, 1.0, 0, 0 };
+                    matrix.Matrix = new[] { 1.0, Math.Tan(Geometry.Radians(transform.Angle)), 0, 1.0, 0, 0 };
                     break;
                 case TransformTypes.None:
                 default:
