@@ -7,8 +7,8 @@ namespace PlasmaInterconStandalone
     /// <summary>
     /// Kerf compensation before posting: the steps are flattened (sub-steps inline, skipped steps
     /// left out) and each cut is moved half the kerf to its KerfOff side of the travel direction.
-    /// Lines, arcs and circles are offset; joined lines meet at the crossing of their offset
-    /// lines; rapids are then rebuilt to reach the moved starts.
+    /// Lines, arcs, circles and rectangles are offset, their leads moved with them; joined lines
+    /// meet at the crossing of their offset lines; rapids are then rebuilt to reach the moved starts.
     /// </summary>
     public class CutterComp
     {
@@ -45,8 +45,11 @@ namespace PlasmaInterconStandalone
             var lb = new Geometry.Line2D { p1 = new Point(b.ShadowStartX, b.ShadowStartY), p2 = new Point(b.ShadowEndX, b.ShadowEndY) };
             var hit = Geometry.TG_IntLines(la, lb);
             if (hit.Item1 == 1) return true;
+            Point e0 = new Point(a.ShadowEndX, a.ShadowEndY), s0 = new Point(b.ShadowStartX, b.ShadowStartY);
             a.ShadowEndX = b.ShadowStartX = Geometry.ConvertWithinRoundoff(hit.Item2.X);
             a.ShadowEndY = b.ShadowStartY = Geometry.ConvertWithinRoundoff(hit.Item2.Y);
+            MoveLeads(b, s0, new Point(b.ShadowEndX, b.ShadowEndY));
+            MoveLeads(a, new Point(a.ShadowStartX, a.ShadowStartY), e0);
             return true;
         }
 
