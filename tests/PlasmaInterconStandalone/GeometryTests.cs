@@ -119,7 +119,6 @@ namespace Tests.PlasmaInterconStandalone
         [InlineData("2+x", 1, 0)]
         public void TextMathEval_ExpressionOrError(string typed, double error, double value)
         {
-            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Assert.Equal(new[] { error, value }, TextMathEval.Evaluate(typed));
         }
     }

@@ -17,6 +17,7 @@ namespace Tests.PlasmaInterconStandalone
     public class ProgramTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 
         public ProgramTests()
         {
@@ -24,7 +25,11 @@ namespace Tests.PlasmaInterconStandalone
             Directory.CreateDirectory(dir);
         }
 
-        public void Dispose() => Directory.Delete(dir, true);
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+            Directory.Delete(dir, true);
+        }
 
         // Header, rapid to (1,1), line to (5,1) and a CCW arc around (5,3) to (5,5), all kerf left.
         static List<Data> Program() => new List<Data>
