@@ -79,6 +79,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 LeadInType = d.LeadInType; LeadInDir = d.LeadInDir; LeadInLengthOrRadius = d.LeadInLengthOrRadius;
                 LeadOutLengthOrRadius = d.LeadOutLengthOrRadius; KerfOff = d.KerfOff; GroupNumber = d.GroupNumber; UID = d.UID;
                 ArcBezierPoints = new List<Point>(d.EventBezierPoints);
+                // The start may have moved with the steps before: the open values follow it.
+                RecalculateParams();
                 sentByOther = false;
             }
         }
