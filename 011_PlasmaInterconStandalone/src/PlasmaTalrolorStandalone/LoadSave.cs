@@ -809,8 +809,8 @@ namespace PlasmaInterconStandalone
                     case "ICP\n":
                         Data header = new();
                         header.Type = Data.Shape.Header;
-                        header.EventNumber = 1;
-                        header.PostComment = "--- Header ---";                     
+                        header.EventNumber = 1;                     
+                        header.PostComment = "--- Header ---";
                         header.FileName = new string(reader.ReadChars(reader.ReadUInt16()));
  
                         var sizeOfStr = reader.ReadUInt16();

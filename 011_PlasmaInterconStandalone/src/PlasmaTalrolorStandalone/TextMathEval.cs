@@ -228,11 +228,11 @@ namespace PlasmaInterconStandalone
 
             // The message boxes sit in a local function so this method loads without WPF.
             void ShowDivideByZero()
-                    {
-                        var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", 0);
-                        myMessageBox.ShowDialog();
-                        System.Windows.Forms.MessageBox.Show("Cannot divide by 0.");
-                    }
+            {
+                var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", 0);
+                myMessageBox.ShowDialog();
+                System.Windows.Forms.MessageBox.Show("Cannot divide by 0.");
+            }
         }
 
         // isOp
