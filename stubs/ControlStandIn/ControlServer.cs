@@ -75,7 +75,7 @@ namespace ControlStandIn
         readonly List<string> messages = new List<string>();
         readonly List<Stream> open = new List<Stream>(), listeners = new List<Stream>();
         string job = "";
-        bool running;
+        volatile bool running;
 
         /// <summary>Machine position of axes 1-8: shown on the DRO and sent with pushed events.</summary>
         public readonly double[] Position = new double[8];
@@ -210,6 +210,9 @@ namespace ControlStandIn
                 var body = new byte[BitConverter.ToInt32(header, 4)];
                 if (!Fill(pipe, body, 0))
                     return;
+                // A request that arrives after Stop gets no answer: the pipe closes, as the control's does.
+                if (!running)
+                    return;
                 string text;
                 int code = Binary(type, body, watch, out text);
                 // The large reply (ReturnToolLibraryPacket) answers LargePacket requests; all others get 260 bytes.
@@ -295,6 +298,8 @@ namespace ControlStandIn
                     line.Add((byte)c);
                     continue;
                 }
+                if (!running)
+                    return;
                 string answer;
                 try
                 {

@@ -135,6 +135,8 @@ namespace Tests.PipeClients
         [Fact]
         public void PipeGoingAway_FailsRequests_AndANewClientConnects()
         {
+            // A first answer makes sure the control took the client up before it goes away.
+            Assert.Equal(ReturnCode.SUCCESS, skin.parameter.GetMachineParameterValue(1, out double _));
             Server.Stop();
             Assert.NotEqual(ReturnCode.SUCCESS, skin.parameter.GetMachineParameterValue(1, out double _));
 
