@@ -29,12 +29,12 @@ namespace CentroidMessageBox
 
         public void SetBackgroundColor(string color)
         {
-            Background = (Brush)new BrushConverter().ConvertFromString(color);
+            Background = (Brush)new BrushConverter().ConvertFromString("#" + color);
         }
 
         public void SetForegroundColor(string color)
         {
-            Foreground = (Brush)new BrushConverter().ConvertFromString(color);
+            Foreground = (Brush)new BrushConverter().ConvertFromString("#" + color);
         }
     }
 }
