@@ -136,9 +136,9 @@ namespace SystemVariableViewer
                     userVarInput.Text = string.Empty;
                     return;
                 }
-                // Accepted numbers are 1 to 31999 and 99999 to 149999. For example, 32000 and
-                // 150000 are rejected, while 99999 passes because the middle test is strict.
-                if (userValue < 1 || (userValue > 31999 && userValue < 99999) || userValue > 149999) //Checks if userValue is inputted correctly as a valid user system variable.
+                // Accepted numbers are those the control serves: 1 to 31999 (300 to 400 as strings)
+                // and 100000 to 150000.
+                if (userValue < 1 || (userValue > 31999 && userValue < 100000) || userValue > 150000) //Checks if userValue is inputted correctly as a valid user system variable.
                 {
                     MessageBox.Show("Invalid number. Please enter a valid number");
                     userVarInput.Text = string.Empty;
