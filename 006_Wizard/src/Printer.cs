@@ -53,7 +53,9 @@ namespace Wizard
                     }
 
                     Window window = new Window();
-                    Grid grid = (Grid)(p as Page).Content;
+                    // The root is a Grid on most pages, and a Border, ScrollViewer or StackPanel on
+                    // some.
+                    FrameworkElement root = (FrameworkElement)(p as Page).Content;
 
                     window.Content = p;
                     window.SizeToContent = SizeToContent.WidthAndHeight;
@@ -66,19 +68,23 @@ namespace Wizard
 
                     await WaitForRender(type);
 
-                    double renderHeight = 0;
-                    for (int i = 0; i < grid.RowDefinitions.Count; i++)
-                        renderHeight += grid.RowDefinitions[i].ActualHeight;
+                    double renderHeight = root.ActualHeight;
+                    if (root is Grid grid)
+                    {
+                        renderHeight = 0;
+                        for (int i = 0; i < grid.RowDefinitions.Count; i++)
+                            renderHeight += grid.RowDefinitions[i].ActualHeight;
+                    }
 
-                    // If the page is taller than the work area, its grid moves into a Viewbox so
-                    // it scales down. The page's Content must be cleared first, because the grid
+                    // If the page is taller than the work area, its root moves into a Viewbox so
+                    // it scales down. The page's Content must be cleared first, because the root
                     // can have only one parent. The delay lets the Viewbox lay out again.
                     if (renderHeight > workAreaHeight)
                     {
                         Viewbox viewbox = new Viewbox();
 
                         (p as Page).Content = null;
-                        viewbox.Child = grid;
+                        viewbox.Child = root;
                         window.Content = viewbox;
 
                         await Task.Delay(500);

@@ -255,11 +255,11 @@ namespace Wizard.Pages.Views
             }
         }
 
-        // Save the ui framework controll data into the local data.
         public void Refresh()
         {
         }
 
+        // Save the ui framework controll data into the local data.
         public bool Save()
         {
             // Each combobox stores a value like mfunc0.mac in the combox, that value is stored as a "m code" so the code 

@@ -102,14 +102,14 @@ namespace Wizard.Pages.Views
             this.TextBoxAcrDiameter.Text = data.CncControlPreferences.ArcDiameter.ToString();
         }
 
-        /// <summary>
-        /// Saves the data interface from the form
-        /// </summary>
-        /// <returns>Whether the form is saved</returns>
         public void Refresh()
         {
         }
 
+        /// <summary>
+        /// Saves the data interface from the form
+        /// </summary>
+        /// <returns>Whether the form is saved</returns>
         public bool Save()
         {
             if (this.PreformDataValidation()) {

@@ -80,14 +80,14 @@ namespace Wizard.Pages.Views
             DetermineHeaderType(data.DB25Signal.HeaderSelection);
         }
 
-        /// <summary>
-        /// Save GUI data to application
-        /// </summary>
-        /// <returns>false if unable to save, true if able to save data</returns>
         public void Refresh()
         {
         }
 
+        /// <summary>
+        /// Save GUI data to application
+        /// </summary>
+        /// <returns>false if unable to save, true if able to save data</returns>
         public bool Save()
         {
             // Every handler writes into data as soon as a value changes, so there is nothing left

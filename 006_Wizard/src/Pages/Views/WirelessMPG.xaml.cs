@@ -69,14 +69,14 @@ namespace Wizard.Pages.Views
             MpgMacroLocation = MainWindow.rootPath + "\\system";
         }
 
-        /// <summary>
-        /// Writes the selected indices back as enums; with no selection the index is -1 and that is
-        /// cast unchecked.
-        /// </summary>
         public void Refresh()
         {
         }
 
+        /// <summary>
+        /// Writes the selected indices back as enums; with no selection the index is -1 and that is
+        /// cast unchecked.
+        /// </summary>
         public bool Save()
         {
             data.WirelessMpg.UsbMpgType = (UsbMpgType)usbMpgControlPanelBox.SelectedIndex;

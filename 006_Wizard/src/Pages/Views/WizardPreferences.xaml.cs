@@ -67,13 +67,13 @@ namespace Wizard.Pages.Views
             CheckBoxWizardPassword.IsChecked = MainWindow.wizardSettings.Password;
         }
 
-        /// <summary>
-        /// Writes straight into the shared settings and always reports success.
-        /// </summary>
         public void Refresh()
         {
         }
 
+        /// <summary>
+        /// Writes straight into the shared settings and always reports success.
+        /// </summary>
         public bool Save()
         {
             MainWindow.wizardSettings.WizardStartLocation = (StartLocation)ComboBoxStartLocation.SelectedIndex;

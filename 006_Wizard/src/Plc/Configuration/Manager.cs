@@ -322,6 +322,7 @@ namespace Wizard.Plc.Configuration
                 data.Probing.ProbeProtection   = true;
                 // Existing macros are copied to the saved folder before the template macros
                 // overwrite them.
+                System.IO.Directory.CreateDirectory(".\\resources\\wizard\\saved\\macros\\");
                 for (int i = 0; i <= macro_num; i++)
                 {
                     FileOps.TryCopyFile(string.Format("mfunc{0}.mac",i), string.Format(".\\resources\\wizard\\saved\\macros\\mfunc{0}.mac",i), true, true);
