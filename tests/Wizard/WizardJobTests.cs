@@ -107,6 +107,19 @@ namespace Tests.Wizard
         }
 
         [Fact]
+        public void Catalogue_HoldsAFunctionForEachInputKindTheCodeLooksUp()
+        {
+            var definitions = LoadDefinitions();
+            for (int i = 0; i < definitions.All.Count; i++)
+            {
+                definitions.All[i].IsSelected = true;
+                definitions.All[i].IONumber = i + 1;
+            }
+
+            Assert.All((DefinitionTypes[])Enum.GetValues(typeof(DefinitionTypes)), kind => Assert.NotEqual(0, definitions.FindIONumber(kind)));
+        }
+
+        [Fact]
         public void PlcTemplateMissingARegion_IsReportedByName()
         {
             var file = Template();
