@@ -557,7 +557,7 @@ namespace Traverse
                             {
                                 if (axesValid[j])
                                 {
-                                    if (IncrementalMoves.Contains(reverseLineNumber - 1))
+                                    if (IncrementalMoves.Contains(reverseLineNumber))
                                     {
                                         float? parameter = null;
                                         switch (j)
@@ -627,7 +627,7 @@ namespace Traverse
         /// Fills modalPos with the last value of each used axis found scanning upward from
         /// lineNumber−2. Unused axes count as found at once. Indexing past the top of the list
         /// throws, and the catch sets every axis still missing to 0 and stops. An incremental line
-        /// adds to startingPos, which must be non-null in that case.
+        /// is read from its forward copy, which holds absolute values.
         /// </summary>
         private void GetAxisModalValues(int lineNumber, out float[] modalPos, float[] startingPos = null)
         {
@@ -665,6 +665,11 @@ namespace Traverse
                 if (!line.StartsWith(";")
                     && !line.StartsWith("M") && ValidGCodeLine(testLineNumber, false, out int gCodeNumber))
                 {
+                    if (IncrementalMoves.Contains(testLineNumber + 1))
+                    {
+                        // The forward copy of an incremental move holds its absolute end point.
+                        line = ForwardsFile.First(l => l.StartsWith("N" + (testLineNumber + 1) + " "));
+                    }
                     for (int i = 0; i < 9; ++i)
                     {
                         if (!foundModalPos[i])
@@ -703,8 +708,7 @@ namespace Traverse
                             if (possibleParam.HasValue)
                             {
                                 foundModalPos[i] = true;
-                                modalPos[i] = IncrementalMoves.Contains(testLineNumber)
-                                    ? startingPos[i] + possibleParam.Value : possibleParam.Value;
+                                modalPos[i] = possibleParam.Value;
                             }
                         }
                     }

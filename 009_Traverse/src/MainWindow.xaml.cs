@@ -266,8 +266,8 @@ namespace Traverse
                     new System.Windows.Point(GraphContainer.ActualWidth, GraphContainer.ActualHeight)) -
                     GraphContainer.PointToScreen(new System.Windows.Point(0, 0));
 
-                // Generated here, after the GL context exists. circleBufferPointer stays 0 until
-                // then, which RedrawCircles checks.
+                // Generated here, after the GL context exists. Both pointers stay 0 until then,
+                // which RedrawCircles and UpdateGraph check.
                 dataBufferPointer = GL.GenBuffer();
                 UpdateBuffer(true, dataBufferPointer, dataBuffer);
 
@@ -275,6 +275,9 @@ namespace Traverse
                 UpdateBuffer(true, circleBufferPointer, circleBuffer);
 
                 GL.Viewport(0, 0, (int)graphBounds.X, (int)graphBounds.Y);
+                // A job parsed before the window first showed was not drawn: draw it now.
+                if (parser != null)
+                    UpdateGraph();
             };
         }
 
@@ -358,6 +361,9 @@ namespace Traverse
 
         private void UpdateGraph()
         {
+            // Zero means Loaded hasn't run yet (no GL context, no graphBounds); Loaded draws then.
+            if (dataBufferPointer == 0)
+                return;
             // Always reallocates, since new data may hold a different number of vertices.
             UpdateBuffer(true, dataBufferPointer, dataBuffer);
 

@@ -71,6 +71,34 @@ namespace Tests.Traverse
             Assert.Equal(new[] { true, true, false, false, false, false, false, false, false }, files.GetAxesValid());
         }
 
+        [Fact]
+        public void FwdRevFiles_ReversesIncrementalMovesToAbsolutePoints()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "system");
+            Directory.CreateDirectory(dir);
+            Constants.Directory = dir + Path.DirectorySeparatorChar;
+            var program = new List<string>
+            {
+                "G90", "G0 X1 Y1", "G91", "M61", "G1 X4 Y0", "G1 X0 Y4", "G3 X-4 Y0 I-2 J0", "M62", "G90", "G0 X0 Y0"
+            };
+            List<int> m61s = new List<int>(), m62s = new List<int>(), m64s = new List<int>();
+
+            new FwdRevFiles(program, ref m61s, ref m62s, ref m64s);
+
+            string[] reverse = File.ReadAllLines(Path.Combine(dir, "reverse.rev"));
+            Thread.CurrentThread.CurrentCulture = culture;
+            Assert.Equal(new[]
+            {
+                "N11 G0 X0 Y0", "N10 G0 X1 Y5",
+                "N8 ; M225 #101 \"On an M62. Will pierce at next standard pierce point.\"",
+                "N7 G2 X5 Y5 I2 J0", "N6 G1 X5 Y1", "N5 G1 X1 Y1",
+                "N4 M225 #101 \"Pierce point encountered. Press button again to continue.\"",
+                "IF [!(#4201 || #4202)] THEN GOTO 4", "N2 G0 X0 Y0"
+            }, reverse.Skip(7).Select(l => l.TrimEnd()));
+        }
+
         [Theory]
         [InlineData("N-4 M225 #33500 \"Reached end of job.\"", -4)]
         [InlineData("N12 G1 X1.5 Y2", 12)]
