@@ -1,7 +1,14 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows;
 using PlasmaInterconStandalone;
+using PlasmaInterconStandalone.ViewModel;
 using Xunit;
 using static PlasmaInterconStandalone.Geometry;
+using Vector = System.Windows.Vector;
 
 namespace Tests.PlasmaInterconStandalone
 {
@@ -30,23 +37,145 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(3, ArcCalc.CPandEPValues(new Point(1, 0), new Point(0, 0), new Point(0, 2), "CCW").Item1);
         }
 
-        // A lead arc meets the cut tangentially: its centre lies on the normal of the cut at the touch point.
+        // The lead-in arc reaches the start, and the lead-out arc (turning as LeadInDir, as posted)
+        // leaves the end, going the way the cut goes there.
+        static void MeetsCut(Data d, Vector cutIn, Vector cutOut)
+        {
+            Point Along(double x, double y, double cx, double cy)
+            {
+                var v = d.LeadInDir == "CCW" ? new Vector(cy - y, x - cx) : new Vector(y - cy, cx - x);
+                v.Normalize();
+                return (Point)v;
+            }
+            cutIn.Normalize();
+            cutOut.Normalize();
+            Near((Point)cutIn, Along(d.ShadowStartX, d.ShadowStartY, d.LeadInCentX, d.LeadInCentY));
+            Near((Point)cutOut, Along(d.ShadowEndX, d.ShadowEndY, d.LeadOutCentX, d.LeadOutCentY));
+        }
+
+        // A rectangle is cut from its start toward corner 2 (CW) or 1 (CCW), as RectCode walks it.
+        static void MeetsFrame(Data rect)
+        {
+            var walk = rect.RecCorners[rect.CutDir == "CW" ? 2 : 1] - new Point(rect.ShadowStartX, rect.ShadowStartY);
+            MeetsCut(rect, walk, walk);
+        }
+
+        // Leads meet the cut tangentially and run on with it: on a line, an arc, inside and outside
+        // frames turned by the frame rule, and their mirrored copies, walked either way.
         [Fact]
-        public void LeadInOut_ArcLeadsOnLineAndArc_AreTangent()
+        public void LeadInOut_LeadsMeetTheCutTangentially_OnFramesAndMirroredFrames()
         {
             var line = new Data { Type = Data.Shape.Line, ShadowStartX = 0, ShadowStartY = 0, ShadowEndX = 10, ShadowEndY = 0, LeadInType = "Arc", LeadInDir = "CCW", LeadInLengthOrRadius = 1, LeadOutLengthOrRadius = 1 };
             LeadInOut.CalculateLeadInOut(line);
-            Assert.Equal(0, line.LeadInCentX, 6);
-            Assert.Equal(1, System.Math.Abs(line.LeadInCentY), 6);
-            Assert.Equal(10, line.LeadOutCentX, 6);
+            MeetsCut(line, new Vector(1, 0), new Vector(1, 0));
             Assert.Equal(1, LineLength(line.LeadInStartX, line.LeadInStartY, line.LeadInCentX, line.LeadInCentY), 6);
 
             var arc = new Data { Type = Data.Shape.Arc, ShadowStartX = 5, ShadowStartY = 0, ShadowEndX = 0, ShadowEndY = 5, ArcCentX = 0, ArcCentY = 0, ArcRad = 5, ArcAngle = 90, ArcDir = "CCW", LeadInType = "Tangent Line", LeadInDir = "CCW", LeadInLengthOrRadius = 2, LeadOutLengthOrRadius = 2 };
             LeadInOut.CalculateLeadInOut(arc);
-            Assert.Equal(5, arc.LeadInStartX, 6);
-            Assert.Equal(2, System.Math.Abs(arc.LeadInStartY), 6);
-            Assert.Equal(0, arc.LeadOutEndY - 5, 6);
-            Assert.Equal(2, System.Math.Abs(arc.LeadOutEndX), 6);
+            Near(new Point(5, -2), new Point(arc.LeadInStartX, arc.LeadInStartY));
+            Near(new Point(-2, 5), new Point(arc.LeadOutEndX, arc.LeadOutEndY));
+
+            foreach (var frame in new[] { MainViewModel.FrameTypes.Outside, MainViewModel.FrameTypes.Inside })
+                foreach (var dir in new[] { "CW", "CCW" })
+                {
+                    var menu = new MainViewModel { FrameType = frame, CutDir = dir };
+                    menu.CheckLeadDir();
+                    var rect = new Data { Type = Data.Shape.Rect, EventNumber = 2, UID = 2, FrameType = frame, CutDir = dir, LeadInDir = menu.LeadInDir, LeadInType = "Arc", LeadInLengthOrRadius = 0.5, LeadOutLengthOrRadius = 0.5,
+                        RecCorners = new[] { new Point(0, 0), new Point(0, 2), new Point(4, 2), new Point(4, 0) }, ShadowStartX = 2, ShadowStartY = 2, ShadowEndX = 2, ShadowEndY = 2 };
+                    LeadInOut.CalculateLeadInOut(rect);
+                    Assert.Equal(frame == MainViewModel.FrameTypes.Outside, rect.LeadInStartY > 2);
+                    MeetsFrame(rect);
+
+                    foreach (bool sameCutDir in new[] { false, true })
+                    {
+                        var program = new List<Data> { new Data { Type = Data.Shape.Header, EventNumber = 1 }, rect, new Data { Type = Data.Shape.EndProg, EventNumber = 3 } };
+                        var mirror = new Data { Type = Data.Shape.Mirror, UID = 9, StartEvent = 2, EndEvent = 2, MirrorLine = Data.MirrorLines.Vertical, XOffset = 5, SameCutDir = sameCutDir };
+                        var copy = MirrorMenuViewModel.MirrorDataSet(mirror, program, 2).Single(d => d.Type == Data.Shape.Rect);
+                        Assert.Equal(sameCutDir, copy.CutDir == dir);
+                        MeetsFrame(copy);
+                    }
+                }
+        }
+
+        // Through the post, as the G-code lines it writes.
+        static List<string> Posted(List<Data> program, double kerf)
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                var context = new MainViewModel { MachineUnits = "Inches", CommentGen = "Disabled", KerfWidth = kerf };
+                var comp = new CutterComp(program, context.KerfWidth, context.SVGBezierCurveTolerance, context.CutterCompLookAhead, context.CutterCompGapTolerance);
+                var post = new Post(comp.OffsetData, context, "part.icp");
+                return (List<string>)typeof(Post).GetField("toWrite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(post);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        static double[] Numbers(string gcode) => gcode.Split(' ').Skip(1).Select(w => double.Parse(w.Substring(1), CultureInfo.InvariantCulture)).ToArray();
+
+        // Removed originals are left out until Remove Original is unticked; an outside rectangle
+        // turned 30 degrees grows along its own edges; a line meeting an arc at a corner ends where
+        // the arc, on its own circle, begins; an imported curve is cut as lines within the curve
+        // tolerance, the torch turned on for it.
+        [Fact]
+        public void CutterComp_RemovedOriginals_TurnedFrame_LineArcCorner_Curve()
+        {
+            var menu = new MainViewModel { FrameType = MainViewModel.FrameTypes.Outside, CutDir = "CCW" };
+            menu.CheckKerfOff();
+            Point Turned(double x, double y) => TG_RotatePoint(30, new Point(), new Point(x, y));
+            var start = Turned(2, 2);
+            var rect = new Data { Type = Data.Shape.Rect, EventNumber = 2, UID = 2, CutDir = "CCW", KerfOff = menu.KerfOff, RecCorners = new[] { Turned(0, 0), Turned(0, 2), Turned(4, 2), Turned(4, 0) },
+                ShadowStartX = start.X, ShadowStartY = start.Y, ShadowEndX = start.X, ShadowEndY = start.Y };
+            var program = new List<Data> { new Data { Type = Data.Shape.Header, EventNumber = 1 }, rect, new Data { Type = Data.Shape.EndProg, EventNumber = 3 } };
+            var repeat = new Data { Type = Data.Shape.Repeat, UID = 9, StartEvent = 2, EndEvent = 2, NumCopies = 1, IncrementX = 10, RemoveOriginal = true };
+            RepeatMenuViewModel.RepeatDataSet(repeat, program, 2);
+            Assert.DoesNotContain(new CutterComp(program, 0.2, 0.01, 99, 0.0001).OffsetData, d => d.Type == Data.Shape.Rect);
+            Assert.True(rect.SkipEvent);
+            repeat.RemoveOriginal = false;
+            RepeatMenuViewModel.RepeatDataSet(repeat, program, 2);
+            Assert.False(rect.SkipEvent);
+            var grown = Assert.Single(new CutterComp(program, 0.2, 0.01, 99, 0.0001).OffsetData, d => d.Type == Data.Shape.Rect);
+            var expected = new[] { Turned(-0.1, -0.1), Turned(-0.1, 2.1), Turned(4.1, 2.1), Turned(4.1, -0.1) };
+            for (int i = 0; i < 4; i++) Near(expected[i], grown.RecCorners[i]);
+            Near(Turned(2, 2.1), new Point(grown.ShadowStartX, grown.ShadowStartY));
+
+            var curve = new SVG().ParsePath("M 10 0 Q 12 2 14 0").Single();
+            curve.EventNumber = 6;
+            curve.KerfOff = "Center";
+            var posted = Posted(new List<Data>
+            {
+                new Data { Type = Data.Shape.Header, EventNumber = 1 },
+                new Data { Type = Data.Shape.Rapid, EventNumber = 2 },
+                new Data { Type = Data.Shape.Line, EventNumber = 3, ShadowEndX = 4, KerfOff = "Right" },
+                new Data { Type = Data.Shape.Arc, EventNumber = 4, ShadowStartX = 4, ShadowEndX = 0, ArcCentX = 2, ArcRad = 2, ArcDir = "CCW", KerfOff = "Right" },
+                new Data { Type = Data.Shape.Rapid, EventNumber = 5, ShadowEndX = 10 },
+                curve,
+                new Data { Type = Data.Shape.EndProg, EventNumber = 7 },
+            }, 0.2);
+
+            // The line ends on its offset where the arc, about its own centre, begins.
+            var corner = Numbers(posted[posted.IndexOf("N0004") - 1]);
+            Assert.StartsWith("G3 ", posted[posted.IndexOf("N0004") + 1]);
+            var arcCode = Numbers(posted[posted.IndexOf("N0004") + 1]);
+            var centre = new Point(corner[0] + arcCode[2], corner[1] + arcCode[3]);
+            Assert.Equal(-0.1, corner[1], 6);
+            Near(new Point(2, 0), centre);
+            Assert.Equal(2.1, LineLength(new Point(corner[0], corner[1]), centre), 6);
+            Assert.Equal(2.1, LineLength(new Point(arcCode[0], arcCode[1]), centre), 6);
+
+            // The curve is y = (x - 10)(14 - x) / 4: a chord dx long strays dx^2 / 16 from it, so
+            // within 0.01 while dx is at most 0.4.
+            var cut = posted.Skip(posted.IndexOf("N0006")).TakeWhile(g => g != "M62").ToList();
+            Assert.Equal(new[] { "N0006", "M61" }, cut.Take(2));
+            double x = 10;
+            foreach (var move in cut.Skip(2).Select(Numbers))
+            {
+                Assert.Equal((move[0] - 10) * (14 - move[0]) / 4, move[1], 6);
+                Assert.InRange(move[0] - x, 1e-6, 0.4 + 1e-6);
+                x = move[0];
+            }
+            Assert.Equal(14, x, 6);
         }
 
         [Fact]

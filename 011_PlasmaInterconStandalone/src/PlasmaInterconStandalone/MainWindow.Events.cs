@@ -248,7 +248,16 @@ namespace PlasmaInterconStandalone
             {
                 case Menu.Rapid: result = AddData.AddRapidData(data, currEvent); break;
                 case Menu.Line: result = AddData.AddLineData(data, currEvent); break;
-                case Menu.Arc: result = AddData.AddArcData(data, currEvent); break;
+                case Menu.Arc:
+                    // An arc its menu cannot work out from its start is refused, as a failed
+                    // connecting radius is.
+                    if (arcMenu.RecalculateParams() != 0)
+                    {
+                        new RYOMessageBox("Invalid arc detected.", 0).ShowDialog();
+                        return 1;
+                    }
+                    result = AddData.AddArcData(data, currEvent);
+                    break;
                 case Menu.CircFrame: result = AddData.AddCircData(data, currEvent); break;
                 case Menu.RecFrame: result = AddData.AddRectData(data, currEvent); break;
                 case Menu.Repeat: result = AddData.AddRepeatData(data, currEvent); break;
@@ -349,6 +358,7 @@ namespace PlasmaInterconStandalone
                 modifyClicked = false;
                 cuttingItems = false;
             }
+            StepMap.SkipOriginals(context.DataSet.Where(d => d != Placeholder).ToList());
             currEvent = Math.Min(savedEvent, context.DataSet.Count - 1);
             currMenu = savedMenu;
             InstructionNumberRecount();

@@ -6,9 +6,10 @@ namespace PlasmaInterconStandalone
 {
     /// <summary>
     /// Kerf compensation before posting: the steps are flattened (sub-steps inline, skipped steps
-    /// left out) and each cut is moved half the kerf to its KerfOff side of the travel direction.
-    /// Lines, arcs, circles and rectangles are offset, their leads moved with them; joined lines
-    /// meet at the crossing of their offset lines; rapids are then rebuilt to reach the moved starts.
+    /// left out, curves broken into lines within the curve tolerance) and each cut is moved half
+    /// the kerf to its KerfOff side of the travel direction. Lines, arcs, circles and rectangles
+    /// are offset, their leads moved with them; joined lines and arcs meet at the crossing of their
+    /// offset paths; rapids are then rebuilt to reach the moved starts.
     /// </summary>
     public class CutterComp
     {
@@ -17,7 +18,7 @@ namespace PlasmaInterconStandalone
         public CutterComp(List<Data> data, double kerfWidth, double bezierTolerance, int lookAhead, double gapTolerance)
         {
             var skipped = data.Count > 0 ? new HashSet<int>(data[data.Count - 1].SkipEventList) : new HashSet<int>();
-            var steps = HelperFunctions.InlineSubEvents(data).Where(d => d.Type == Data.Shape.Header || d.Type == Data.Shape.EndProg || !skipped.Contains(d.UID) || d.UID == 0).Select(d => d.Clone()).ToList();
+            var steps = HelperFunctions.InlineSubEvents(data).Where(d => d.Type == Data.Shape.Header || d.Type == Data.Shape.EndProg || !skipped.Contains(d.UID) || d.UID == 0).SelectMany(d => Flatten(d, bezierTolerance)).ToList();
             var original = steps.Select(d => d.Clone()).ToList();
             foreach (var d in steps) Offset(d, kerfWidth / 2);
             int chainStart = 0;
@@ -34,23 +35,73 @@ namespace PlasmaInterconStandalone
             OffsetData = steps;
         }
 
-        // Moves the shared corner of offset lines a and b (a's end meeting b's start before the
-        // offset) to the crossing of their offset lines.
+        // A curve is cut as n lines between points at equal steps of its parameter: a chord then
+        // strays from the curve by at most d(d-1)/8 times the largest second difference of its d+1
+        // points over n squared. The first line keeps the lead-in, the last the lead-out.
+        static IEnumerable<Data> Flatten(Data d, double tolerance)
+        {
+            if (d.Type != Data.Shape.Bezier || d.EventBezierPoints.Count == 0) return new[] { d.Clone() };
+            var p = new List<Point> { new Point(d.ShadowStartX, d.ShadowStartY) };
+            p.AddRange(d.EventBezierPoints);
+            int deg = p.Count - 1, n = 1;
+            double bend = 0;
+            for (int i = 0; i + 2 < p.Count; i++) bend = System.Math.Max(bend, ((p[i + 2] - p[i + 1]) - (p[i + 1] - p[i])).Length);
+            while (n < 1000 && deg * (deg - 1) * bend > 8 * tolerance * n * n) n++;
+            Point At(double t)
+            {
+                var q = new List<Point>(p);
+                for (int k = q.Count - 1; k > 0; k--)
+                    for (int i = 0; i < k; i++) q[i] += (q[i + 1] - q[i]) * t;
+                return q[0];
+            }
+            var at = Enumerable.Range(0, n + 1).Select(i => i == n ? p[deg] : At((double)i / n)).ToList();
+            return Enumerable.Range(0, n).Select(i =>
+            {
+                var line = d.Clone();
+                line.Type = Data.Shape.Line;
+                line.StartX = line.ShadowStartX = at[i].X; line.StartY = line.ShadowStartY = at[i].Y;
+                line.EndX = line.ShadowEndX = at[i + 1].X; line.EndY = line.ShadowEndY = at[i + 1].Y;
+                line.Angle = Geometry.Angle(1, at[i], at[i + 1]);
+                line.Length = Geometry.LineLength(at[i], at[i + 1]);
+                line.EventBezierPoints = new List<Point>();
+                if (i > 0) line.LeadInLengthOrRadius = 0;
+                if (i < n - 1) line.LeadOutLengthOrRadius = line.ConnRad = 0;
+                return line;
+            });
+        }
+
+        // Moves the shared corner of offset lines or arcs a and b (a's end meeting b's start before
+        // the offset) to the crossing of their offset paths nearest the corner.
         static bool Join(List<Data> steps, List<Data> original, int ia, int ib, double gapTolerance)
         {
             Data a = steps[ia], b = steps[ib];
-            if (a.Type != Data.Shape.Line || b.Type != Data.Shape.Line || a.KerfOff == "Center") return false;
-            if (!Geometry.PointsEqual(new Point(original[ia].ShadowEndX, original[ia].ShadowEndY), new Point(original[ib].ShadowStartX, original[ib].ShadowStartY), gapTolerance)) return false;
-            var la = new Geometry.Line2D { p1 = new Point(a.ShadowStartX, a.ShadowStartY), p2 = new Point(a.ShadowEndX, a.ShadowEndY) };
-            var lb = new Geometry.Line2D { p1 = new Point(b.ShadowStartX, b.ShadowStartY), p2 = new Point(b.ShadowEndX, b.ShadowEndY) };
-            var hit = Geometry.TG_IntLines(la, lb);
-            if (hit.Item1 == 1) return true;
+            if (!Joins(a) || !Joins(b) || a.KerfOff == "Center") return false;
+            var corner = new Point(original[ia].ShadowEndX, original[ia].ShadowEndY);
+            if (!Geometry.PointsEqual(corner, new Point(original[ib].ShadowStartX, original[ib].ShadowStartY), gapTolerance)) return false;
+            var hit = Crossing(a, b);
+            if (hit.Item1 == 0) return true;
+            var at = Geometry.LineLength(hit.Item3, corner) < Geometry.LineLength(hit.Item2, corner) ? hit.Item3 : hit.Item2;
             Point e0 = new Point(a.ShadowEndX, a.ShadowEndY), s0 = new Point(b.ShadowStartX, b.ShadowStartY);
-            a.ShadowEndX = b.ShadowStartX = Geometry.ConvertWithinRoundoff(hit.Item2.X);
-            a.ShadowEndY = b.ShadowStartY = Geometry.ConvertWithinRoundoff(hit.Item2.Y);
+            a.ShadowEndX = b.ShadowStartX = Geometry.ConvertWithinRoundoff(at.X);
+            a.ShadowEndY = b.ShadowStartY = Geometry.ConvertWithinRoundoff(at.Y);
             MoveLeads(b, s0, new Point(b.ShadowEndX, b.ShadowEndY));
             MoveLeads(a, new Point(a.ShadowStartX, a.ShadowStartY), e0);
             return true;
+        }
+
+        static bool Joins(Data d) => d.Type == Data.Shape.Line || d.Type == Data.Shape.Arc;
+
+        // Where the paths of a and b cross, lines taken endless and arcs as their whole circle:
+        // count and up to two points.
+        static (int, Point, Point) Crossing(Data a, Data b)
+        {
+            Geometry.Line2D Line(Data d) => new Geometry.Line2D { p1 = new Point(d.ShadowStartX, d.ShadowStartY), p2 = new Point(d.ShadowEndX, d.ShadowEndY) };
+            Geometry.Circle2D Circle(Data d) => new Geometry.Circle2D { cp = new Point(d.ArcCentX, d.ArcCentY), radius = d.ArcRad };
+            if (a.Type == Data.Shape.Arc && b.Type == Data.Shape.Arc) return Geometry.TG_IntCircles(Circle(a), Circle(b), new Point(), new Point());
+            if (a.Type == Data.Shape.Arc) return Geometry.TG_IntLineCircle(Line(b), Circle(a));
+            if (b.Type == Data.Shape.Arc) return Geometry.TG_IntLineCircle(Line(a), Circle(b));
+            var hit = Geometry.TG_IntLines(Line(a), Line(b));
+            return (hit.Item1 == 1 ? 0 : 1, hit.Item2, hit.Item2);
         }
 
         static int Side(string kerfOff) => kerfOff == "Left" ? 1 : kerfOff == "Right" ? -1 : 0;
@@ -77,13 +128,25 @@ namespace PlasmaInterconStandalone
                     Radial(d, new Point(d.CircFrameCentX, d.CircFrameCentY), d.CircFrameDia / 2, d.CutDir, side, half, r => d.CircFrameDia = 2 * r);
                     break;
                 case Data.Shape.Rect:
-                    // Edges move out by o (in when negative): corners diagonally, the start on its
-                    // edge, fillet ends along their radius.
+                    // Edges move out by o (in when negative), each along its own outward normal, so
+                    // a turned rectangle too: corners by both their edges, the start by its edge,
+                    // fillet ends along their radius.
                     double o = (d.CutDir == "CW" ? side : -side) * half;
-                    var c = new Point((d.RecCorners[0].X + d.RecCorners[2].X) / 2, (d.RecCorners[0].Y + d.RecCorners[2].Y) / 2);
-                    double hx = System.Math.Abs(d.RecCorners[0].X - c.X), hy = System.Math.Abs(d.RecCorners[0].Y - c.Y);
-                    Point Edge(Point p) => new Point(p.X + (System.Math.Abs(System.Math.Abs(p.X - c.X) - hx) < 1e-7 ? o * System.Math.Sign(p.X - c.X) : 0),
-                        p.Y + (System.Math.Abs(System.Math.Abs(p.Y - c.Y) - hy) < 1e-7 ? o * System.Math.Sign(p.Y - c.Y) : 0));
+                    var k = d.RecCorners;
+                    var c = new Point((k[0].X + k[2].X) / 2, (k[0].Y + k[2].Y) / 2);
+                    Point Edge(Point p)
+                    {
+                        var move = new Vector();
+                        for (int i = 0; i < 4; i++)
+                        {
+                            Point k1 = k[i], k2 = k[(i + 1) % 4];
+                            if (!Geometry.TG_PointOnLine(new Geometry.Line2D { p1 = k1, p2 = k2 }, p, 1e-7)) continue;
+                            var normal = new Vector(k1.Y - k2.Y, k2.X - k1.X);
+                            normal.Normalize();
+                            move += normal * (normal * (k1 - c) < 0 ? -o : o);
+                        }
+                        return p + move;
+                    }
                     Point Along(Point p, Point cent) { var v = p - cent; v.Normalize(); return p + v * o; }
                     var s0 = new Point(d.ShadowStartX, d.ShadowStartY);
                     var e0 = new Point(d.ShadowEndX, d.ShadowEndY);

@@ -73,7 +73,7 @@ namespace PlasmaInterconStandalone
 
         // Copies of the steps from StartEvent to EndEvent of op: copy k (1..copies, unless op's
         // SkipList holds k) made by make(step, k), each copy entered by a rapid from where the
-        // last one ended. With RemoveOriginal the originals are put on the skip list.
+        // last one ended. The skip list is then made again with op in place of its stored self.
         public static List<Data> Copies(Data op, List<Data> data, int currEvent, int copies, Func<Data, int, Data> make)
         {
             var source = HelperFunctions.GetPointsFromDataSet(op, data);
@@ -92,8 +92,30 @@ namespace PlasmaInterconStandalone
                 d.ParentType = op.Type;
                 d.UID = 0;
             }
-            if (op.RemoveOriginal) HelperFunctions.SetSkipEventTrueForRange(op, data);
+            SkipOriginals(data, op);
             return result;
+        }
+
+        // The skip list (held by the last step) is made anew from the ranges of every step that
+        // removes its originals, op in place of its stored self, so unticking Remove Original or
+        // cutting the step posts the originals again. SkipEvent follows it for the graph and DXF.
+        public static void SkipOriginals(List<Data> data, Data op = null)
+        {
+            if (data.Count == 0) return;
+            data[data.Count - 1].SkipEventList.Clear();
+            var ops = HelperFunctions.ExpandAllGroups(data).Where(d => op == null || d.UID != op.UID).ToList();
+            if (op != null) ops.Add(op);
+            foreach (var d in ops.Where(d => d.RemoveOriginal)) HelperFunctions.SetSkipEventTrueForRange(d, data);
+            Mark(data, new HashSet<int>(data[data.Count - 1].SkipEventList));
+        }
+
+        static void Mark(List<Data> steps, HashSet<int> skipped)
+        {
+            foreach (var d in steps)
+            {
+                d.SkipEvent = d.UID != 0 && skipped.Contains(d.UID);
+                Mark(d.SubEvents, skipped);
+            }
         }
     }
 }

@@ -160,12 +160,12 @@ namespace PlasmaInterconStandalone.ViewModel
 
         public bool CanExecuteCommand() => true;
 
-        // Inside and outside frames lead in from the scrap side: the lead arc turns the way of the
-        // cut on an outside frame and against it on an inside frame.
+        // Inside and outside frames lead in from the scrap side, so the lead arc meets the cut
+        // tangentially when it turns against the cut on an outside frame and with it on an inside one.
         public void CheckLeadDir()
         {
-            if (FrameType == FrameTypes.Outside) LeadInDir = CutDir;
-            else if (FrameType == FrameTypes.Inside) LeadInDir = CutDir == "CW" ? "CCW" : "CW";
+            if (FrameType == FrameTypes.Outside) LeadInDir = CutDir == "CW" ? "CCW" : "CW";
+            else if (FrameType == FrameTypes.Inside) LeadInDir = CutDir;
         }
 
         // The kerf goes to the scrap side: right of a CCW outside cut, left of a CCW inside cut;

@@ -75,15 +75,39 @@ namespace PlasmaInterconStandalone.ViewModel
             {
                 var d = StepMap.Map(step, p => Reflect(p, line));
                 d.Angle = Geometry.NormalizeDegrees(2 * a - d.Angle);
+                // The reflected corners run the other way round: reversed, they are again in the
+                // order RectCode walks them, the start still on the edge from corner 1 to 2.
+                if (d.Type == Data.Shape.Rect)
+                {
+                    d.RecCorners = d.RecCorners.Reverse().ToArray();
+                    d.ShadowRecCornersStart = d.ShadowRecCornersStart.Reverse().ToArray();
+                    d.ShadowRecCornersEnd = d.ShadowRecCornersEnd.Reverse().ToArray();
+                    d.ShadowRecCornersCent = d.ShadowRecCornersCent.Reverse().ToArray();
+                    d.RecCornersBezierPoints = d.RecCornersBezierPoints.Reverse().ToArray();
+                }
                 return FlipArcs(d);
             });
             if (!mirror.SameCutDir) return copies;
-            // Same cut direction: each closed shape is walked backwards.
+            // Same cut direction: each closed shape is walked backwards, so its fillets are entered
+            // from their other end and its leads are reflected about the normal at its start.
             foreach (var d in copies.Where(c => c.Type == Data.Shape.Circ || c.Type == Data.Shape.Rect))
             {
                 d.CutDir = Flip(d.CutDir);
                 d.KerfOff = d.KerfOff == "Left" ? "Right" : d.KerfOff == "Right" ? "Left" : d.KerfOff;
+                var s = new Point(d.ShadowStartX, d.ShadowStartY);
+                var normal = new Geometry.Line2D { p1 = s, p2 = d.Type == Data.Shape.Circ ? new Point(d.CircFrameCentX, d.CircFrameCentY) : s + new Vector(d.RecCorners[1].Y - d.RecCorners[2].Y, d.RecCorners[2].X - d.RecCorners[1].X) };
+                MirrorLeadIn(d, normal);
+                MirrorLeadOut(d, normal);
+                d.LeadInDir = Flip(d.LeadInDir);
+                d.LeadOutDir = Flip(d.LeadOutDir);
+                if (d.Type == Data.Shape.Rect)
+                {
+                    var ends = d.ShadowRecCornersStart;
+                    d.ShadowRecCornersStart = d.ShadowRecCornersEnd;
+                    d.ShadowRecCornersEnd = ends;
+                }
             }
+            HelperFunctions.FixRapids(copies, HelperFunctions.SetCurr(data, currEvent));
             return copies;
         }
     }
