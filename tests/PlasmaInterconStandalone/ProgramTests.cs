@@ -41,10 +41,11 @@ namespace Tests.PlasmaInterconStandalone
             new Data { Type = Data.Shape.EndProg, EventNumber = 5, PostComment = "--- End of Program ---", SkipEventList = { 7 } },
         };
 
-        static List<string> Posted(string units)
+        static List<string> Posted(string units) => Posted(Program(), new MainViewModel { MachineUnits = units, CommentGen = "Disabled", KerfWidth = 0.1 });
+
+        static List<string> Posted(List<Data> program, MainViewModel context)
         {
-            var context = new MainViewModel { MachineUnits = units, CommentGen = "Disabled", KerfWidth = 0.1 };
-            var comp = new CutterComp(Program(), context.KerfWidth, context.SVGBezierCurveTolerance, context.CutterCompLookAhead, context.CutterCompGapTolerance);
+            var comp = new CutterComp(program, context.KerfWidth, context.SVGBezierCurveTolerance, context.CutterCompLookAhead, context.CutterCompGapTolerance);
             var post = new Post(comp.OffsetData, context, "part.icp");
             return (List<string>)typeof(Post).GetField("toWrite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(post);
         }
@@ -104,6 +105,119 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(new[] { (0.0, 0.0, 10.0, 0.0), (10, 0, 10, 10), (0, 10, 0, 0) }, doc.Lines.Select(l => (l.StartPoint.X, l.StartPoint.Y, l.EndPoint.X, l.EndPoint.Y)));
             var a = Assert.Single(doc.Arcs);
             Assert.Equal((10.0, 60.0, 120.0), (a.Radius, Math.Round(a.StartAngle, 6), Math.Round(a.EndAngle, 6)));
+        }
+
+        // A closed outline of lines from corner to corner, drawn in the order given.
+        static void Outline(DxfDocument doc, params (double X, double Y)[] c)
+        {
+            for (int k = 0; k < c.Length; k++)
+                doc.AddEntity(new netDxf.Entities.Line(new Vector2(c[k].X, c[k].Y), new Vector2(c[(k + 1) % c.Length].X, c[(k + 1) % c.Length].Y)));
+        }
+
+        List<Data> Imported(MainViewModel context, DxfDocument doc)
+        {
+            string path = Path.Combine(dir, "drawing.dxf");
+            doc.Save(path);
+            Assert.Equal(Constants.Errors.NoError, DrawingImport.ReadDXF(path, context, out List<Data> steps));
+            return steps;
+        }
+
+        // The import step as AddUnmodifiableData builds it from the menu, between header and end.
+        static List<Data> ImportProgram(List<Data> steps, MainViewModel menu)
+        {
+            steps.ForEach(s => s.KerfOff = menu.KerfOff);
+            var import = new Data { Type = Data.Shape.Unmodifiable, EventNumber = 2, SubEvents = steps, LeadInType = menu.LeadInType, LeadInDir = menu.LeadInDir, LeadInLengthOrRadius = menu.LeadInLengthOrRadius, UID = 2 };
+            HelperFunctions.UpdateSubEventEventNumber(import);
+            LeadInOut.CalculateLeadInOutUnmodifiable(import);
+            return new List<Data> { new Data { Type = Data.Shape.Header, EventNumber = 1, UID = 1 }, import, new Data { Type = Data.Shape.EndProg, EventNumber = 3 } };
+        }
+
+        // A square drawn clockwise: with the kerf side on auto the kerf goes to its outside, and
+        // the lead-in from the DXF preferences is posted before the cut.
+        [Fact]
+        public void DxfImport_ClockwiseSquare_KerfOnScrapSide_LeadInPosted()
+        {
+            var context = new MainViewModel { CommentGen = "Disabled", KerfWidth = 0.2, DXFAutoAssignKerf = true, DXFApplyOnImport = true, DXFLeadInType = Constants.LeadType.TangentLine };
+            var doc = new DxfDocument();
+            Outline(doc, (1, 1), (1, 3), (3, 3), (3, 1));
+            var steps = Imported(context, doc);
+            var menu = new MainViewModel { LeadInLengthOrRadius = 0.5 };
+            DrawingImport.TakeImport(menu, context, DrawingImport.Orient(steps, context.DXFGapTolerance));
+
+            Assert.Equal(("CW", "Left"), (menu.CutDir, menu.KerfOff));
+            Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X0.9 Y0.4", "M61", "G1 X0.9 Y0.9",
+                "G1 X0.9 Y3.1", "G1 X3.1 Y3.1", "G1 X3.1 Y0.9", "G1 X0.9 Y0.9", "M62", "N0003", "M30" }, Posted(ImportProgram(steps, menu), context));
+        }
+
+        // An outline drawn clockwise holds a square hole also drawn clockwise, a hole of two arcs
+        // (counter-clockwise, as DXF arcs run) and a circle: the outline keeps its way, the square
+        // hole is turned and the circle cut counter-clockwise, so one kerf side (left) puts the
+        // outline's kerf outside and every hole's inside.
+        [Fact]
+        public void DxfImport_HolesRunAgainstTheOutline_KerfInsideThem()
+        {
+            var context = new MainViewModel { KerfWidth = 0.2, DXFAutoAssignKerf = true };
+            var doc = new DxfDocument();
+            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 0, 180));
+            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 180, 360));
+            doc.AddEntity(new netDxf.Entities.Circle(new Vector2(7, 8), 0.5));
+            Outline(doc, (0, 0), (0, 10), (10, 10), (10, 0));
+            Outline(doc, (6, 4), (6, 6), (8, 6), (8, 4));
+            var steps = Imported(context, doc);
+            var menu = new MainViewModel();
+            DrawingImport.TakeImport(menu, context, DrawingImport.Orient(steps, context.DXFGapTolerance));
+            Assert.Equal(("CW", "Left"), (menu.CutDir, menu.KerfOff));
+
+            var cut = new CutterComp(ImportProgram(steps, menu), context.KerfWidth, 0.01, 99, 0.0001).OffsetData;
+            var starts = cut.Where(d => d.Type == Data.Shape.Line).Select(d => new Point(Math.Round(d.ShadowStartX, 9), Math.Round(d.ShadowStartY, 9))).ToList();
+            Assert.Equal(new[] { new Point(-0.1, -0.1), new Point(-0.1, 10.1), new Point(10.1, 10.1), new Point(10.1, -0.1), new Point(6.1, 4.1), new Point(7.9, 4.1), new Point(7.9, 5.9), new Point(6.1, 5.9) }, starts);
+            Assert.All(cut.Where(d => d.Type == Data.Shape.Arc), a => Assert.Equal(0.9, a.ArcRad, 9));
+            Assert.Equal(0.8, cut.Single(d => d.Type == Data.Shape.Circ).CircFrameDia, 9);
+        }
+
+        // Two groups drawn off the sheet, nested three and two times on a 5 x 4 sheet: every copy
+        // lies on the sheet apart from the others, and the post cuts the five copies and not the
+        // drawn groups.
+        [Fact]
+        public void Nest_TwoGroups_CopiesOnTheSheetApart_Posted()
+        {
+            Data Line(int n, double x1, double y1, double x2, double y2) => new Data { Type = Data.Shape.Line, EventNumber = n, UID = n, GroupNumber = 1, StartX = x1, StartY = y1, ShadowStartX = x1, ShadowStartY = y1, EndX = x2, EndY = y2, ShadowEndX = x2, ShadowEndY = y2 };
+            var program = new List<Data>
+            {
+                new Data { Type = Data.Shape.Header, EventNumber = 1, UID = 1 },
+                new Data { Type = Data.Shape.Group, EventNumber = 2, UID = 2, GroupNumber = 1, GroupName = "plate" },
+                new Data { Type = Data.Shape.Rapid, EventNumber = 3, UID = 3, GroupNumber = 1, EndX = 10, EndY = 10, ShadowEndX = 10, ShadowEndY = 10 },
+                Line(4, 10, 10, 12, 10), Line(5, 12, 10, 12, 11), Line(6, 12, 11, 10, 11), Line(7, 10, 11, 10, 10),
+                new Data { Type = Data.Shape.GroupEnd, EventNumber = 8, UID = 8, GroupNumber = 1 },
+                new Data { Type = Data.Shape.Group, EventNumber = 9, UID = 9, GroupNumber = 2, GroupName = "washer" },
+                new Data { Type = Data.Shape.Rapid, EventNumber = 10, UID = 10, GroupNumber = 2, StartX = 10, StartY = 10, ShadowStartX = 10, ShadowStartY = 10, EndX = 20, EndY = 20.5, ShadowEndX = 20, ShadowEndY = 20.5 },
+                new Data { Type = Data.Shape.Circ, EventNumber = 11, UID = 11, GroupNumber = 2, CircFrameCentX = 20, CircFrameCentY = 20, CircFrameDia = 1, CutDir = "CW", StartX = 20, StartY = 20.5, ShadowStartX = 20, ShadowStartY = 20.5, EndX = 20, EndY = 20.5, ShadowEndX = 20, ShadowEndY = 20.5 },
+                new Data { Type = Data.Shape.GroupEnd, EventNumber = 12, UID = 12, GroupNumber = 2 },
+                new Data { Type = Data.Shape.EndProg, EventNumber = 14 },
+            };
+            var nest = new Data { Type = Data.Shape.Nest, EventNumber = 13, UID = 13, GroupEventStartList = { 2, 9 }, NumCopiesList = { 3, 2 }, SheetLength = 5, SheetWidth = 4, NestSpacing = 0.5 };
+            nest.SubEvents = NestingMenuViewModel.NestDataSet(nest, program, 12);
+            program.Insert(12, nest);
+
+            // Each copy (from one rapid to the next) as the corners of its box.
+            var copies = new List<(double Left, double Bottom, double Right, double Top)>();
+            foreach (var d in nest.SubEvents)
+            {
+                double r = d.Type == Data.Shape.Circ ? d.CircFrameDia / 2 : 0;
+                var (x1, y1, x2, y2) = r > 0 ? (d.CircFrameCentX - r, d.CircFrameCentY - r, d.CircFrameCentX + r, d.CircFrameCentY + r)
+                    : (Math.Min(d.ShadowStartX, d.ShadowEndX), Math.Min(d.ShadowStartY, d.ShadowEndY), Math.Max(d.ShadowStartX, d.ShadowEndX), Math.Max(d.ShadowStartY, d.ShadowEndY));
+                if (d.Type == Data.Shape.Rapid) copies.Add((double.MaxValue, double.MaxValue, double.MinValue, double.MinValue));
+                else copies[copies.Count - 1] = (Math.Min(copies[copies.Count - 1].Left, x1), Math.Min(copies[copies.Count - 1].Bottom, y1), Math.Max(copies[copies.Count - 1].Right, x2), Math.Max(copies[copies.Count - 1].Top, y2));
+            }
+            Assert.Equal(5, copies.Count);
+            Assert.All(copies, c => Assert.True(c.Left >= 0 && c.Bottom >= 0 && c.Right <= 5 && c.Top <= 4, c.ToString()));
+            Assert.All(copies, c => Assert.Single(copies, o => o.Left < c.Right && c.Left < o.Right && o.Bottom < c.Top && c.Bottom < o.Top));
+
+            var posted = Posted(program, new MainViewModel { CommentGen = "Disabled", KerfWidth = 0 });
+            Assert.Equal(5, posted.Count(l => l == "M61"));
+            double Word(string line, char axis) => double.Parse(line.Split(' ').Single(w => w[0] == axis).Substring(1), CultureInfo.InvariantCulture);
+            Assert.All(posted.Where(l => l.StartsWith("G0 ") || l.StartsWith("G1 ") || l.StartsWith("G2 ")),
+                l => Assert.True(Word(l, 'X') >= 0 && Word(l, 'X') <= 5 && Word(l, 'Y') >= 0 && Word(l, 'Y') <= 4, l));
         }
     }
 }

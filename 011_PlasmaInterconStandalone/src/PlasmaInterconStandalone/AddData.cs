@@ -789,6 +789,53 @@ namespace PlasmaInterconStandalone
 			return result;
 		}
 
+		// A nest holds copies of the chosen groups placed on the sheet. It is null when no copy is
+		// chosen or the copies do not all fit.
+		public static Data AddNestData(List<Data> data, int currEvent, NestingMenuViewModel passedMenu = null)
+		{
+			Data result = new Data();
+			NestingMenuViewModel menu;
+
+			if (passedMenu == null)
+			{
+				menu = MainWindow.mainWindow.GetNestMenu();
+			}
+			else
+			{
+				menu = passedMenu;
+			}
+
+			result.Type = Data.Shape.Nest;
+			result.PostComment = "--- Nest ---";
+			result.GroupNumber = menu.GroupNumber;
+
+			result.UID = UndoRedo.ValidateUID(data, menu.UID);
+
+			for (int i = 0; i < menu.Groups.Count; i++)
+			{
+				if (menu.Groups[i].NumCopies > 0)
+				{
+					result.GroupEventStartList.Add(menu.Groups[i].StartEvent);
+					result.NumCopiesList.Add(menu.Groups[i].NumCopies);
+				}
+			}
+
+			result.SheetLength = menu.SheetLength;
+			result.SheetWidth = menu.SheetWidth;
+			result.NestSpacing = menu.NestSpacing;
+
+			result.SubEvents = NestingMenuViewModel.NestDataSet(result, data, currEvent);
+
+			if (result.SubEvents == null)
+			{
+				return null;
+			}
+
+			SetSubProgramStartAndEnd(result);
+
+			return result;
+		}
+
 		// The Unmodifiable is slightly different in that it adds an Unmodifiable Shape.
 		public static Data AddUnmodifiableData(List<Data> data, int currEvent, UnmodifiableMenuViewModel passedMenu = null)
 		{

@@ -1,5 +1,6 @@
 using CncSkinning;
 using Microsoft.Win32;
+using NestingLibPort;
 using PlasmaInterconStandalone.MessageBox;
 using PlasmaInterconStandalone.SaveDialog;
 using PlasmaInterconStandalone.ViewModel;
@@ -316,12 +317,13 @@ namespace PlasmaInterconStandalone
                 path = "PlasmaInterconPreset2.xml";
 
             // The existence check adds the directory itself, while ParseStartup is given only the
-            // bare file name.
+            // bare file name. A preset sets the settings only: the open file and the recent list
+            // stay as they are.
             if (!File.Exists(Environment.CurrentDirectory + "\\" + path))
             {
                 new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Preset could not be found").ShowDialog();
             }
-            else if (!ParseStartup(path))
+            else if (!ParseStartup(path, true))
             {
                 new PlasmaInterconStandalone.MessageBox.RYOMessageBox("Preset could not be read").ShowDialog();
             }

@@ -265,16 +265,11 @@ namespace PlasmaInterconStandalone
                     result.GroupName = groupMenu.GroupName;
                     break;
                 case Menu.Nest:
-                    result = new Data()
+                    result = AddData.AddNestData(data, currEvent);
+                    if (result == null && !checking)
                     {
-                        Type = Data.Shape.Nest,
-                        PostComment = "--- Nest ---",
-                        SheetLength = nestMenu.SheetLength,
-                        SheetWidth = nestMenu.SheetWidth,
-                        NestSpacing = nestMenu.NestSpacing,
-                        GroupNumber = nestMenu.GroupNumber,
-                        UID = UndoRedo.ValidateUID(data, nestMenu.UID),
-                    };
+                        new RYOMessageBox("Choose groups to nest whose copies fit on the sheet").ShowDialog();
+                    }
                     break;
                 default:
                     return 0;
@@ -304,6 +299,7 @@ namespace PlasmaInterconStandalone
                 case Data.Shape.Repeat:
                 case Data.Shape.Rotate:
                 case Data.Shape.Mirror:
+                case Data.Shape.Nest:
                 case Data.Shape.Unmodifiable:
                     return true;
                 default:

@@ -57,6 +57,33 @@ namespace PlasmaInterconStandalone
         private void Footer_Accept_Click(object sender, RoutedEventArgs e) { EscapeButtonFunction(false); }
         private void GroupEnd_Accept_Click(object sender, RoutedEventArgs e) { EscapeButtonFunction(false); }
 
+        /// <summary>
+        /// While a step is open for Modify, the menu bar offers only what the function keys offer
+        /// then (in a step menu math help, help and teach): the others would act on the step
+        /// unchecked, as Insert and Import retype it. An item matches a shown key by its caption.
+        /// </summary>
+        private void MenuBar_SubmenuOpened(object sender, RoutedEventArgs e)
+        {
+            MenuItem opened = e.OriginalSource as MenuItem;
+            if (opened == null)
+            {
+                return;
+            }
+            List<string> keys = new List<string>();
+            foreach (Button key in new[] { EscapeButton, f1Button, f2Button, f3Button, f4Button, f5Button, f6Button, f7Button, f8Button, f9Button, f10Button, f11Button, f12Button })
+            {
+                if (key.Visibility == Visibility.Visible)
+                {
+                    keys.Add(((TextBlock)((StackPanel)key.Content).Children[0]).Text);
+                }
+            }
+            foreach (MenuItem item in opened.Items.OfType<MenuItem>())
+            {
+                string caption = (item.Header as string ?? "").Replace("_", "");
+                item.IsEnabled = !modifyClicked || (caption.Length > 0 && keys.Any(k => k.StartsWith(caption)));
+            }
+        }
+
         private void Graph_Click(object sender, RoutedEventArgs e)
         {
             DisplayCommands();

@@ -72,6 +72,8 @@ namespace PlasmaInterconStandalone
                 InitSettings();
             }
             StripFileNameLast20();
+            // Read at start too, so an action that only checks the licence (Paste) has it.
+            CheckLicenseType();
 
             grapher = new Grapher(ref context, context.DataSet.ToList());
             Loaded += (s, e) =>
@@ -113,10 +115,11 @@ namespace PlasmaInterconStandalone
         }
 
         /// <summary>
-        /// Reads a settings file written by Save_Startup into startup and the recent-file list.
-        /// The path is relative to the working directory.
+        /// Reads a settings file written by Save_Startup into startup and, unless settingsOnly (a
+        /// preset), the last file and the recent-file list. The path is relative to the working
+        /// directory.
         /// </summary>
-        private bool ParseStartup(string path)
+        private bool ParseStartup(string path, bool settingsOnly = false)
         {
             XmlDocument doc = new XmlDocument();
             try
@@ -133,10 +136,13 @@ namespace PlasmaInterconStandalone
 
             string Read(string name) => setup.SelectSingleNode(name)?.InnerText;
 
-            startup.LastFile = Read("LastFile") ?? "";
-            for (int i = 0; i < context.Last20.Length; i++)
+            if (!settingsOnly)
             {
-                context.Last20[i] = Read("Last" + i) ?? "";
+                startup.LastFile = Read("LastFile") ?? "";
+                for (int i = 0; i < context.Last20.Length; i++)
+                {
+                    context.Last20[i] = Read("Last" + i) ?? "";
+                }
             }
             startup.Comments = Read("Comments") ?? startup.Comments;
             startup.DetailedPrintout = Read("DetailedPrintout") ?? startup.DetailedPrintout;

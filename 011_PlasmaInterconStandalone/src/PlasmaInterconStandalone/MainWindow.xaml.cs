@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
+using NestingLibPort;
 
 namespace PlasmaInterconStandalone
 {

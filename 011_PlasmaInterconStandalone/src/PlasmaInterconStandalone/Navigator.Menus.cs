@@ -17,16 +17,7 @@ namespace PlasmaInterconStandalone
 
         public NestingMenuViewModel LoadNestingMenuViewModel(List<Data> data, int i, bool modify)
         {
-            var vm = new NestingMenuViewModel(context);
-            if (modify)
-            {
-                vm.SheetLength = data[i].SheetLength;
-                vm.SheetWidth = data[i].SheetWidth;
-                vm.NestSpacing = data[i].NestSpacing;
-                vm.GroupNumber = data[i].GroupNumber;
-                vm.UID = data[i].UID;
-            }
-            return Right(vm);
+            return Right(new NestingMenuViewModel(context, data, i, modify));
         }
 
         public MathHelpMenuViewModel LoadMathHelpMenuViewModel() => Left(new MathHelpMenuViewModel(context));

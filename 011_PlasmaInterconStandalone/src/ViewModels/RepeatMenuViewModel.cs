@@ -20,9 +20,29 @@ namespace PlasmaInterconStandalone.ViewModel
         public bool RemoveOG { get => _removeOG; set => Set(ref _removeOG, value); }
         public int[] SkipList { get; set; } = new int[Data.SkipListArraySize];
 
+        // Kept as an object, as MainViewModel keeps its WPF values, so the class loads without WPF.
+        object _rotaryAxisVis;
+
+        /// <summary>
+        /// The A increment is shown only on a machine with a rotary axis.
+        /// </summary>
+        public Visibility RotaryAxisVis
+        {
+            get { return (Visibility)(_rotaryAxisVis ?? Visibility.Hidden); }
+            set
+            {
+                _rotaryAxisVis = value;
+                OnPropertyChanged("RotaryAxisVis");
+            }
+        }
+
         public RepeatMenuViewModel(MainViewModel context, List<Data> data = null, int i = -1, bool sentByMod = false)
         {
             TakeSettings(context);
+            if (context.RotaryAxis.Equals("Yes"))
+            {
+                RotaryAxisVis = Visibility.Visible;
+            }
             if (sentByMod && data != null)
             {
                 var d = data[i];
