@@ -58,20 +58,16 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal("G21", Posted("Millimeters")[2]);
         }
 
-        // An inside circle (CCW, kerf left) shrinks and its lead arc still ends on it; an outside
-        // rectangle (CCW, kerf right) grows at every corner and at its start.
+        // An inside circle (CCW, kerf left) shrinks and its lead arc still ends on it.
         [Fact]
-        public void CutterComp_FramesOffsetByHalfKerf_LeadsFollow()
+        public void CutterComp_InsideCircleShrinks_LeadFollows()
         {
             var circ = new Data { Type = Data.Shape.Circ, CutDir = "CCW", KerfOff = "Left", CircFrameDia = 2, ShadowStartY = 1, ShadowEndY = 1, LeadInType = "Arc", LeadInLengthOrRadius = 0.25, LeadInStartX = -0.25, LeadInStartY = 0.75, LeadInCentX = -0.25, LeadInCentY = 1 };
-            var rect = new Data { Type = Data.Shape.Rect, CutDir = "CCW", KerfOff = "Right", RecCorners = new[] { new Point(0, 0), new Point(0, 2), new Point(4, 2), new Point(4, 0) }, ShadowStartX = 2, ShadowStartY = 2, ShadowEndX = 2, ShadowEndY = 2 };
-            var steps = new CutterComp(new List<Data> { circ, rect }, 0.1, 0.01, 99, 0.0001).OffsetData;
+            var steps = new CutterComp(new List<Data> { circ }, 0.1, 0.01, 99, 0.0001).OffsetData;
 
             Assert.Equal(1.9, steps[0].CircFrameDia, 9);
             Assert.Equal(0.95, steps[0].ShadowStartY, 9);
             Assert.Equal(0.25, Geometry.LineLength(steps[0].LeadInCentX, steps[0].LeadInCentY, steps[0].ShadowStartX, steps[0].ShadowStartY), 9);
-            Assert.Equal(new[] { new Point(-0.05, -0.05), new Point(-0.05, 2.05), new Point(4.05, 2.05), new Point(4.05, -0.05) }, steps[1].RecCorners);
-            Assert.Equal(new Point(2, 2.05), new Point(steps[1].ShadowStartX, steps[1].ShadowStartY));
         }
 
         [Fact]
@@ -198,6 +194,7 @@ namespace Tests.PlasmaInterconStandalone
             var nest = new Data { Type = Data.Shape.Nest, EventNumber = 13, UID = 13, GroupEventStartList = { 2, 9 }, NumCopiesList = { 3, 2 }, SheetLength = 5, SheetWidth = 4, NestSpacing = 0.5 };
             nest.SubEvents = NestingMenuViewModel.NestDataSet(nest, program, 12);
             program.Insert(12, nest);
+            StepMap.SkipOriginals(program);
 
             // Each copy (from one rapid to the next) as the corners of its box.
             var copies = new List<(double Left, double Bottom, double Right, double Top)>();

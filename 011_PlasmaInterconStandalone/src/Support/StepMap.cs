@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using PlasmaInterconStandalone.ViewModel;
 
 namespace PlasmaInterconStandalone
 {
@@ -97,8 +98,9 @@ namespace PlasmaInterconStandalone
         }
 
         // The skip list (held by the last step) is made anew from the ranges of every step that
-        // removes its originals, op in place of its stored self, so unticking Remove Original or
-        // cutting the step posts the originals again. SkipEvent follows it for the graph and DXF.
+        // removes its originals, op in place of its stored self, and from the groups of every nest,
+        // so unticking Remove Original or cutting the step posts the originals again. SkipEvent
+        // follows it for the graph and DXF.
         public static void SkipOriginals(List<Data> data, Data op = null)
         {
             if (data.Count == 0) return;
@@ -106,6 +108,7 @@ namespace PlasmaInterconStandalone
             var ops = HelperFunctions.ExpandAllGroups(data).Where(d => op == null || d.UID != op.UID).ToList();
             if (op != null) ops.Add(op);
             foreach (var d in ops.Where(d => d.RemoveOriginal)) HelperFunctions.SetSkipEventTrueForRange(d, data);
+            foreach (var d in ops.Where(d => d.Type == Data.Shape.Nest)) NestingMenuViewModel.SkipOriginals(d, data);
             Mark(data, new HashSet<int>(data[data.Count - 1].SkipEventList));
         }
 

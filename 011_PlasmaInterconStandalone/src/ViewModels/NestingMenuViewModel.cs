@@ -83,15 +83,11 @@ namespace PlasmaInterconStandalone.ViewModel
         public static List<Data> NestDataSet(Data nest, List<Data> data, int currEvent)
         {
             List<Data> all = HelperFunctions.ExpandAllGroups(data);
-            List<Data> originals = new List<Data>();
             List<List<Data>> parts = new List<List<Data>>();
             List<Rect> boxes = new List<Rect>();
             foreach (int start in nest.GroupEventStartList)
             {
-                int first = all.FindIndex(d => d.Type == Data.Shape.Group && d.EventNumber == start);
-                List<Data> members = first < 0 ? new List<Data>() : all.Skip(first + 1).TakeWhile(d => d.Type != Data.Shape.GroupEnd).ToList();
-                originals.AddRange(members);
-                List<Data> part = members.SkipWhile(d => d.Type == Data.Shape.Rapid).ToList();
+                List<Data> part = GroupSteps(all, start).SkipWhile(d => d.Type == Data.Shape.Rapid).ToList();
                 if (part.Count == 0)
                 {
                     return null;
@@ -122,12 +118,26 @@ namespace PlasmaInterconStandalone.ViewModel
                 d.UID = 0;
             }
 
+            SkipOriginals(nest, data);
+            return result;
+        }
+
+        // The steps inside the group that starts at step start.
+        static List<Data> GroupSteps(List<Data> all, int start)
+        {
+            int first = all.FindIndex(d => d.Type == Data.Shape.Group && d.EventNumber == start);
+            return first < 0 ? new List<Data>() : all.Skip(first + 1).TakeWhile(d => d.Type != Data.Shape.GroupEnd).ToList();
+        }
+
+        // Puts the steps of the nest's groups on the skip list (held by the last step).
+        public static void SkipOriginals(Data nest, List<Data> data)
+        {
+            List<Data> all = HelperFunctions.ExpandAllGroups(data);
             List<int> skipped = data[data.Count - 1].SkipEventList;
-            foreach (Data original in originals.Where(d => d.UID != 0 && !skipped.Contains(d.UID)))
+            foreach (Data original in nest.GroupEventStartList.SelectMany(start => GroupSteps(all, start)).Where(d => d.UID != 0 && !skipped.Contains(d.UID)))
             {
                 skipped.Add(original.UID);
             }
-            return result;
         }
 
         // The box around what the steps cut, their leads included.
