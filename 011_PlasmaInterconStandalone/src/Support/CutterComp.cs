@@ -47,13 +47,9 @@ namespace PlasmaInterconStandalone
             double bend = 0;
             for (int i = 0; i + 2 < p.Count; i++) bend = System.Math.Max(bend, ((p[i + 2] - p[i + 1]) - (p[i + 1] - p[i])).Length);
             while (n < 1000 && deg * (deg - 1) * bend > 8 * tolerance * n * n) n++;
-            Point At(double t)
-            {
-                var q = new List<Point>(p);
-                for (int k = q.Count - 1; k > 0; k--)
-                    for (int i = 0; i < k; i++) q[i] += (q[i + 1] - q[i]) * t;
-                return q[0];
-            }
+            // Curves are quadratic or cubic, as the SVG import and the grapher take them.
+            Point At(double t) => deg == 3 ? HelperFunctions.GetPointOfCubicBezierCurve(d.EventBezierPoints, p[0], t)
+                : HelperFunctions.GetPointOfQuadraticBezierCurve(d.EventBezierPoints, p[0], t);
             var at = Enumerable.Range(0, n + 1).Select(i => i == n ? p[deg] : At((double)i / n)).ToList();
             return Enumerable.Range(0, n).Select(i =>
             {
