@@ -122,8 +122,7 @@ namespace PlasmaInterconStandalone
 
         private static Point OnCircle(Point center, double radius, double degrees)
         {
-            double radians = degrees * Math.PI / 180;
-            return new Point(center.X + radius * Math.Cos(radians), center.Y + radius * Math.Sin(radians));
+            return new Point(center.X + radius * Math.Cos(Geometry.Radians(degrees)), center.Y + radius * Math.Sin(Geometry.Radians(degrees)));
         }
 
         /// <summary>
@@ -177,7 +176,7 @@ namespace PlasmaInterconStandalone
                 }
                 else if ((Area(outlines[i]) < 0 ? "CW" : "CCW") != way)
                 {
-                    List<Data> turned = steps.GetRange(shapes[i].First, shapes[i].Count).Select(Turn).Reverse().ToList();
+                    Data[] turned = CutterComp.FlipEnds(steps.GetRange(shapes[i].First, shapes[i].Count).ToArray());
                     steps.RemoveRange(shapes[i].First, shapes[i].Count);
                     steps.InsertRange(shapes[i].First, turned);
                 }
@@ -204,23 +203,6 @@ namespace PlasmaInterconStandalone
                 }
             }
             return inside;
-        }
-
-        // The step walked from its end to its start.
-        private static Data Turn(Data s)
-        {
-            Data d = s.Clone();
-            d.ShadowStartX = d.StartX = s.ShadowEndX;
-            d.ShadowStartY = d.StartY = s.ShadowEndY;
-            d.ShadowEndX = d.EndX = s.ShadowStartX;
-            d.ShadowEndY = d.EndY = s.ShadowStartY;
-            d.EventBezierPoints = new[] { new Point(s.ShadowStartX, s.ShadowStartY) }.Concat(s.EventBezierPoints).Reverse().Skip(1).ToList();
-            d.Angle = Geometry.NormalizeDegrees(s.Angle + 180);
-            if (d.Type == Data.Shape.Arc)
-            {
-                d.ArcDir = s.ArcDir == "CW" ? "CCW" : "CW";
-            }
-            return d;
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ namespace PlasmaInterconStandalone
             setRadius(r2);
         }
 
-        // The steps in reverse order, each walked from its end to its start.
+        // The steps in reverse order, each walked from its end to its start (its curve points too).
         public static Data[] FlipEnds(Data[] steps)
         {
             return steps.Reverse().Select(s =>
@@ -187,6 +187,7 @@ namespace PlasmaInterconStandalone
                 var d = s.Clone();
                 d.StartX = s.EndX; d.StartY = s.EndY; d.EndX = s.StartX; d.EndY = s.StartY;
                 d.ShadowStartX = s.ShadowEndX; d.ShadowStartY = s.ShadowEndY; d.ShadowEndX = s.ShadowStartX; d.ShadowEndY = s.ShadowStartY;
+                d.EventBezierPoints = new[] { new Point(s.ShadowStartX, s.ShadowStartY) }.Concat(s.EventBezierPoints).Reverse().Skip(1).ToList();
                 d.Angle = Geometry.NormalizeDegrees(s.Angle + 180);
                 if (d.Type == Data.Shape.Arc) d.ArcDir = s.ArcDir == "CW" ? "CCW" : "CW";
                 return d;
