@@ -319,9 +319,9 @@ namespace Wizard
                             break;
                         }
 
-                    // An axis with no homing direction has both home cells cleared, even if an
-                    // earlier entry had set one.
-                    if (direction == (int)Boundary.Directions.None)
+                    // An axis with no homing direction, or homing in place, has both home cells
+                    // cleared, even if an earlier entry had set one.
+                    if (direction == (int)Boundary.Directions.None || direction == (int)Boundary.Directions.InPlace)
                         {
                         HomeLimitTable[axis, (int)Boundary.Directions.Plus + 2] = 0;
                         HomeLimitTable[axis, (int)Boundary.Directions.Minus + 2] = 0;

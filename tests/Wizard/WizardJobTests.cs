@@ -117,6 +117,7 @@ namespace Tests.Wizard
             }
 
             Assert.All((DefinitionTypes[])Enum.GetValues(typeof(DefinitionTypes)), kind => Assert.NotEqual(0, definitions.FindIONumber(kind)));
+            Assert.All(Enumerable.Range(1, 8), i => Assert.True(definitions.IsSelected("OUTPUT" + i)));
         }
 
         [Fact]

@@ -97,6 +97,12 @@ namespace Wizard.Pages.Views
             data.VCPConfig.EnableRapidOverride = enableRapidOverrideComboBox.IsChecked.Value;
             data.VCPConfig.EnableRapidFeedLink = enableRapidFeedLinkComboBox.IsChecked.Value;
             MainWindow.wizardSettings.VCPSkinIndex = ComboBoxVCPSkin.SelectedIndex;
+            // Vcp.Save writes the diagonal skin when XYJogging is set, read from the skin's name as
+            // HandleVCPSkin reads the rapid flags.
+            if (ComboBoxVCPSkin.SelectedItem != null)
+            {
+                MainWindow.wizardSettings.XYJogging = ComboBoxVCPSkin.SelectedItem.ToString().Contains("diagonal");
+            }
             if (!MainWindow.mainWindow.IsAcorn)
             {
                 // If no radio button is checked, VCPorJogPanel keeps its previous value.
