@@ -1,5 +1,6 @@
 // Stand-in for the netDxf library (not served): the members the plasma editor calls. Writes the
-// entities as an ASCII DXF ENTITIES section and reads the lines, arcs and circles of such a file back.
+// entities as an ASCII DXF ENTITIES section and reads the lines, arcs, circles and splines (control
+// points and degree) of such a file back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,6 +26,7 @@ namespace netDxf
         public List<Line> Lines { get; } = new List<Line>();
         public List<Arc> Arcs { get; } = new List<Arc>();
         public List<Circle> Circles { get; } = new List<Circle>();
+        public List<Spline> Splines { get; } = new List<Spline>();
         readonly List<EntityObject> entities = new List<EntityObject>();
 
         public void AddEntity(EntityObject entity)
@@ -33,6 +35,7 @@ namespace netDxf
             if (entity is Line l) Lines.Add(l);
             else if (entity is Arc a) Arcs.Add(a);
             else if (entity is Circle c) Circles.Add(c);
+            else if (entity is Spline s) Splines.Add(s);
         }
 
         public bool Save(string file)
@@ -61,7 +64,7 @@ namespace netDxf
             return true;
         }
 
-        // Reads the LINE, ARC and CIRCLE entities of a DXF file; null when the file is no DXF.
+        // Reads the LINE, ARC, CIRCLE and SPLINE entities of a DXF file; null when the file is no DXF.
         public static DxfDocument Load(string file)
         {
             var lines = File.ReadAllLines(file);
@@ -84,13 +87,19 @@ namespace netDxf
                     if (!f.ContainsKey(pairs[j].Item1)) f[pairs[j].Item1] = new List<double>();
                     f[pairs[j].Item1].Add(v);
                 }
-                double G(int code) => f.TryGetValue(code, out var l) && l.Count > 0 ? l[0] : 0;
+                double G(int code, int n = 0) => f.TryGetValue(code, out var l) && l.Count > n ? l[n] : 0;
                 Vector3 At(int code) => new Vector3(G(code), G(code + 10), G(code + 20));
                 switch (type)
                 {
                     case "LINE": doc.AddEntity(new Line(At(10), At(11))); break;
                     case "ARC": doc.AddEntity(new Arc(At(10), G(40), G(50), G(51))); break;
                     case "CIRCLE": doc.AddEntity(new Circle(At(10), G(40))); break;
+                    case "SPLINE":
+                        // Group 73 counts the control points, each a 10/20/30 group in turn.
+                        var points = new List<SplineVertex>();
+                        for (int n = 0; n < G(73); n++) points.Add(new SplineVertex(G(10, n), G(20, n), G(30, n)));
+                        doc.AddEntity(new Spline(points, (short)G(71)));
+                        break;
                 }
                 i = j - 1;
             }

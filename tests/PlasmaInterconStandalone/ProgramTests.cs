@@ -84,11 +84,12 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(Program().Select(Row), loaded.Select(Row));
         }
 
+        // The curve goes to the DXF as a spline and the import reads it back as a curve step.
         [Fact]
         public void Svg_PathToSteps_ExportedAsDxf_ReadsBack()
         {
-            var steps = new SVG().ParsePath("M 0 0 L 10 0 L 10 10 A 10 10 0 0 1 0 10 Z");
-            Assert.Equal(new[] { Data.Shape.Line, Data.Shape.Line, Data.Shape.Arc, Data.Shape.Line }, steps.Select(s => s.Type).ToArray());
+            var steps = new SVG().ParsePath("M 0 0 L 10 0 L 10 10 A 10 10 0 0 1 0 10 Q -3 5 0 0");
+            Assert.Equal(new[] { Data.Shape.Line, Data.Shape.Line, Data.Shape.Arc, Data.Shape.Bezier }, steps.Select(s => s.Type).ToArray());
             var arc = steps[2];
             Assert.Equal(("CCW", 10.0, 5.0), (arc.ArcDir, arc.ArcRad, arc.ArcCentX));
             Assert.Equal(10 - Math.Sqrt(75), arc.ArcCentY, 9);
@@ -98,9 +99,14 @@ namespace Tests.PlasmaInterconStandalone
             export.ParseData(steps).Save(path);
             var doc = DxfDocument.Load(path);
 
-            Assert.Equal(new[] { (0.0, 0.0, 10.0, 0.0), (10, 0, 10, 10), (0, 10, 0, 0) }, doc.Lines.Select(l => (l.StartPoint.X, l.StartPoint.Y, l.EndPoint.X, l.EndPoint.Y)));
+            Assert.Equal(new[] { (0.0, 0.0, 10.0, 0.0), (10, 0, 10, 10) }, doc.Lines.Select(l => (l.StartPoint.X, l.StartPoint.Y, l.EndPoint.X, l.EndPoint.Y)));
             var a = Assert.Single(doc.Arcs);
             Assert.Equal((10.0, 60.0, 120.0), (a.Radius, Math.Round(a.StartAngle, 6), Math.Round(a.EndAngle, 6)));
+
+            Assert.Equal(Constants.Errors.NoError, DrawingImport.ReadDXF(path, new MainViewModel(), out List<Data> read));
+            Assert.Equal(new[] { Data.Shape.Rapid, Data.Shape.Line, Data.Shape.Line, Data.Shape.Arc, Data.Shape.Bezier }, read.Select(s => s.Type).ToArray());
+            Assert.Equal((0.0, 10.0, 2), (read[4].ShadowStartX, read[4].ShadowStartY, read[4].Degree));
+            Assert.Equal(new[] { new Point(-3, 5), new Point(0, 0) }, read[4].EventBezierPoints);
         }
 
         // A closed outline of lines from corner to corner, drawn in the order given.
@@ -128,34 +134,41 @@ namespace Tests.PlasmaInterconStandalone
             return new List<Data> { new Data { Type = Data.Shape.Header, EventNumber = 1, UID = 1 }, import, new Data { Type = Data.Shape.EndProg, EventNumber = 3 } };
         }
 
-        // A square drawn clockwise: with the kerf side on auto the kerf goes to its outside, and
-        // the lead-in from the DXF preferences is posted before the cut.
+        // A square drawn clockwise from the origin: with the kerf side on auto the kerf goes to its
+        // outside, and the lead-in from the DXF preferences is posted before the cut. With no
+        // lead-in and after another cut, the torch goes off and to the part by rapid.
         [Fact]
-        public void DxfImport_ClockwiseSquare_KerfOnScrapSide_LeadInPosted()
+        public void DxfImport_ClockwiseSquare_KerfOnScrapSide_LeadInPosted_RapidToThePart()
         {
             var context = new MainViewModel { CommentGen = "Disabled", KerfWidth = 0.2, DXFAutoAssignKerf = true, DXFApplyOnImport = true, DXFLeadInType = Constants.LeadType.TangentLine };
             var doc = new DxfDocument();
-            Outline(doc, (1, 1), (1, 3), (3, 3), (3, 1));
+            Outline(doc, (0, 0), (0, 2), (2, 2), (2, 0));
             var steps = Imported(context, doc);
             var menu = new MainViewModel { LeadInLengthOrRadius = 0.5 };
             DrawingImport.TakeImport(menu, context, DrawingImport.Orient(steps, context.DXFGapTolerance));
 
             Assert.Equal(("CW", "Left"), (menu.CutDir, menu.KerfOff));
-            Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X0.9 Y0.4", "M61", "G1 X0.9 Y0.9",
-                "G1 X0.9 Y3.1", "G1 X3.1 Y3.1", "G1 X3.1 Y0.9", "G1 X0.9 Y0.9", "M62", "N0003", "M30" }, Posted(ImportProgram(steps, menu), context));
+            string[] square = { "G1 X-0.1 Y2.1", "G1 X2.1 Y2.1", "G1 X2.1 Y-0.1", "G1 X-0.1 Y-0.1", "M62", "N0003", "M30" };
+            Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X-0.1 Y-0.6", "M61", "G1 X-0.1 Y-0.1" }.Concat(square), Posted(ImportProgram(steps, menu), context));
+
+            menu.LeadInType = "None";
+            var program = ImportProgram(steps, menu);
+            program.Insert(1, new Data { Type = Data.Shape.Line, EventNumber = 2, ShadowEndX = 5, KerfOff = "Center" });
+            Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "M61", "G1 X5 Y0", "M62", "G0 X-0.1 Y-0.1", "M61" }.Concat(square), Posted(program, context));
         }
 
         // An outline drawn clockwise holds a square hole also drawn clockwise, a hole of two arcs
-        // (counter-clockwise, as DXF arcs run) and a circle: the outline keeps its way, the square
-        // hole is turned and the circle cut counter-clockwise, so one kerf side (left) puts the
-        // outline's kerf outside and every hole's inside.
+        // of 270 and 90 degrees (counter-clockwise, as DXF arcs run) and a circle: the outline
+        // keeps its way, the square hole is turned, the arcs keep their sweeps and the circle is
+        // cut counter-clockwise, so one kerf side (left) puts the outline's kerf outside and every
+        // hole's inside.
         [Fact]
         public void DxfImport_HolesRunAgainstTheOutline_KerfInsideThem()
         {
             var context = new MainViewModel { KerfWidth = 0.2, DXFAutoAssignKerf = true };
             var doc = new DxfDocument();
-            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 0, 180));
-            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 180, 360));
+            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 0, 270));
+            doc.AddEntity(new netDxf.Entities.Arc(new Vector2(3, 5), 1, 270, 360));
             doc.AddEntity(new netDxf.Entities.Circle(new Vector2(7, 8), 0.5));
             Outline(doc, (0, 0), (0, 10), (10, 10), (10, 0));
             Outline(doc, (6, 4), (6, 6), (8, 6), (8, 4));
@@ -168,7 +181,30 @@ namespace Tests.PlasmaInterconStandalone
             var starts = cut.Where(d => d.Type == Data.Shape.Line).Select(d => new Point(Math.Round(d.ShadowStartX, 9), Math.Round(d.ShadowStartY, 9))).ToList();
             Assert.Equal(new[] { new Point(-0.1, -0.1), new Point(-0.1, 10.1), new Point(10.1, 10.1), new Point(10.1, -0.1), new Point(6.1, 4.1), new Point(7.9, 4.1), new Point(7.9, 5.9), new Point(6.1, 5.9) }, starts);
             Assert.All(cut.Where(d => d.Type == Data.Shape.Arc), a => Assert.Equal(0.9, a.ArcRad, 9));
+            Assert.Equal(new[] { (270.0, "CCW"), (90.0, "CCW") }, cut.Where(d => d.Type == Data.Shape.Arc).Select(a => (Math.Round(a.ArcAngle, 9), a.ArcDir)));
             Assert.Equal(0.8, cut.Single(d => d.Type == Data.Shape.Circ).CircFrameDia, 9);
+        }
+
+        // An SVG outline drawn clockwise holds a 1 x 1 <rect>, which comes in as a frame step cut
+        // clockwise (built here as the SVG reader gives it: the reader makes it through a view
+        // model that does not load under Mono), and a circle lies within the frame. The frame is
+        // cut the other way, so the kerf side of the outside cut puts the hole's kerf inside it,
+        // and the circle, a part again, is cut on its outside.
+        [Fact]
+        public void SvgImport_RectangleHole_KerfInside()
+        {
+            var context = new MainViewModel { KerfWidth = 0.2, DXFAutoAssignKerf = true };
+            var steps = new SVG().ParsePath("M 0 0 L 0 4 L 4 4 L 4 0 Z");
+            steps.Add(HelperFunctions.RapidBetweenTwoPoints(new Point(0, 0), new Point(1.5, 2)));
+            steps.Add(new Data { Type = Data.Shape.Rect, CutDir = "CW", RecCorners = new[] { new Point(1, 1), new Point(1, 2), new Point(2, 2), new Point(2, 1) }, ShadowStartX = 1.5, ShadowStartY = 2, ShadowEndX = 1.5, ShadowEndY = 2 });
+            steps.Add(HelperFunctions.RapidBetweenTwoPoints(new Point(1.5, 2), new Point(1.5, 1.75)));
+            steps.Add(new Data { Type = Data.Shape.Circ, CircFrameCentX = 1.5, CircFrameCentY = 1.5, CircFrameDia = 0.5, ShadowStartX = 1.5, ShadowStartY = 1.75, ShadowEndX = 1.5, ShadowEndY = 1.75 });
+            var menu = new MainViewModel();
+            DrawingImport.TakeImport(menu, context, DrawingImport.Orient(steps, context.DXFGapTolerance));
+
+            var cut = new CutterComp(ImportProgram(steps, menu), context.KerfWidth, 0.01, 99, 0.0001).OffsetData;
+            Assert.Equal(new[] { (1.1, 1.1), (1.1, 1.9), (1.9, 1.9), (1.9, 1.1) }, cut.Single(d => d.Type == Data.Shape.Rect).RecCorners.Select(p => (Math.Round(p.X, 9), Math.Round(p.Y, 9))));
+            Assert.Equal(0.7, cut.Single(d => d.Type == Data.Shape.Circ).CircFrameDia, 9);
         }
 
         // Two groups drawn off the sheet, nested three and two times on a 5 x 4 sheet: every copy

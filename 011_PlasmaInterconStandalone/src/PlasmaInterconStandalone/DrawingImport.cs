@@ -15,10 +15,11 @@ namespace PlasmaInterconStandalone
     public static class DrawingImport
     {
         /// <summary>
-        /// Reads the lines, arcs and circles of a DXF file into steps. Lines and arcs are chained
-        /// end to start where they meet within the DXF gap tolerance, reversed where needed; a
-        /// rapid leads to each piece that does not join the one before. With the sheet included,
-        /// the lines on the outline of the whole drawing are left out.
+        /// Reads the lines, arcs, splines and circles of a DXF file into steps. Lines, arcs and
+        /// splines (as curves on their control points) are chained end to start where they meet
+        /// within the DXF gap tolerance, reversed where needed; a rapid leads to the first piece and
+        /// to each piece that does not join the one before. With the sheet included, the lines on
+        /// the outline of the whole drawing are left out.
         /// </summary>
         public static Constants.Errors ReadDXF(string path, MainViewModel context, out List<Data> steps)
         {
@@ -37,7 +38,8 @@ namespace PlasmaInterconStandalone
                 return Constants.Errors.DXFBadXML;
             }
 
-            // Each line or arc as its start, a point on it (NaN for a line) and its end.
+            // Each line or arc as its start, a point on it (NaN for a line) and its end; each spline
+            // as its control points.
             List<Point[]> pieces = new List<Point[]>();
             foreach (var line in doc.Lines)
             {
@@ -49,6 +51,8 @@ namespace PlasmaInterconStandalone
                 double end = arc.EndAngle <= arc.StartAngle ? arc.EndAngle + 360 : arc.EndAngle;
                 pieces.Add(new[] { OnCircle(center, arc.Radius, arc.StartAngle), OnCircle(center, arc.Radius, (arc.StartAngle + end) / 2), OnCircle(center, arc.Radius, end) });
             }
+            var curves = new HashSet<Point[]>(doc.Splines.Select(s => s.ControlPoints.Select(c => new Point(c.Position.X, c.Position.Y)).ToArray()));
+            pieces.AddRange(curves);
             var circles = doc.Circles.ToList();
             if (pieces.Count + circles.Count == 0)
             {
@@ -60,7 +64,7 @@ namespace PlasmaInterconStandalone
 
             if (context.DXFSheetIncluded)
             {
-                List<Point> all = pieces.SelectMany(p => new[] { p[0], p[2] }).ToList();
+                List<Point> all = pieces.SelectMany(p => new[] { p[0], p[p.Length - 1] }).ToList();
                 all.AddRange(circles.SelectMany(c => new[] { new Point(c.Center.X - c.Radius, c.Center.Y - c.Radius), new Point(c.Center.X + c.Radius, c.Center.Y + c.Radius) }));
                 Rect sheet = new Rect(new Point(all.Min(p => p.X), all.Min(p => p.Y)), new Point(all.Max(p => p.X), all.Max(p => p.Y)));
                 bool OnSheet(Point p) => Math.Abs(p.X - sheet.Left) <= tolerance || Math.Abs(p.X - sheet.Right) <= tolerance
@@ -72,7 +76,7 @@ namespace PlasmaInterconStandalone
             Point current = new Point(0, 0);
             while (pieces.Count > 0)
             {
-                int next = pieces.FindIndex(p => Near(p[0], current) || Near(p[2], current));
+                int next = steps.Count == 0 ? -1 : pieces.FindIndex(p => Near(p[0], current) || Near(p[p.Length - 1], current));
                 if (next < 0)
                 {
                     next = 0;
@@ -81,17 +85,18 @@ namespace PlasmaInterconStandalone
                 }
                 Point[] piece = pieces[next];
                 pieces.RemoveAt(next);
+                bool curve = curves.Contains(piece);
                 if (!Near(piece[0], current))
                 {
-                    piece = new[] { piece[2], piece[1], piece[0] };
+                    piece = Enumerable.Reverse(piece).ToArray();
                 }
-                Data step = double.IsNaN(piece[1].X) ? HelperFunctions.LineBetweenTwoPoints(piece[0], piece[2]) : SVG.BuildArc(piece[0], piece[1], piece[2]);
+                Data step = curve ? HelperFunctions.CreateBezierEvent(piece.ToList()) : double.IsNaN(piece[1].X) ? HelperFunctions.LineBetweenTwoPoints(piece[0], piece[2]) : SVG.BuildArc(piece[0], piece[1], piece[2]);
                 // BuildArc gives a header for three points on one line.
                 if (step.Type != Data.Shape.Header)
                 {
                     steps.Add(step);
                 }
-                current = piece[2];
+                current = piece[piece.Length - 1];
             }
 
             foreach (var circle in circles)
@@ -126,17 +131,15 @@ namespace PlasmaInterconStandalone
         }
 
         /// <summary>
-        /// Puts imported steps in the form the import step takes: the rapids before the first cut
-        /// go, as the lead-in goes on the first step; every closed shape runs the drawing's way,
-        /// and a shape inside an odd number of others (a hole) the other way, so the one kerf side
-        /// of the import puts every cut on its scrap side. The drawing's way is the way the first
-        /// shape inside no other is drawn; a circle, drawn no way, takes the way it needs. Returns
-        /// the drawing's way ("CCW" when no closed shape has one).
+        /// Puts imported steps in the form the import step takes: every closed shape runs the
+        /// drawing's way, and a shape inside an odd number of others (a hole) the other way, so the
+        /// one kerf side of the import puts every cut on its scrap side. The drawing's way is the
+        /// way the first shape inside no other is drawn; a circle or a rectangle, cut the way its
+        /// CutDir says, takes the way it needs. Returns the drawing's way ("CCW" when no closed
+        /// shape has one).
         /// </summary>
         public static string Orient(List<Data> steps, double tolerance)
         {
-            steps.RemoveRange(0, steps.TakeWhile(s => s.Type == Data.Shape.Rapid).Count());
-
             // The closed shapes, each as the index of its first step and its number of steps: a
             // circle, or cuts each starting where the last ended and the last ending where the
             // first began.
@@ -161,18 +164,27 @@ namespace PlasmaInterconStandalone
             int[] depth = outlines.Select((o, i) => outlines.Where((other, j) => j != i && Inside(o[0], other)).Count()).ToArray();
             // Twice the area a shape's outline encloses, positive when it is drawn counter-clockwise.
             double Area(List<Point> o) => o.Select((p, k) => p.X * o[(k + 1) % o.Count].Y - o[(k + 1) % o.Count].X * p.Y).Sum();
-            int drawing = Enumerable.Range(0, shapes.Count).Where(i => depth[i] == 0 && steps[shapes[i].First].Type != Data.Shape.Circ).DefaultIfEmpty(-1).First();
+            int drawing = Enumerable.Range(0, shapes.Count).Where(i => depth[i] == 0 && steps[shapes[i].First].Type != Data.Shape.Circ && steps[shapes[i].First].Type != Data.Shape.Rect).DefaultIfEmpty(-1).First();
             string cutDir = drawing >= 0 && Area(outlines[drawing]) < 0 ? "CW" : "CCW";
 
             for (int i = 0; i < shapes.Count; i++)
             {
                 string way = depth[i] % 2 == 0 ? cutDir : cutDir == "CW" ? "CCW" : "CW";
-                Data circ = steps[shapes[i].First];
-                if (circ.Type == Data.Shape.Circ)
+                Data frame = steps[shapes[i].First];
+                if (frame.Type == Data.Shape.Circ)
                 {
-                    Point start = new Point(circ.ShadowStartX, circ.ShadowStartY);
-                    circ.CutDir = way;
-                    circ.EventBezierPoints = ArcCalc.CalculateBezierPoints(new Point(circ.CircFrameCentX, circ.CircFrameCentY), start, start, circ.CircFrameDia / 2, 360.0, way == "CW");
+                    Point start = new Point(frame.ShadowStartX, frame.ShadowStartY);
+                    frame.CutDir = way;
+                    frame.EventBezierPoints = ArcCalc.CalculateBezierPoints(new Point(frame.CircFrameCentX, frame.CircFrameCentY), start, start, frame.CircFrameDia / 2, 360.0, way == "CW");
+                }
+                else if (frame.Type == Data.Shape.Rect)
+                {
+                    // Walked the other way, its rounded corners are entered from their other end.
+                    if (frame.CutDir != way)
+                    {
+                        (frame.ShadowRecCornersStart, frame.ShadowRecCornersEnd) = (frame.ShadowRecCornersEnd, frame.ShadowRecCornersStart);
+                    }
+                    frame.CutDir = way;
                 }
                 else if ((Area(outlines[i]) < 0 ? "CW" : "CCW") != way)
                 {
@@ -184,10 +196,10 @@ namespace PlasmaInterconStandalone
             return cutDir;
         }
 
-        // The points a shape passes, curves by their Bezier points.
+        // The points a shape passes, curves by their Bezier points, a rectangle by its corners.
         private static List<Point> Outline(List<Data> shape)
         {
-            return shape.SelectMany(s => new[] { new Point(s.ShadowStartX, s.ShadowStartY) }.Concat(s.EventBezierPoints)).ToList();
+            return shape.SelectMany(s => s.Type == Data.Shape.Rect ? s.RecCorners : new[] { new Point(s.ShadowStartX, s.ShadowStartY) }.Concat(s.EventBezierPoints)).ToList();
         }
 
         // Whether p lies within the outline (a ray from p crosses it an odd number of times).

@@ -1031,15 +1031,17 @@ namespace PlasmaInterconStandalone
         //updates lead in out values, non interchangeable new number
         public static Data CalculateLeadInOutUnmodifiable(Data currData)
         {
+            // The lead-in goes on the first sub-step that cuts, after the rapid to the part.
+            int first = Math.Max(0, currData.SubEvents.FindIndex(s => s.Type != Data.Shape.Rapid));
             //sets all the lead values on the actual data, first checks if there should be one
             if (!currData.LeadInType.Equals("None") && currData.LeadInLengthOrRadius > 0)
             {
-                currData.SubEvents[0].LeadInType = currData.LeadInType;
-                currData.SubEvents[0].LeadInLengthOrRadius = currData.LeadInLengthOrRadius;
-                currData.SubEvents[0].LeadInDir = currData.LeadInDir;
-                currData.SubEvents[0] = CalculateLeadInOut(currData.SubEvents[0]);
+                currData.SubEvents[first].LeadInType = currData.LeadInType;
+                currData.SubEvents[first].LeadInLengthOrRadius = currData.LeadInLengthOrRadius;
+                currData.SubEvents[first].LeadInDir = currData.LeadInDir;
+                currData.SubEvents[first] = CalculateLeadInOut(currData.SubEvents[first]);
             }
-            else currData.SubEvents[0].LeadInLengthOrRadius = 0;
+            else currData.SubEvents[first].LeadInLengthOrRadius = 0;
             // Lead-out is enabled by the lead-in type together with the lead-out length, because
             // there is no separate lead-out type.
             if (!currData.LeadInType.Equals("None") && currData.LeadOutLengthOrRadius > 0)
@@ -1052,10 +1054,10 @@ namespace PlasmaInterconStandalone
             else currData.SubEvents[currData.SubEvents.Count - 1].LeadOutLengthOrRadius = 0;
 
             //sets the lead ins and lead outs to the data from the subevents
-            currData.LeadInStartX = currData.SubEvents[0].LeadInStartX;
-            currData.LeadInStartY = currData.SubEvents[0].LeadInStartY;
-            currData.LeadInCentX = currData.SubEvents[0].LeadInCentX;
-            currData.LeadInCentY = currData.SubEvents[0].LeadInCentY;
+            currData.LeadInStartX = currData.SubEvents[first].LeadInStartX;
+            currData.LeadInStartY = currData.SubEvents[first].LeadInStartY;
+            currData.LeadInCentX = currData.SubEvents[first].LeadInCentX;
+            currData.LeadInCentY = currData.SubEvents[first].LeadInCentY;
             currData.LeadOutEndX = currData.SubEvents[currData.SubEvents.Count - 1].LeadOutEndX;
             currData.LeadOutEndY = currData.SubEvents[currData.SubEvents.Count - 1].LeadOutEndY;
             currData.LeadOutCentX = currData.SubEvents[currData.SubEvents.Count - 1].LeadOutCentX;

@@ -1056,22 +1056,9 @@ namespace PlasmaInterconStandalone
             return new Data() { Type = Data.Shape.Header };
          }
 
-         // ThreePtValues may report a sweep of more than 180 degrees. In that case the angle is
-         // replaced by its complement and the direction is swapped. The arc stored is then the one
-         // under 180 degrees, matching ArcAngleLess = "YES".
-         arc.ArcAngleLess = "YES";
-         if (arc.ArcAngle > 180)
-         {
-            arc.ArcAngle = 360 - arc.ArcAngle;
-            if(arc.ArcDir == "CW")
-            {
-               arc.ArcDir = "CCW";
-            }
-            else
-            {
-               arc.ArcDir = "CW";
-            }
-         }
+         // ThreePtValues gives the sweep from the start through the mid point to the end, which may
+         // be more than 180 degrees; ArcAngleLess is then "NO".
+         arc.ArcAngleLess = arc.ArcAngle <= 180 ? "YES" : "NO";
 
          arc.EventBezierPoints = ArcCalc.CalculateBezierPoints(centP, startPoint, endPoint, arc.ArcRad, arc.ArcAngle, arc.ArcDir == "CW");
 
