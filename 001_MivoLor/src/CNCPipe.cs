@@ -1171,8 +1171,8 @@ namespace MivoLor
                 ReturnCode retVal = m_parent.SendAndReceive(ClassType.Axis, PacketType.AxisGetPacket, new object[] { axis, AxisClassRequests.GetAxisReversal, null, null }, out Message);
 
                 // The reply is read as a number, and only a value equal to 1.0 counts as reversed.
-                // This conversion runs even when the request failed.
-                is_axis_reversed = Convert.ToDouble(Message) == 1.0;
+                // A failed request reports not reversed.
+                is_axis_reversed = retVal == ReturnCode.SUCCESS && Convert.ToDouble(Message) == 1.0;
 
                 return retVal;
             }
@@ -2441,8 +2441,8 @@ namespace MivoLor
             {
                 if (bitList.Count == 0) return false;
                 string returnCode;
-                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetUsbWatchList, out returnCode);
-                if (returnCode == null) return false; //return false if the bit return failed
+                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetUsbWatchList, out returnCode);
+                if (retVal != ReturnCode.SUCCESS || returnCode == null) return false; //return false if the bit return failed
 
                 int i = 0;
                 foreach (var item in bitList)
@@ -4161,7 +4161,7 @@ namespace MivoLor
                 string returnValue;
                 ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Sys, PacketType.RegularPacket, SystemClassRequests.IsENCEXP12Connected, out returnValue);
 
-                encexp12Connected = Convert.ToBoolean(returnValue);
+                encexp12Connected = retVal == ReturnCode.SUCCESS && Convert.ToBoolean(returnValue);
                 return retVal;
             }
 
