@@ -1023,7 +1023,7 @@ namespace CNC12PLCDiagnosticScreen
 
         private void CheckSkinningConnection()
         {
-            if (m_skin.state.Equals(null))
+            if (m_skin.state == null)
             {
                 ErrorAndExitNoCommunication();
             }
