@@ -30,11 +30,16 @@ namespace CNC12PLCDiagnosticScreen
         public void Save()
         {
             data.OptionCollection[Options.Option.KeepOnTop].Value = OnTopCheckBox.IsChecked.ToString();
-            data.OptionCollection[Options.Option.Height].Value = heightTextBox.Text;
-            data.OptionCollection[Options.Option.Width].Value = widthTextBox.Text;
-            data.OptionCollection[Options.Option.PositionX].Value = posxTextBox.Text;
-            data.OptionCollection[Options.Option.PositionY].Value = posyTextBox.Text;
+            data.OptionCollection[Options.Option.Height].Value = ValidText(heightTextBox.Text, data.Height.ToString(), true);
+            data.OptionCollection[Options.Option.Width].Value = ValidText(widthTextBox.Text, data.Width.ToString(), true);
+            data.OptionCollection[Options.Option.PositionX].Value = ValidText(posxTextBox.Text, data.PositionX.ToString(), false);
+            data.OptionCollection[Options.Option.PositionY].Value = ValidText(posyTextBox.Text, data.PositionY.ToString(), false);
             data.OptionCollection[Options.Option.DisplayForcedOutputMessage].Value = DisplayForcedMsgCheckBox.IsChecked.ToString();
+        }
+        private static string ValidText(string text, string current, bool positive)
+        {
+            double value;
+            return double.TryParse(text, out value) && (!positive || value > 0) ? text : current;
         }
         public void Load()
         {
