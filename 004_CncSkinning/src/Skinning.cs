@@ -371,7 +371,7 @@ namespace CncSkinning
                 {
                     deadstart_velocity = Convert.ToDouble(value);
                 }
-                return ReturnCode.SUCCESS;
+                return result;
             }
 
             // Sets the axis deadstart velocity for a given axis.
@@ -396,7 +396,7 @@ namespace CncSkinning
                 {
                     delta_v_max = Convert.ToDouble(value);
                 }
-                return ReturnCode.SUCCESS;
+                return result;
             }
 
             // Sets the delta v max for a given axis.
@@ -656,7 +656,7 @@ namespace CncSkinning
                 string command = "AXS_GET_" + ((int)axis).ToString() + "_REVERSAL";
                 m_parent.SendAndReceive(command, out string response);
                 ReturnCode result = FromString(response, out string value);
-                is_axis_reversed = (Convert.ToDouble(value) == 1) ? true : false;
+                is_axis_reversed = (result == ReturnCode.SUCCESS && Convert.ToDouble(value) == 1) ? true : false;
                 return result;
             }
 
@@ -1939,10 +1939,18 @@ namespace CncSkinning
                         skinningPacket[offset++] = temp[j];
                     }
                 }
+                string response;
                 m_parent.m_mutex.WaitOne();
-                m_parent.m_system_pipe.Write(skinningPacket, 0, skinningPacket.Length);
+                try
+                {
+                    m_parent.m_system_pipe.Write(skinningPacket, 0, skinningPacket.Length);
 
-                string response = (new StreamReader(m_parent.m_system_pipe)).ReadLine();
+                    response = (new StreamReader(m_parent.m_system_pipe)).ReadLine();
+                }
+                catch (Exception)
+                {
+                    response = "PIPEISBROKEN";
+                }
                 m_parent.m_mutex.ReleaseMutex();
                 return response == "SUCCESS";
             }
@@ -2938,7 +2946,9 @@ namespace CncSkinning
                 }
                 string command = "STATE_CheckIfJobIsRunning";
                 m_parent.SendAndReceive(command, out string response);
-                FromString(response, out string value);
+                ReturnCode result = FromString(response, out string value);
+                if (result != ReturnCode.SUCCESS)
+                    return false;
                 return Convert.ToBoolean(Convert.ToInt32(value));
             }
 
@@ -3085,6 +3095,11 @@ namespace CncSkinning
                 ReturnCode result = FromString(response);
                 Info tempInfo = new Info();
                 List<Info> tempLibrary = new List<Info>();
+                if (result != ReturnCode.SUCCESS)
+                {
+                    ToolLibrary = tempLibrary;
+                    return result;
+                }
                 // Remove(0, 8) drops "SUCCESS_". Records are separated by the literal text "\a:",
                 // and the empty piece in front is removed. Each record holds ten '_' fields, in
                 // order: number, bin, H, height, D, diameter, coolant code, spindle code, speed
@@ -3570,6 +3585,11 @@ namespace CncSkinning
                 string command = "TOOL_GetWearAdjustment_" + T.ToString() + "_" + ((type == ToolWearAdjustmentType.TOOL_WEAR_ADJUSTMENT_X) ? "X" : "Z");
                 m_parent.SendAndReceive(command, out string response);
                 ReturnCode result = FromString(response, out string data);
+                if (result != ReturnCode.SUCCESS)
+                {
+                    value = -999.9;
+                    return result;
+                }
                 value = Convert.ToDouble(data);
                 return result;
             }
