@@ -224,9 +224,9 @@ namespace CncSkinningUserControls
             {
                 for (var i = 0; i < 8; i++)
                 {
-                    // The count comes from droStrings, not the published snapshot droOut, so the
-                    // two can differ in length.
-                    if (droStrings.Count() >= i + 1)
+                    // The count comes from the published snapshot droOut, the same array read
+                    // below.
+                    if (droOut.Count() >= i + 1)
                     {
                         axesNameArray[i].Text = droOut[i].Item1;
                         axesValueArray[i].Text = droOut[i].Item2;
