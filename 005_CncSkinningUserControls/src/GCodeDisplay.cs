@@ -78,12 +78,13 @@ namespace CncSkinningUserControls
         }
 
         /// <summary>
-        /// Redraws only when the last line differs from the bottom slot. An empty array throws
-        /// here, and more than 11 lines throw in the loop.
+        /// Redraws only when the last line differs from the bottom slot. An empty array is
+        /// skipped, and more than 11 lines throw in the loop.
         /// </summary>
         private void SetGCodeDisplay()
         {
-            if (gCodeDisplayStrings[gCodeDisplayStrings.Length - 1].ToString() !=
+            if (gCodeDisplayStrings.Length > 0 &&
+                gCodeDisplayStrings[gCodeDisplayStrings.Length - 1].ToString() !=
                 gCodesTextBlockArray[gCodesTextBlockArray.Length - 1].Text)
             {
                 BorderActiveLine.Visibility = Visibility.Visible;
