@@ -31,6 +31,7 @@ namespace CncSkinningUserControls
         private SolidColorBrush greenBrush;
         private string[] messages;
         private string[] previous_messages;
+        private int new_message_count;
         private SolidColorBrush redBrush;
         private Thread status_window_thread;
 
@@ -87,11 +88,24 @@ namespace CncSkinningUserControls
                 if (!messages.SequenceEqual(previous_messages))
                 {
                     new_info = true;
+                    new_message_count = CountNewMessages(previous_messages, messages);
                     // Keep a copy so the next comparison is against this poll's contents even if
                     // the returned array is later changed in place.
                     previous_messages = (string[])messages.Clone();
                 }
             }
+        }
+
+        private static int CountNewMessages(string[] oldMessages, string[] newMessages)
+        {
+            for (var k = Math.Min(oldMessages.Length, newMessages.Length); k > 0; k--)
+            {
+                if (oldMessages.Skip(oldMessages.Length - k).SequenceEqual(newMessages.Take(k)))
+                {
+                    return newMessages.Length - k;
+                }
+            }
+            return newMessages.Length;
         }
 
         private void SetCurrentMessages()
@@ -110,22 +124,25 @@ namespace CncSkinningUserControls
             }
             else
             {
-                // remove previous topmost message
-                if (listboxMessages.Items.Count == 11)
+                for (var i = messages.Length - new_message_count; i < messages.Length; i++)
                 {
-                    // Once the list holds exactly 11 items, the oldest is removed before
-                    // appending, so it stays at 11.
-                    listboxMessages.Items.Remove(listboxMessages.Items[0]);
-                }
+                    // remove previous topmost message
+                    if (listboxMessages.Items.Count == 11)
+                    {
+                        // Once the list holds exactly 11 items, the oldest is removed before
+                        // appending, so it stays at 11.
+                        listboxMessages.Items.Remove(listboxMessages.Items[0]);
+                    }
 
-                // add new message at bottom
-                var message = new TextBlock
-                {
-                    Text = messages[messages.Length - 1]
-                };
-                listboxMessages.Items.Insert(listboxMessages.Items.Count, message);
-                listboxMessages.ScrollIntoView(message);
-                SetMessageBackgroundColor(message);
+                    // add new message at bottom
+                    var message = new TextBlock
+                    {
+                        Text = messages[i]
+                    };
+                    listboxMessages.Items.Insert(listboxMessages.Items.Count, message);
+                    listboxMessages.ScrollIntoView(message);
+                    SetMessageBackgroundColor(message);
+                }
             }
 
             Array.Copy(messages, previous_messages, 0);
