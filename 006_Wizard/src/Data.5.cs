@@ -475,7 +475,7 @@ namespace Wizard
 			/// <param name="e"></param>
 			public void DoLoadDrive(object sender, RoutedEventArgs e)
 			{
-				if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedDrive.Name + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+				if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + (SelectedDrive != null ? SelectedDrive.Name : "") + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 				{
 					// If the selection is a drive 
 					if (SelectedDrive != null)
@@ -492,7 +492,7 @@ namespace Wizard
 			/// <param name="e"></param>
 			public void DoLoadIO(object sender, RoutedEventArgs e)
 			{
-				if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedIO.Name + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+				if (MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + (SelectedIO != null ? SelectedIO.Name : "") + "\" defaults?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 				{
 					// If the selection is an io
 					if (SelectedIO != null)
@@ -910,7 +910,7 @@ namespace Wizard
 					//if they are both the same, it's true.
 					string[] splitPass = cnc12ReturnedPassword.ToString().Split('.');
 					//prevent index out of range error
-					if (splitPass.Length > 1 && splitPass[0] == splitPass[1])
+					if (splitPass.Length > 1 && splitPass[0] == splitPass[1].PadRight(splitPass[0].Length, '0'))
                     {
 						Password = (int)cnc12ReturnedPassword;
 					}
