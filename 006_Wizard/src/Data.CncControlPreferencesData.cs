@@ -62,7 +62,7 @@ namespace Wizard {
                         return false;
                     } else {
                         string[] passwordSplit = cnc12ReturnedPassword.ToString().Split('.');
-                        if (passwordSplit.Length > 1 && passwordSplit[0] == passwordSplit[1]) {
+                        if (passwordSplit.Length > 1 && passwordSplit[0] == passwordSplit[1].PadRight(passwordSplit[0].Length, '0')) {
                             Password = (int)cnc12ReturnedPassword;
                         } else {
                             Password = 137;
