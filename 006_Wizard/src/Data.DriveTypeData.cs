@@ -78,8 +78,11 @@ namespace Wizard {
                         // The selection is set to the matching item in the current list by name,
                         // so it points to the refreshed object; a null value, or a name not in the
                         // list, is not applied.
-                        selectedDrive = drives.Find(drive => drive.Name == value.Name);
-                        OnPropertyChanged("SelectedDrive");
+                        DriveType.Drive match = drives.Find(drive => drive.Name == value.Name);
+                        if (match != null) {
+                            selectedDrive = match;
+                            OnPropertyChanged("SelectedDrive");
+                        }
                     }
                 }
             }
@@ -130,9 +133,9 @@ namespace Wizard {
                 }
             }
             public void DoLoadDrive(object sender, RoutedEventArgs e) {
-                // SelectedDrive.Name is read before the null check below, so that check does not
-                // cover the dialog text.
-                MessageBoxResult result = MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedDrive.Name + "\" defaults?", MessageBoxButton.YesNo);
+                // SelectedDrive may be null here; the check below reports that case after the
+                // dialog.
+                MessageBoxResult result = MessageUtils.ShowQuestionMessage("Are you sure you want to reset the configuration to Drive \"" + SelectedDrive?.Name + "\" defaults?", MessageBoxButton.YesNo);
                 if (result == MessageBoxResult.Yes) {
                     if (SelectedDrive != null) {
                         LoadDrive(SelectedDrive);
