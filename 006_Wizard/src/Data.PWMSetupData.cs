@@ -48,11 +48,12 @@ namespace Wizard {
                     PWMParam = GeneralUtils.ModifyBit((int)PWMParam, 2, true);
                 }
                 GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_OPTIONS_PARM, PWMParam);
-                // Divides the field itself, so saving twice without a reload divides twice.
+                // Divides a copy, so the shown value in the field stays as it is.
+                double storedFloor = minimums;
                 if (PWMVelcoity100) {
-                    minimums /= 10;
+                    storedFloor /= 10;
                 }
-                GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_FLOOR_PARM, minimums);
+                GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_FLOOR_PARM, storedFloor);
                 GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_FREQUENCY_PARM, PWMFrequency);
             }
         }
