@@ -50,10 +50,13 @@ namespace Wizard {
             public void Save() {
                 // we need to convert the home input to what the user expected to see
                 double slaveHomeAxis = GeneralUtils.GetParameterValue(CNC12Parameters.SLAVED_HOME_PAIR);
-                double masterAxisPairingValue = GeneralUtils.GetParameterValue(CNC12Parameters.ACORN_PAIRING_4_PARM);
+                double masterAxisPairingValue = SlaveAxisPairingValue;
                 if ((slaveHomeAxis != 0) && (masterAxisPairingValue != 0)) {
                     int pairedHome = (int)slaveHomeAxis;
                     int pairedAxis = (int)masterAxisPairingValue;
+                    if (pairedHome > 0xFF) {
+                        pairedHome >>= 8;
+                    }
                     pairedHome <<= 8;
                     pairedAxis = Math.Abs(pairedAxis);
                     // The pairing value is taken as a one-based axis and made zero-based for
