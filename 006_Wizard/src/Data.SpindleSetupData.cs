@@ -133,15 +133,15 @@ namespace Wizard {
 
                 if (MainWindow.mainWindow.IsLathe) {
                     GeneralUtils.SetParameterValue(CNC12LatheParameters.G98_OR_G99_DEFAULT_PARM, Convert.ToDouble(isG98Default));
-                    int orientation = 0;
+                    int orientation = (int)Orination;
 
                     // If Machine Orientation is Auto, set it to Rear
                     if (latheMachineOrientation == 2) {
                         latheMachineOrientation = 0;
                     }
 
-                    // The orientation word is built from 0, so bits other than 0 and 3 are cleared
-                    // on save.
+                    // The orientation word starts from its read value, so bits other than 0 and 3
+                    // are kept on save.
                     orientation = GeneralUtils.ModifyBit(orientation, 0, Convert.ToBoolean(latheToolOrientation));
                     orientation = GeneralUtils.ModifyBit(orientation, 3, Convert.ToBoolean(latheMachineOrientation));
 
