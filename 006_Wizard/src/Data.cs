@@ -325,6 +325,7 @@ namespace Wizard
                         {
                         HomeLimitTable[axis, (int)Boundary.Directions.Plus + 2] = 0;
                         HomeLimitTable[axis, (int)Boundary.Directions.Minus + 2] = 0;
+                        direction = (int)boundary.Direction;
                         }
                     else if ((axis >= 0) && (axis < Axes.Count))
                         {
