@@ -253,6 +253,9 @@ namespace Wizard.Dialogs
                         {
                             // Check if thread start box is 0
                             threadStart = Convert.ToDouble(leadscrewthreadstartBox.Text);
+                            // A metric pitch in millimetres becomes threads per millimetre.
+                            if (data.Units == Unit.Metric)
+                                threadCount = 1 / threadCount;
 
                             // Zero starts are treated as one start. Example: 10 threads, 2 starts
                             // gives a lead of 0.2 and 5 turns per unit before gearing.
