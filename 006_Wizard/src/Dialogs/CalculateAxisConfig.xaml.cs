@@ -237,8 +237,8 @@ namespace Wizard.Dialogs
                     }
 
                     // The ratio leadscrew teeth / motor teeth is taken only when both counts are
-                    // nonzero and equal. Otherwise overalldrive keeps its default of 1.
-                    if (Convert.ToDouble(stepperteethBox.Text) != 0 && Convert.ToDouble(leadscrewteethBox.Text) != 0 && Convert.ToDouble(stepperteethBox.Text) == Convert.ToDouble(leadscrewteethBox.Text))
+                    // nonzero. Otherwise overalldrive keeps its default of 1.
+                    if (Convert.ToDouble(stepperteethBox.Text) != 0 && Convert.ToDouble(leadscrewteethBox.Text) != 0)
                     {
                         overalldrive = Convert.ToDouble(leadscrewteethBox.Text) / Convert.ToDouble(stepperteethBox.Text);
                     }
@@ -247,16 +247,16 @@ namespace Wizard.Dialogs
                     {
                         if ((Convert.ToDouble(leadscrewthreadsBox.Text) != 0))
                         {
-                            // A start count of 0 is treated as one start. Example: threads 10,
+                            // A start count of 0 is treated as one start. Imperial example: threads 10,
                             // starts 2 give overallleadscrew 0.2 and overallturn = 5 ×
                             // overalldrive.
                             if (Convert.ToDouble(leadscrewthreadstartBox.Text) == 0)
                             {
-                                overallleadscrew = 1 / (Convert.ToDouble(leadscrewthreadsBox.Text));
+                                overallleadscrew = data.Units == Unit.Metric ? Convert.ToDouble(leadscrewthreadsBox.Text) : 1 / (Convert.ToDouble(leadscrewthreadsBox.Text));
                             }
                             else
                             {
-                                overallleadscrew = Convert.ToDouble(leadscrewthreadstartBox.Text) / (Convert.ToDouble(leadscrewthreadsBox.Text));
+                                overallleadscrew = data.Units == Unit.Metric ? Convert.ToDouble(leadscrewthreadstartBox.Text) * Convert.ToDouble(leadscrewthreadsBox.Text) : Convert.ToDouble(leadscrewthreadstartBox.Text) / (Convert.ToDouble(leadscrewthreadsBox.Text));
                             }
 
                             overallturn = (1 / overallleadscrew) * overalldrive;
