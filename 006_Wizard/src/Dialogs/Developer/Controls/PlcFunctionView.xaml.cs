@@ -81,12 +81,12 @@ namespace Wizard.Dialogs.Developer.Controls
                         CheckBoxRouter.IsChecked = false;
                         CheckBoxPlasma.IsChecked = true;
                         break;
-                    // All checks Mill, Lathe and Router but leaves Plasma as an earlier entry or
-                    // context set it.
+                    // All checks Mill, Lathe, Router and Plasma.
                     case MachineType.All:
                         CheckBoxMill.IsChecked = true;
                         CheckBoxLathe.IsChecked = true;
                         CheckBoxRouter.IsChecked = true;
+                        CheckBoxPlasma.IsChecked = true;
                         break;
                     default:
                         break;
