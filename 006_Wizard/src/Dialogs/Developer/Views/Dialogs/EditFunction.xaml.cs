@@ -109,6 +109,10 @@ namespace Wizard.Dialogs.Developer.Views.Dialogs
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
+            int memBit, order;
+            if (!int.TryParse(TextBoxMembit.Text, out memBit) || !int.TryParse(TextBoxOrder.Text, out order))
+                return;
+
             originalFunction.ConfigLine = TextBoxConfigLine.Text;
             originalFunction.IsRequired = CheckBoxRequired.IsChecked.Value;
             originalFunction.Safety = CheckBoxSaftey.IsChecked.Value;
@@ -130,11 +134,10 @@ namespace Wizard.Dialogs.Developer.Views.Dialogs
             if (RadioButtonAll.IsChecked.Value)
                 originalFunction.Machine.Add(MachineType.All);
 
-            // An empty Mem Bit or Order box throws a FormatException here, after some fields have
-            // already been written.
-            originalFunction.MemBit = Convert.ToInt32(TextBoxMembit.Text);
+            // Mem Bit and Order were parsed before any field was written.
+            originalFunction.MemBit = memBit;
             originalFunction.Name = TextBoxName.Text;
-            originalFunction.Order = Convert.ToInt32(TextBoxOrder.Text);
+            originalFunction.Order = order;
             originalFunction.Tooltip = TextBoxTooltip.Text;
 
             originalFunction.RestrictedTo.Clear();
