@@ -58,7 +58,11 @@ namespace Wizard.Dialogs.Developer.Views.Pages
 
         private void ButtonNew_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // With nothing chosen in the combo box the key is null and the factory throws.
+            // With nothing chosen in the combo box there is no type to create.
+            if (ComboBoxOutputDefinitions.SelectedItem == null)
+            {
+                return;
+            }
             PlcFunction type = PlcFunctionTypeFactory((string)ComboBoxOutputDefinitions.SelectedItem);
 
             context.AddNewDefinition(type);
