@@ -440,11 +440,13 @@ namespace Wizard
         private void OnTimeoutQuit(object sender, ElapsedEventArgs e)
         {
             // Stop first so the auto-resetting timer raises no second prompt while this one is
-            // open. Yes or closing the box restarts the wait for another full interval; No ends
-            // the process.
+            // open. If the connection came up while the box was open, the answer is ignored.
+            // Otherwise Yes or closing the box restarts the wait for another full interval; No
+            // ends the process.
             timeout.Stop();
 
             MessageBoxResult result = MessageUtils.ShowErrorMessage(Messages.WizardHasTimedOut, MessageBoxButton.YesNo);
+            if (IsSkinningActive) { return; }
             switch (result)
             {
                 case MessageBoxResult.Yes:
