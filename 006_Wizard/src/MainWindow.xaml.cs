@@ -880,7 +880,7 @@ namespace Wizard
                     }
                 }
             }
-            if (mainWindow.SavingFailed)
+            if (mainWindow.SavingFailed || e.Error != null)
             {
                 MessageUtils.ShowErrorMessage(Strings.Messages.SaveFailed);
                 // Cleared so the next save starts without a stale failure.
