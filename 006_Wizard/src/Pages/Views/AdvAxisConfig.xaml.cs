@@ -202,6 +202,7 @@ namespace Wizard.Pages.Views
             data.Axis6.IsQuadratureInverted = axis6QuadCheck.IsChecked.Value;
 
             data.AxisConfig.chargePump = Convert.ToDouble(TextBoxChargePump.Text);
+            charge_selected = false;
             
             var ChargePump_def = MainWindow.data.Plc.Definitions.All.FindAll(x => x.Function is Plc.Function.Output);
 
