@@ -50,9 +50,9 @@ namespace Wizard.Pages.Views
 			data.PairedAxes.AutomaticOrManualSquaring = ComboBoxAxesSquaring.SelectedIndex;
 
 			// Set the data values
-			data.PairedAxes.Distance = Convert.ToDouble(TextBoxSlaveAxisAlignment.Text);
-			data.PairedAxes.Feedrate = Convert.ToDouble(TextBoxFeedrate.Text);
-			data.PairedAxes.DeadbandDistance = Convert.ToDouble(TextBoxDeadbandDistance.Text);
+			data.PairedAxes.Distance = string.IsNullOrEmpty(TextBoxSlaveAxisAlignment.Text) ? data.PairedAxes.Distance : Convert.ToDouble(TextBoxSlaveAxisAlignment.Text);
+			data.PairedAxes.Feedrate = string.IsNullOrEmpty(TextBoxFeedrate.Text) ? data.PairedAxes.Feedrate : Convert.ToDouble(TextBoxFeedrate.Text);
+			data.PairedAxes.DeadbandDistance = string.IsNullOrEmpty(TextBoxDeadbandDistance.Text) ? data.PairedAxes.DeadbandDistance : Convert.ToDouble(TextBoxDeadbandDistance.Text);
 			data.PairedAxes.IsAutoSquaringSelected = ComboBoxAxesSquaring.SelectedIndex == 1;
 			data.PairedAxes.IsPairingEnabled = (axis4SlaveBox.SelectedIndex == 0) ? false : true;
 
