@@ -149,12 +149,12 @@ namespace Wizard.Pages.Views
             data.Axis3.SlowJogRate = Convert.ToDouble(axis3SlowJogRateInput.Text);
             data.Axis4.SlowJogRate = Convert.ToDouble(axis4SlowJogRateInput.Text);
 
-            // This check reads the label stored before this Save. The new label from the combo box
-            // is written further down.
-            if (data.Axis1.Label != 'N') { HandleMaxRate(axis1MaxRateInput, data.Axis1, axis1FastJogRateInput, axis1SlowJogRateInput); }
-            if (data.Axis2.Label != 'N') { HandleMaxRate(axis2MaxRateInput, data.Axis2, axis2FastJogRateInput, axis2SlowJogRateInput); }
-            if (data.Axis3.Label != 'N') { HandleMaxRate(axis3MaxRateInput, data.Axis3, axis3FastJogRateInput, axis3SlowJogRateInput); }
-            if (data.Axis4.Label != 'N') { HandleMaxRate(axis4MaxRateInput, data.Axis4, axis4FastJogRateInput, axis4SlowJogRateInput); }
+            // This check reads the label now chosen in the combo box, which is written to data
+            // further down.
+            if (((string)axis1LabelBox.SelectedItem)[0] != 'N') { HandleMaxRate(axis1MaxRateInput, data.Axis1, axis1FastJogRateInput, axis1SlowJogRateInput); }
+            if (((string)axis2LabelBox.SelectedItem)[0] != 'N') { HandleMaxRate(axis2MaxRateInput, data.Axis2, axis2FastJogRateInput, axis2SlowJogRateInput); }
+            if (((string)axis3LabelBox.SelectedItem)[0] != 'N') { HandleMaxRate(axis3MaxRateInput, data.Axis3, axis3FastJogRateInput, axis3SlowJogRateInput); }
+            if (((string)axis4LabelBox.SelectedItem)[0] != 'N') { HandleMaxRate(axis4MaxRateInput, data.Axis4, axis4FastJogRateInput, axis4SlowJogRateInput); }
 
             // The selected index is cast straight to AxisMotionType, so the item order Linear then
             // Rotary must follow the enum's order.
@@ -910,7 +910,8 @@ namespace Wizard.Pages.Views
             {
                 string msg = String.Format(Messages.ErrorSettingRates, limit.highRange);
                 MessageUtils.ShowWarningMessage(msg);
-                ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
+                if (!double.IsInfinity(limit.highRange) && !double.IsNaN(limit.highRange))
+                    ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
             }
         }
 
