@@ -1159,8 +1159,7 @@ namespace Wizard.Pages.Views
                 return;
             }
             // Reached for in-range input, or for any input on Hickory.
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
@@ -1194,8 +1193,7 @@ namespace Wizard.Pages.Views
                 EnsureNumericTextBoxIsNotEmpty((TextBox)sender);
                 return;
             }
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
@@ -1229,8 +1227,7 @@ namespace Wizard.Pages.Views
                 EnsureNumericTextBoxIsNotEmpty((TextBox)sender);
                 return;
             }
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
@@ -1264,8 +1261,7 @@ namespace Wizard.Pages.Views
                 EnsureNumericTextBoxIsNotEmpty((TextBox)sender);
                 return;
             }
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
@@ -1298,8 +1294,7 @@ namespace Wizard.Pages.Views
                 EnsureNumericTextBoxIsNotEmpty((TextBox)sender);
                 return;
             }
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
@@ -1333,8 +1328,7 @@ namespace Wizard.Pages.Views
                 EnsureNumericTextBoxIsNotEmpty((TextBox)sender);
                 return;
             }
-            int stepspr = Convert.ToInt32(input);
-            if (!TypicalStepsPerRev.Contains(stepspr))
+            if (!int.TryParse(input, out int stepspr) || !TypicalStepsPerRev.Contains(stepspr))
             {
                 if (MessageUtils.ShowContinueWarningMessage(invalidStepsMessage,
                     "https://forum.example/viewtopic.php?f=63&t=1801") == System.Windows.MessageBoxResult.Cancel)
