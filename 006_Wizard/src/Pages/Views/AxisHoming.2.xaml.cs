@@ -368,8 +368,8 @@ namespace Wizard.Pages.Views
         }
 
         /// <summary>
-        /// A pairing value of 1 or 2 copies that axis's direction; any other value, including 0,
-        /// copies axis 3's. A zero pairing value skips the pairing step.
+        /// A pairing value of 1 or 2 copies that axis's direction; any other nonzero value
+        /// copies axis 3's. A zero pairing value skips the copy and the pairing step.
         /// </summary>
         private void MirrorFourthAxisWithAxis(int axis)
         {
@@ -381,7 +381,7 @@ namespace Wizard.Pages.Views
             {
                 ComboBoxAxis4HomeDirection.SelectedItem = ComboBoxAxis2HomeDirection.SelectedItem;
             }
-            else
+            else if (axis != 0)
             {
                 ComboBoxAxis4HomeDirection.SelectedItem = ComboBoxAxis3HomeDirection.SelectedItem;
             }
