@@ -16,11 +16,11 @@ namespace Wizard.Pages.Views
         /// Shared with Data, so selections and edits made here reach the same object that Save
         /// persists.
         /// </summary>
-        private Data.DriveTypeData driveTypeData;
+        private global::Wizard.Data.DriveTypeData driveTypeData;
 
         private string previousDrive;
 
-        public DriveType(Data data)
+        public DriveType(global::Wizard.Data data)
         {
             this.InitializeComponent();
             this.driveTypeData = data.DriveType;
@@ -34,7 +34,7 @@ namespace Wizard.Pages.Views
             this.Load(data);
         }
 
-        public void Load(Data data)
+        public void Load(global::Wizard.Data data)
         {
             // Handlers run in subscription order. DoLoadDrive runs first, so Disableloaddrive sees
             // the newly loaded drive.
