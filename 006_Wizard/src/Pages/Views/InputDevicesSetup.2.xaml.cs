@@ -45,8 +45,11 @@ namespace Wizard.Pages.Views
       data.InputDevices.TouchScreenEnabled = Convert.ToBoolean(ComboBoxTouchScreen.IsChecked);
       data.InputDevices.USBOperatorControlType = (USBOperatorControl)ComboBoxUSBOperatorControl.SelectedIndex;
       data.InputDevices.VirtualControlPanelEnabled = Convert.ToBoolean(ComboBoxVirtualControlPanel.IsChecked);
-      data.InputDevices.LaserXOffset = Convert.ToDouble(LaserXOffsetTextBox.Text);
-      data.InputDevices.LaserYOffset = Convert.ToDouble(LaserYOffsetTextBox.Text);
+      // Empty or non-numeric text keeps the stored offset.
+      if (double.TryParse(LaserXOffsetTextBox.Text, out double laserXOffset))
+        data.InputDevices.LaserXOffset = laserXOffset;
+      if (double.TryParse(LaserYOffsetTextBox.Text, out double laserYOffset))
+        data.InputDevices.LaserYOffset = laserYOffset;
       return true;
     }
 
