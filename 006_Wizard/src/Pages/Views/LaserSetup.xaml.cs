@@ -167,10 +167,10 @@ namespace Wizard.Pages.Views
         {
             string limitText = ((TextBox)sender).Text;
             // Bounded above by the max power currently typed, so min cannot exceed max. A rejected
-            // entry clears the box.
+            // entry reverts to the last saved minimum.
             if (!Utility.Validation.Limit.CheckLimitValue(Convert.ToDouble(maxPowerInput.Text), 0, limitText, true, false))
             {
-                ((TextBox)sender).Text = "";
+                ((TextBox)sender).Text = data.SpindleSetup.spindleMinSpeed.ToString();
             }
         }
 
