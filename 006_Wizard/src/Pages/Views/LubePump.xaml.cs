@@ -68,16 +68,13 @@ namespace Wizard.Pages.Views
 			}
 			else
 			{
-				// Pads pump-on to two digits so the text joins as cumulative times 100 plus
-				// pump-on. For example "12" and "5" give 1205.
-				if (Convert.ToInt64(TextBoxpumpon.Text) < 10)
-				{
-					answer = TextBoxcumulative.Text.ToString() + "0" + TextBoxpumpon.Text.ToString();
-				}
-				else
-				{
-					answer = TextBoxcumulative.Text.ToString() + TextBoxpumpon.Text.ToString();
-				}
+				// Packs the values as cumulative times 100 plus pump-on. An empty box counts as 0.
+				// For example "12" and "5" give 1205.
+				int cumulative;
+				int pumpon;
+				int.TryParse(TextBoxcumulative.Text, out cumulative);
+				int.TryParse(TextBoxpumpon.Text, out pumpon);
+				answer = (cumulative * 100 + pumpon).ToString();
 				data.LubePump.LubePump = System.Convert.ToInt32(answer);
 			}
 			return true;
