@@ -92,8 +92,8 @@ namespace Wizard.Pages.Views
             this.data.PWMSetup.PWMFrequency = Convert.ToDouble(this.fequencyInput.Text);
             this.data.PWMSetup.minimums = Convert.ToDouble(this.MinSInput.Text);
 
-            // JTechON is set only for the three named presets; with Default or nothing checked the
-            // previous value is kept.
+            // JTechON is set from the checked preset; with nothing checked the previous value is
+            // kept.
             if (jtechRadio.IsChecked.Value)
             {
                 MainWindow.wizardSettings.JTechON = 1;
@@ -105,6 +105,10 @@ namespace Wizard.Pages.Views
             else if (VFDRadio.IsChecked.Value == true)
             {
                 MainWindow.wizardSettings.JTechON = 3;
+            }
+            else if (defaultRadio.IsChecked.Value == true)
+            {
+                MainWindow.wizardSettings.JTechON = 0;
             }
 
             return true;
