@@ -250,9 +250,13 @@ namespace Wizard.Pages.Views
             else
                 data.PWMSetup.PWMFrequency = Convert.ToDouble(frequencyInput.Text);
             data.PWMSetup.minimums = Convert.ToDouble(MinSInput.Text);
-            // Only the three non-default types are written here. With Default checked, JTechON
-            // keeps whatever value it had.
-            if (jtechRadio.IsChecked.Value)
+            // Each checked type is written here. With none checked, JTechON keeps whatever value
+            // it had.
+            if (defaultRadio.IsChecked.Value)
+            {
+                MainWindow.wizardSettings.JTechON = 0;
+            }
+            else if (jtechRadio.IsChecked.Value)
             {
                 MainWindow.wizardSettings.JTechON = 1;
             }
