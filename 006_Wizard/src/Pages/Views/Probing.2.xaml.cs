@@ -87,9 +87,14 @@ namespace Wizard.Pages.Views
 				MainWindow.data.ToolTouchOff.ToolTouchOffInputType = MainWindow.data.Probing.ProbeInputType;
 			}
 
-			this.data.ProbingDistance = Convert.ToDouble(this.probingDistanceTextBox.Text);
-			this.data.ProbeToolNum = Convert.ToDouble(this.TextboxProbeToolNum.Text);
-			this.data.ProbeRecoveryDistance = Convert.ToDouble(this.TextBoxRecoveryDistance.Text);
+			// Empty or non-numeric text keeps the stored value.
+			double probingDistance, probeToolNum, probeRecoveryDistance;
+			if (double.TryParse(this.probingDistanceTextBox.Text, out probingDistance))
+				this.data.ProbingDistance = probingDistance;
+			if (double.TryParse(this.TextboxProbeToolNum.Text, out probeToolNum))
+				this.data.ProbeToolNum = probeToolNum;
+			if (double.TryParse(this.TextBoxRecoveryDistance.Text, out probeRecoveryDistance))
+				this.data.ProbeRecoveryDistance = probeRecoveryDistance;
 			this.data.ProbeInhibit = Convert.ToBoolean(this.ComboBoxProbeInhibit.IsChecked);
 			this.data.ProbeWarning = Convert.ToBoolean(this.ComboBoxProbeWarning.IsChecked);
 
