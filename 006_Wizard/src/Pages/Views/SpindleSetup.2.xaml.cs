@@ -147,16 +147,15 @@ namespace Wizard.Pages.Views
         {
             string valueInput = ((TextBox)sender).Text;
             bool valid = Limit.CheckLimitValue(Convert.ToDouble(spindleMaxSpeedInput.Text), 0, valueInput);
-            // A failed check empties the box, and Save then throws on the empty text unless a
-            // value is typed in.
-            if (!valid) ((TextBox)sender).Text = "";
+            // An invalid entry reverts to the last saved value.
+            if (!valid) ((TextBox)sender).Text = data.SpindleSetup.spindleMinSpeed.ToString();
             return;
         }
         void spindleEncoderCountsInput_LostFocus(object sender, RoutedEventArgs e)
         {
             string valueInput = ((TextBox)sender).Text;
             bool valid = Limit.CheckLimitValue(1000000, -1000000, valueInput);
-            if (!valid) ((TextBox)sender).Text = "";
+            if (!valid) ((TextBox)sender).Text = data.SpindleSetup.spindleEncoderCounts.ToString();
             return;
         }
         void spindleMediumRangeInput_LostFocus(object sender, RoutedEventArgs e)
@@ -173,7 +172,7 @@ namespace Wizard.Pages.Views
             // The low ratio is bounded by the magnitude of the medium ratio. For example, a medium
             // of 0.5 allows -0.5..0.5.
             bool valid = Limit.CheckLimitValue((Math.Abs(Convert.ToDouble(spindleMediumRangeInput.Text))), (-1 * Math.Abs(Convert.ToDouble(spindleMediumRangeInput.Text))), valueInput);
-            if (!valid) ((TextBox)sender).Text = "";
+            if (!valid) ((TextBox)sender).Text = data.SpindleSetup.spindleLowRatio.ToString();
             return;
         }
         private void HideLatheItems()
