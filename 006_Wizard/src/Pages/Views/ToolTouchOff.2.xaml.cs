@@ -140,12 +140,15 @@ namespace Wizard.Pages.Views
             // true or false.
             data.SubtractTTDeviceHeight = (bool)ComboBoxSubToolTouchDev.IsChecked;
             data.UseTTDeviceForZRef = (bool)ComboBoxToolTouchDevZRef.IsChecked;
-            // double.Parse throws on empty or non-numeric text, so a blank field makes Save fail
-            // rather than return false.
-            data.TTSafetyClearance = double.Parse(TextBoxTTSafetyClearance.Text);
-            data.XStylusSize = double.Parse(TextBoxLatheXStylusSize.Text);
-            data.ZStylusSize = double.Parse(TextBoxLatheZStylusSize.Text);
-            data.ToolTouchOffHeight = Convert.ToDouble(TextBoxTouchOffHeight.Text);
+            // Empty or non-numeric text keeps the stored value.
+            if (double.TryParse(TextBoxTTSafetyClearance.Text, out double ttSafetyClearance))
+                data.TTSafetyClearance = ttSafetyClearance;
+            if (double.TryParse(TextBoxLatheXStylusSize.Text, out double xStylusSize))
+                data.XStylusSize = xStylusSize;
+            if (double.TryParse(TextBoxLatheZStylusSize.Text, out double zStylusSize))
+                data.ZStylusSize = zStylusSize;
+            if (double.TryParse(TextBoxTouchOffHeight.Text, out double toolTouchOffHeight))
+                data.ToolTouchOffHeight = toolTouchOffHeight;
             data.TTInhibit = Convert.ToBoolean(ComboBoxTTInhibit.IsChecked);
 
             return true;
