@@ -204,17 +204,24 @@ namespace Wizard.Pages.Views
 
             // These casts expect two-state checkboxes, because a null IsChecked would throw here.
             data.ToolTouchOff.SubtractTTDeviceHeight = (bool)ComboBoxSubToolTouchDev.IsChecked;
-            // Text that does not parse as a number, including empty text, throws here instead of
-            // returning false, so Save never reaches its return.
-            data.ToolTouchOff.TTSafetyClearance = Convert.ToDouble(latheZInput.Text);
-            data.ToolTouchOff.XStylusSize = Double.Parse(TextBoxLatheXStylusSize.Text);
-            data.ToolTouchOff.ZStylusSize = Double.Parse(TextBoxLatheZStylusSize.Text);
-            data.ToolTouchOff.ToolTouchOffHeight = Convert.ToDouble(TextBoxTouchOffHeight.Text);
+            // Text that does not parse as a number, including empty text, keeps the stored value.
+            double ttSafetyClearance, xStylusSize, zStylusSize, touchOffHeight, fixedX, fixedY, fixedZ;
+            if (double.TryParse(latheZInput.Text, out ttSafetyClearance))
+                data.ToolTouchOff.TTSafetyClearance = ttSafetyClearance;
+            if (double.TryParse(TextBoxLatheXStylusSize.Text, out xStylusSize))
+                data.ToolTouchOff.XStylusSize = xStylusSize;
+            if (double.TryParse(TextBoxLatheZStylusSize.Text, out zStylusSize))
+                data.ToolTouchOff.ZStylusSize = zStylusSize;
+            if (double.TryParse(TextBoxTouchOffHeight.Text, out touchOffHeight))
+                data.ToolTouchOff.ToolTouchOffHeight = touchOffHeight;
             data.ToolTouchOff.TTInhibit = Convert.ToBoolean(ComboBoxTTInhibit.IsChecked);
 
-            data.ToolTouchOff.FixedTTXPOS = Convert.ToDouble(XInput.Text);
-            data.ToolTouchOff.FixedTTYPOS = Convert.ToDouble(YInput.Text);
-            data.ToolTouchOff.FixedTTZPOS = Convert.ToDouble(ZInput.Text);
+            if (double.TryParse(XInput.Text, out fixedX))
+                data.ToolTouchOff.FixedTTXPOS = fixedX;
+            if (double.TryParse(YInput.Text, out fixedY))
+                data.ToolTouchOff.FixedTTYPOS = fixedY;
+            if (double.TryParse(ZInput.Text, out fixedZ))
+                data.ToolTouchOff.FixedTTZPOS = fixedZ;
             data.ToolTouchOff.DetectorLocationReturnPoint = (bool)detectorLocationReturnPointCheckbox.IsChecked;
             data.Probing.ProbeWarning = (bool)ComboBoxTTWarning.IsChecked;
             data.Probing.ProbeProtection = (bool)ComboBoxProbeProtection.IsChecked;
