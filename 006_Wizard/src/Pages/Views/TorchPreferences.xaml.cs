@@ -46,8 +46,12 @@ namespace Wizard.Pages.Views
         public bool Save()
         {
             data.UseG28 = (bool)ComboG28Switch.IsChecked;
-            data.Xposition = Convert.ToDouble(TextBoxXPosition.Text);
-            data.Yposition = Convert.ToDouble(TextBoxYPosition.Text);
+            // Empty or non-numeric text keeps the stored position.
+            double xPosition, yPosition;
+            if (double.TryParse(TextBoxXPosition.Text, out xPosition))
+                data.Xposition = xPosition;
+            if (double.TryParse(TextBoxYPosition.Text, out yPosition))
+                data.Yposition = yPosition;
             data.THCEncoderPort = thcEncoderPortPanelBox.SelectedIndex;
             
             return true;
