@@ -98,7 +98,10 @@ namespace Wizard.Pages.Views
         /// </summary>
         private void TextBoxFloatSwitchDistance_LostFocus(object sender, RoutedEventArgs e)
         {
-            if (Convert.ToDouble(((TextBox)sender).Text) != 0)
+            // Text that does not parse counts as 0, which the positive-number check then writes.
+            double distance;
+            double.TryParse(((TextBox)sender).Text, out distance);
+            if (distance != 0)
             {
                 ComboBoxTriggerState.IsEnabled = true;
             }
