@@ -105,8 +105,8 @@ namespace Wizard.Pages.Views
         }
 
         /// <summary>
-        /// Opens the macro file with its associated program; the path is relative, so it resolves
-        /// against the process working directory, not rootPath.
+        /// Opens the macro file with its associated program; the relative path is joined to
+        /// rootPath, so it does not depend on the process working directory.
         /// </summary>
         private void LaunchEditMacro(int macroNum)
         {
@@ -132,7 +132,7 @@ namespace Wizard.Pages.Views
 
             try
             {
-                System.Diagnostics.Process.Start(file);
+                System.Diagnostics.Process.Start(file.Length == 0 ? file : System.IO.Path.Combine(MainWindow.rootPath, file));
             }
             catch (System.Exception e)
             {
