@@ -16,7 +16,6 @@ namespace Wizard.Plc.Controls
 
         private Brush borderColor;
         private Version controlVersion;
-        private List<Definition> Definitions = new List<Definition>();
         private List<IODefinitionItem> iODefinitionItems = new List<IODefinitionItem>();
         private int numIO;
         private IODefinitionPage parent;
@@ -246,19 +245,17 @@ namespace Wizard.Plc.Controls
         }
 
         /// <summary>
-        /// Passes the difference rather than the target count. An equal value does nothing.
+        /// Passes the target count. An equal value does nothing.
         /// </summary>
         private void NumIOHandler(int value)
         {
             if (value > numIO)
             {
-                int diff = value - numIO;
-                this.GenerateRows(diff);
+                this.GenerateRows(value);
             }
             else if (value < numIO)
             {
-                int diff = numIO - value;
-                this.RemoveRows(diff);
+                this.RemoveRows(value);
             }
         }
 
@@ -273,8 +270,10 @@ namespace Wizard.Plc.Controls
 
             for (int i = currentNumRows; i > value; i--)
             {
-                this.Definitions.RemoveAt(this.Definitions.Count - 1);
-                this.GridDefinitions.RowDefinitions.RemoveAt(this.GridDefinitions.RowDefinitions.Count);
+                IODefinitionItem lastItem = this.iODefinitionItems[this.iODefinitionItems.Count - 1];
+                this.iODefinitionItems.RemoveAt(this.iODefinitionItems.Count - 1);
+                this.GridDefinitions.Children.Remove(lastItem);
+                this.GridDefinitions.RowDefinitions.RemoveAt(this.GridDefinitions.RowDefinitions.Count - 1);
             }
         }
 
