@@ -93,7 +93,7 @@ namespace Wizard.Plc.Controls
                 }
                 else
                 {
-                    DisableIONum();
+                    ClearDefinition();
                 }
                 OnPropertyChanged("Definition");
             }
@@ -258,6 +258,10 @@ namespace Wizard.Plc.Controls
             }
 
             //check if a drag should begin
+            if (doDragDrop && e.LeftButton != MouseButtonState.Pressed)
+            {
+                doDragDrop = false;
+            }
             if (doDragDrop)
             {
                 currentMousePosition = e.GetPosition(null);
