@@ -412,14 +412,15 @@ namespace Wizard.Plc.Controls
         private void OnMouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             // A drag needs a press on this label first and a definition to carry.
-            if (definition == null || doDragDrop == false)
+            if (definition == null || doDragDrop == false || e.LeftButton != MouseButtonState.Pressed)
                 return;
+
+            currentMousePosition = e.GetPosition(null);
 
             if (HasMouseMovedPastMinimumDragDistances())
             {
                 var data = new DataObject("definition", definition);
                 dragDropWindow = new DragDropWindow(this, definition.Function.DisplayName);
-                currentMousePosition = e.GetPosition(null);
                 // The slot is cleared before the drag so that it reads as empty during it. A drop
                 // back onto the same slot then assigns the definition again.
                 ClearDefinition();
