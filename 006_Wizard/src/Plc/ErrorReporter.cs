@@ -98,6 +98,7 @@ namespace Wizard.Plc
             }
 
             TypeAllCheck("Limit");
+            TypeAllCheck("Home");
             HomeLimitCheck();
         }
 
