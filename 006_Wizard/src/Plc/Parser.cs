@@ -62,13 +62,13 @@ namespace Wizard.Plc
         public static int FindDefinitionNumberOf(string name, List<string> file)
         {
             // name is inserted into the pattern unescaped, and matching ignores case.
-            Regex reg = new Regex(@"\b" + name + @"\b\s+\bIS MEM[0-9]+", RegexOptions.IgnoreCase);
+            Regex reg = new Regex(@"\b" + name + @"\b\s+\bIS MEM(?<mem>[0-9]+)", RegexOptions.IgnoreCase);
             foreach (string line in file)
             {
                 if (reg.IsMatch(line))
                 {
-                    // This takes the first run of digits anywhere on the matched line.
-                    return int.Parse(Regex.Match(line, @"\d+").Value);
+                    // This takes the run of digits that follows MEM on the matched line.
+                    return int.Parse(reg.Match(line).Groups["mem"].Value);
                 }
             }
             return -1;
