@@ -6,6 +6,7 @@ using System.Windows;
 using Wizard.Utility;
 using System.IO;
 using System.Xml.Serialization;
+using System.Globalization;
 
 namespace Wizard
 {
@@ -253,13 +254,13 @@ namespace Wizard
                 // double.Parse and the ToString calls in Save both use the current culture. A file
                 // written under a culture with a different decimal separator fails here and is
                 // reset.
-                Extras.TouchPlate.GenericTouchPlate.Diameter = double.Parse(settingsFile.Root.Element("GenericTouchPlateDiameter").Attribute("value").Value);
-                Extras.TouchPlate.GenericTouchPlate.Height = double.Parse(settingsFile.Root.Element("GenericTouchPlateHeight").Attribute("value").Value);
-                Extras.TouchPlate.GenericTouchPlate.Bore = double.Parse(settingsFile.Root.Element("GenericTouchPlateBore").Attribute("value").Value);
-                Extras.TouchPlate.AvidTouchPlate.Diameter = double.Parse(settingsFile.Root.Element("AvidTouchPlateDiameter").Attribute("value").Value);
-                Extras.TouchPlate.AvidTouchPlate.Height = double.Parse(settingsFile.Root.Element("AvidTouchPlateHeight").Attribute("value").Value);
-                Extras.TouchPlate.AvidTouchPlate.Thickness = double.Parse(settingsFile.Root.Element("AvidTouchPlateThickness").Attribute("value").Value);
-                Extras.TouchPlate.SurfacePlate.Height = double.Parse(settingsFile.Root.Element("SurfacePlateHeight").Attribute("value").Value);
+                Extras.TouchPlate.GenericTouchPlate.Diameter = double.Parse(settingsFile.Root.Element("GenericTouchPlateDiameter").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.GenericTouchPlate.Height = double.Parse(settingsFile.Root.Element("GenericTouchPlateHeight").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.GenericTouchPlate.Bore = double.Parse(settingsFile.Root.Element("GenericTouchPlateBore").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.AvidTouchPlate.Diameter = double.Parse(settingsFile.Root.Element("AvidTouchPlateDiameter").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.AvidTouchPlate.Height = double.Parse(settingsFile.Root.Element("AvidTouchPlateHeight").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.AvidTouchPlate.Thickness = double.Parse(settingsFile.Root.Element("AvidTouchPlateThickness").Attribute("value").Value, NumberStyles.Float);
+                Extras.TouchPlate.SurfacePlate.Height = double.Parse(settingsFile.Root.Element("SurfacePlateHeight").Attribute("value").Value, NumberStyles.Float);
                 AxesHardwarePaired[0] = bool.Parse(settingsFile.Root.Element("Axis1HardwarePaired").Attribute("value").Value);
                 AxesHardwarePaired[1] = bool.Parse(settingsFile.Root.Element("Axis2HardwarePaired").Attribute("value").Value);
                 AxesHardwarePaired[2] = bool.Parse(settingsFile.Root.Element("Axis3HardwarePaired").Attribute("value").Value);
