@@ -250,6 +250,7 @@ namespace Wizard.Vcp
         /// </summary>
         private static void SwapLatheOrientation()
         {
+            lathe_axes = 0;
             //          XSign   ZSign
             // FRONT      +      -
             // REAR       -      +
@@ -450,8 +451,8 @@ namespace Wizard.Vcp
                 XmlAttribute click_color_xml = button_node.Attributes["click_color"];
 
                 // Bits 0 to 3 of lathe_axes stand for the slots (7,4), (8,3), (8,5) and (9,4). The
-                // shown code only ever sets these bits and never clears them, so a slot is
-                // rewritten at most once while the process lives, even across repeated saves.
+                // bits are cleared at the start of each SwapLatheOrientation pass, so a slot is
+                // rewritten at most once per save.
                 if (row == 7 && col == 4 && !GeneralUtils.IsBitSet(lathe_axes,0)) // x_positive_left_vertical
                 {
                     XmlElement button = xml.CreateElement("button");
@@ -1079,17 +1080,15 @@ namespace Wizard.Vcp
                 || button_node.InnerText == "lathe_z_negative" || button_node.InnerText == "x_positive_front_mount"))
             {
                 // Check that it is a legacy plc
-                if (skin_event_num != null)
+                if (skin_event_num == null)
+                    return;
+                try
                 {
-                    try
-                    {
-                        // event_num stays 0 when the node is missing or its text is not an
-                        // integer. In that case the comparisons below always treat the value as
-                        // differing.
-                        event_num = Convert.ToInt32(skin_event_num.InnerText);
-                    }
-                    catch(Exception){}
-                }       
+                    // event_num stays 0 when the node's text is not an integer. In that case the
+                    // comparisons below always treat the value as differing.
+                    event_num = Convert.ToInt32(skin_event_num.InnerText);
+                }
+                catch(Exception){}
 
                 if (axis == MainWindow.data.Axis3.AxisNumber)
                 {
