@@ -21,7 +21,7 @@ namespace PlasmaProfileManager
         public const string defaultProfileSetPath = @"";
 
         private const double LowResolutionImperialThreshold = 4000.0;
-        private const double LowResolutionMetricThreshold = 101600.0;
+        private const double LowResolutionMetricThreshold = LowResolutionImperialThreshold / 25.4;
         private const double LowResolutionFeedrateThreshold = 180.0;  // ipm
         //Theme Settings
         public string BackgroundColor { get { return GetStringOption(Option.BackgroundColorApperance); ; } }
@@ -421,7 +421,7 @@ namespace PlasmaProfileManager
                 // comparison. For example, 3000 mm/min / 25.4 ≈ 118 ipm, which is under the 180
                 // limit.
                 double cutFeedrate = (MainWindow.IsMetric) ? FeedRateValue / MmPerInch : FeedRateValue;
-                // The metric threshold is the imperial one times 25.4, since 4000 × 25.4 = 101600.
+                // The metric threshold is the imperial one divided by 25.4, since 4000 / 25.4 ≈ 157.5.
                 double lowResolutionThreshold = (MainWindow.IsMetric) ? LowResolutionMetricThreshold : LowResolutionImperialThreshold;
                 // Only turn on low resolution mode if needed (Ex. it might be better to use the JIT smoothing but low resolution is faster and good enough.)
                 if (minResolution <= lowResolutionThreshold && cutFeedrate <= LowResolutionFeedrateThreshold)
