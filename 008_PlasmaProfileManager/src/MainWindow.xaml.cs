@@ -853,6 +853,7 @@ namespace PlasmaProfileManager
         #region Main Window Events
         private void ProfileList_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (ProfileList.SelectedItem == null) { return; }
             profile = (PlasmaProfileManager.Profile.Profile)ProfileList.SelectedItem;
             // The profile shown follows the list selection when the mouse button is released, not
             // when the selection changes, so keyboard moves do not load a profile.
@@ -1081,7 +1082,9 @@ namespace PlasmaProfileManager
                         {
                             // The target path is the profile set folder plus the display name and
                             // ".cnc". It must match the path used by File.Copy below.
-                            File.Delete(data.OptionCollection[Data.Option.ProfileSet].Value + @"\" + newName + ".cnc");
+                            string targetFile = data.OptionCollection[Data.Option.ProfileSet].Value + @"\" + newName + ".cnc";
+                            if (string.Equals(Path.GetFullPath(openFile.FileName), Path.GetFullPath(targetFile), StringComparison.OrdinalIgnoreCase)) { exit = true; }
+                            else { File.Delete(targetFile); }
                         }
                         else
                         {
