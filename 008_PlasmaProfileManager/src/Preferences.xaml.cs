@@ -130,9 +130,9 @@ namespace PlasmaProfileManager
                 data.OptionCollection[Data.Option.CutHeightEnablePreference].Value = Convert.ToString(true);
             }
 
-            // The text is stored as typed; only the LostFocus path checks that it is all digits,
-            // while closing saves it unchecked.
-            data.OptionCollection[Data.Option.CutHeightPreference].Value = Convert.ToString(cutheightTextBox.Text);
+            // The text is stored only when it is a number.
+            if (double.TryParse(cutheightTextBox.Text, out _))
+                data.OptionCollection[Data.Option.CutHeightPreference].Value = Convert.ToString(cutheightTextBox.Text);
             
             data.OptionCollection[Data.Option.ListOrderPreference].Value = Convert.ToString(alphaorchrono.IsChecked);
             // Every save writes all options, not just the one that changed.
