@@ -31,7 +31,7 @@ namespace PlasmaProfileManager.Profile
             this.data = data;
             profileFolder = data.GetStringOption(Data.Option.ProfileSet);
             // With no saved profile set, the user must pick a folder or quit. If the folder dialog
-            // is cancelled, profileFolder stays null or empty and the EndsWith call below throws.
+            // is cancelled, the process also quits.
             if (String.IsNullOrEmpty(profileFolder))
             {
                 var msg = new CentroidMessageBox.MessageBox("This is your first time opening the Plasma Profile Manager. " +
@@ -53,6 +53,10 @@ namespace PlasmaProfileManager.Profile
                         data.OptionCollection[Data.Option.ProfileSet].Value = dialog.FileName;
                         data.Save();
                         profileFolder = data.GetStringOption(Data.Option.ProfileSet);
+                    }
+                    else
+                    {
+                        Environment.Exit(1);
                     }
                 }
                 else
@@ -225,8 +229,8 @@ namespace PlasmaProfileManager.Profile
 
         /// <summary>
         /// Laser lines have the form "#33304 = 0.025 ;comment". The value is the text between '='
-        /// and the first ';'. A '#' line with no '=' or no ';' throws and ends parsing of the whole
-        /// file.
+        /// and the first ';'. A '#' line with no '=' or no ';' is skipped, and the other lines are
+        /// still read.
         /// </summary>
         private void ParseLaser(Profile profile)
         {
@@ -238,6 +242,8 @@ namespace PlasmaProfileManager.Profile
                     var l = line.Trim();
                     if (l.StartsWith("#"))
                     {
+                        try
+                        {
                         var split = l.Split('=');
                         split[0] = split[0].Trim();
                         // Numbers are converted with the current culture, matching the
@@ -293,6 +299,11 @@ namespace PlasmaProfileManager.Profile
                             case "#33321":
                                 profile.SafeHeightValue = Convert.ToDouble(split[1]);
                                 break;
+                        }
+                        }
+                        catch
+                        {
+
                         }
                     }           
                 }
