@@ -110,14 +110,20 @@ namespace Traverse
 				// The mutex serialises appends from different threads. The relative log path
 				// resolves against the current directory.
 				fileWriteMutex.WaitOne();
-				using (var sw = File.AppendText(logFile))
+				try
 				{
-					// Only WriteLine adds a timestamp. Write appends its text raw, so a line built
-					// from several Write calls has no timestamp.
-					text = DateTime.Now + " " + text;
-					sw.WriteLine(text);
+					using (var sw = File.AppendText(logFile))
+					{
+						// Only WriteLine adds a timestamp. Write appends its text raw, so a line built
+						// from several Write calls has no timestamp.
+						text = DateTime.Now + " " + text;
+						sw.WriteLine(text);
+					}
 				}
-				fileWriteMutex.ReleaseMutex();
+				finally
+				{
+					fileWriteMutex.ReleaseMutex();
+				}
 			}
 		}
 
@@ -130,11 +136,17 @@ namespace Traverse
 			if (WriteToDebugFile)
 			{
 				fileWriteMutex.WaitOne();
-				using (var sw = File.AppendText(logFile))
+				try
 				{
-					sw.Write(text);
+					using (var sw = File.AppendText(logFile))
+					{
+						sw.Write(text);
+					}
 				}
-				fileWriteMutex.ReleaseMutex();
+				finally
+				{
+					fileWriteMutex.ReleaseMutex();
+				}
 			}
 		}
 	}
