@@ -12,6 +12,7 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 
 namespace Traverse
@@ -554,9 +555,9 @@ namespace Traverse
             // stays.
             if (jobPath.Equals((Constants.Directory + "resume_job.rsm")))
             {
-                string blockToCheck = resume[restartLineNumber - 1];
                 try
                 {
+                    string blockToCheck = resume[restartLineNumber - 1];
                     restartLineNumber = GetParameters.GetBlockNumber(blockToCheck).Value;
                 }
                 catch { }
@@ -585,9 +586,10 @@ namespace Traverse
         private void SetupNewRestart(string jobPath)
         {
             ConsoleManager.WriteLine("Traverse: Creating new jobs for " + jobPath);
+            var previousParser = parser;
             CreateForwardReverseJobs(jobPath);
             SetFileHash();
-            restartAvailable = true;
+            restartAvailable = !ReferenceEquals(parser, previousParser);
         }
 
         private void CreateForwardReverseJobs(string jobPath)
@@ -692,7 +694,7 @@ namespace Traverse
             isTorchChecking = false;
             cycleStartHit = false;
             Thread.Sleep(300);
-            APIUtils.RunCommand("G0 X" + currentXPosition + " Y" + currentYPosition, false);
+            APIUtils.RunCommand(string.Format(CultureInfo.InvariantCulture, "G0 X{0} Y{1}", currentXPosition, currentYPosition), false);
             this.Dispatcher.Invoke(() => { this.TextColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#fff700")); });
             this.MessageWindow = "";
         }
