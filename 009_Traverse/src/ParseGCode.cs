@@ -108,12 +108,14 @@ namespace Traverse
 
                                 //Calculate radius
                                 double arcRadius;
-                                // When R is given no centre is computed, so ArcCent stays at the
-                                // default (0,0) and the angles below are measured from there.
+                                // When R is given the centre is found from the start, end and
+                                // radius, and the angles below are measured from there.
                                 if (GetParameters.GetRParameter(jobFileContents[i]) != null)
                                 {
                                     //If no radius because of an I and J, just calculate the radius from R param.
                                     arcRadius = GetParameters.GetRParameter(jobFileContents[i]).Value;
+                                    data.ArcCent = GetCenterFromRadius(data.ShadowStart.ToPoint(), data.ShadowEnd.ToPoint(), arcRadius, true);
+                                    arcRadius = Math.Abs(arcRadius);
                                 }
                                 else
                                 {
@@ -173,11 +175,14 @@ namespace Traverse
 
                                 //Calculate radius
                                 double arcRadius2;
-                                // As in the clockwise case, an R word leaves ArcCent at (0,0).
+                                // As in the clockwise case, an R word gives the centre from the
+                                // start, end and radius.
                                 if (GetParameters.GetRParameter(jobFileContents[i]) != null)
                                 {
                                     //If no radius because of an I and J, just calculate the radius from R param.
                                     arcRadius2 = GetParameters.GetRParameter(jobFileContents[i]).Value;
+                                    data.ArcCent = GetCenterFromRadius(data.ShadowStart.ToPoint(), data.ShadowEnd.ToPoint(), arcRadius2, false);
+                                    arcRadius2 = Math.Abs(arcRadius2);
                                 }
                                 else
                                 {
@@ -235,6 +240,19 @@ namespace Traverse
             }
 
             
+        }
+
+        /// <summary>
+        /// Finds the arc centre from its start, end and signed radius; a negative radius selects the larger arc.
+        /// </summary>
+        private static Point GetCenterFromRadius(Point start, Point end, double radius, bool clockwise)
+        {
+            double dx = end.X - start.X;
+            double dy = end.Y - start.Y;
+            double d = Math.Sqrt(dx * dx + dy * dy);
+            double h = Math.Sqrt(Math.Max(0.0, radius * radius - d * d / 4.0)) / d;
+            double side = (clockwise == (radius > 0)) ? 1.0 : -1.0;
+            return new Point((start.X + end.X) / 2.0 + side * h * dy, (start.Y + end.Y) / 2.0 - side * h * dx);
         }
 
         /// <summary>
