@@ -174,8 +174,16 @@ namespace KeyboardJogPanel
             if (dictionary.TryGetValue(commandArg, out string imgLocation))
             {
                 // The argument value is a path under img.
-                image = new BitmapImage(new Uri("img/" + imgLocation, UriKind.RelativeOrAbsolute));
-                myImage.Source = image;
+                try
+                {
+                    image = new BitmapImage(new Uri("img/" + imgLocation, UriKind.RelativeOrAbsolute));
+                    myImage.Source = image;
+                }
+                catch (IOException)
+                {
+                    MessageBox.Show(errorMessage, errorWindowTitle);
+                    Application.Current.Shutdown();
+                }
             }
             else
             {
