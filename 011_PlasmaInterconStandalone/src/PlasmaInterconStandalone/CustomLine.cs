@@ -43,6 +43,7 @@ namespace PlasmaInterconStandalone
             End = line.End;
             Pen = line.Pen;
             Tag = line.Tag;
+            IsRapid = line.IsRapid;
             // Each constructor sets up the cache on its own because none of them chains to
             // another.
             this.CacheMode = new BitmapCache();
