@@ -705,9 +705,9 @@ namespace PlasmaInterconStandalone
                 InstructionNumberRecount();
 
 
-                // This reads the number at currEvent before it is moved forward. Start and end are
-                // the same for a single event.
-                startAdded = endAdded = context.DataSet[currEvent].EventNumber;
+                // This reads the number given to the inserted event by the recount. Start and end
+                // are the same for a single event.
+                startAdded = endAdded = eventInfo.EventNumber;
 
                 // Moves currEvent forward so the next insert lands after this event.
                 currEvent++;
@@ -727,7 +727,7 @@ namespace PlasmaInterconStandalone
 
             //First Item we have so we get the start added
             if (currEvent == 0 || MainWindow.insertingFromHeader)
-                startAdded = context.DataSet[currEvent + 1].EventNumber;
+                startAdded = currEvent + 1 < context.DataSet.Count ? context.DataSet[currEvent + 1].EventNumber : context.DataSet[currEvent].EventNumber + 1;
             else
                 startAdded = context.DataSet[currEvent].EventNumber;
 
