@@ -955,6 +955,12 @@ namespace PlasmaInterconStandalone
 				Cleanse_Buttons();
 				currMenu = Menu.Main;
 				MainMenuShow();
+				if (ea.Error != null)
+				{
+					RYOMessageBox errorMessage = new RYOMessageBox("ERROR\nCould not post");
+					errorMessage.ShowDialog();
+					return;
+				}
 				// The post file is written first and the program saved after it. If a skin is
 				// constructed, it then loads the matching .cnc file. That file name is the header
 				// FileName with its last four characters dropped, which assumes a three-letter
