@@ -32,9 +32,9 @@ namespace PlasmaInterconStandalone
 
             // Only differences above 180 are folded. A difference of exactly 180 is kept as a
             // straight angle.
-            if (angle > 180)
+            if (Math.Abs(angle) > 180)
             {
-                angle = 360 - angle;
+                angle = 360 - Math.Abs(angle);
             }
             return Math.Abs(angle);
         }
