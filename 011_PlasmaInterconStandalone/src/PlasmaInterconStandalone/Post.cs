@@ -137,10 +137,6 @@ namespace PlasmaInterconStandalone
             else {
                 toWrite.Add("G0 X" + data[index].ShadowEndX.ToString("0.#########") + " Y" + data[index].ShadowEndY.ToString("0.#########"));
             }
-
-            // A rapid ends a cut, so the next cutting move must state its feed again; resetting to
-            // 100 means a 100% cut after a rapid writes no F word.
-            lastFeedrateOverridePercentage = 100;
         }
 
         private void LineCode(int index)        //line codes
@@ -217,8 +213,8 @@ namespace PlasmaInterconStandalone
             else {
                 if (lastEvent.Type == Data.Shape.Header) {           //check for first cut event and write initial torch or lead in commands (start code was done in header)
                     if (!data[index].LeadInType.Equals("None") && data[index].LeadInLengthOrRadius > 0) {
-                        // On the first cut the torch moves to the shape start before piercing.
-                        toWrite.Add("G0 X" + data[index].ShadowStartX.ToString("0.#########") + " Y" + data[index].ShadowStartY.ToString("0.#########"));
+                        // On the first cut the torch moves to the lead-in start before piercing.
+                        toWrite.Add("G0 X" + data[index].LeadInStartX.ToString("0.#########") + " Y" + data[index].LeadInStartY.ToString("0.#########"));
                         toWrite.Add("M61");
                     }
                     else {
@@ -280,7 +276,7 @@ namespace PlasmaInterconStandalone
             Data nextEvent = HelperFunctions.GetNextPositionEvent(data, index);
 
             // M61 torch on
-            if (!(lastEvent.Type == Data.Shape.Rapid)) {               //check for first cut event and write initial torch or lead in commands (start code was done in header)
+            if (lastEvent.Type == Data.Shape.Header || (!(lastEvent.Type == Data.Shape.Rapid) && (lastEvent.EndX != data[index].StartX || lastEvent.EndY != data[index].StartY))) {               //check for first cut event and write initial torch or lead in commands (start code was done in header)
                 if (!data[index].LeadInType.Equals("None") && data[index].LeadInLengthOrRadius > 0) {
                     toWrite.Add("G0 X" + data[index].LeadInStartX.ToString() + " Y" + data[index].LeadInStartY.ToString());
                     toWrite.Add("M61");
@@ -290,7 +286,7 @@ namespace PlasmaInterconStandalone
                     toWrite.Add("M61");
                 }
             }
-            else {
+            else if (lastEvent.Type == Data.Shape.Rapid) {
                 toWrite.Add("M61");     //set torch on if last event was a rapid
             }
 
@@ -341,7 +337,7 @@ namespace PlasmaInterconStandalone
             Data nextEvent = HelperFunctions.GetNextPositionEvent(data, index);
 
             // M61 torch on
-            if (!(lastEvent.Type == Data.Shape.Rapid)) {               //check for first cut event and write initial torch or lead in commands (start code was done in header)
+            if (lastEvent.Type == Data.Shape.Header || (!(lastEvent.Type == Data.Shape.Rapid) && (lastEvent.EndX != data[index].StartX || lastEvent.EndY != data[index].StartY))) {               //check for first cut event and write initial torch or lead in commands (start code was done in header)
                 if (!data[index].LeadInType.Equals("None") && data[index].LeadInLengthOrRadius > 0) {
                     toWrite.Add("G0 X" + data[index].LeadInStartX.ToString() + " Y" + data[index].LeadInStartY.ToString());
                     toWrite.Add("M61");
@@ -351,7 +347,7 @@ namespace PlasmaInterconStandalone
                     toWrite.Add("M61");
                 }
             }
-            else {
+            else if (lastEvent.Type == Data.Shape.Rapid) {
                 toWrite.Add("M61");
             }
 
@@ -505,9 +501,9 @@ namespace PlasmaInterconStandalone
             switch (data[index].LeadInType) {
                 case "Tangent Line":
                 case "Perp. Line":
-                    // This line has no G word, so it relies on the modal G1 already active from
-                    // the cut. After an arc cut, the active mode would be G2 or G3.
-                    toWrite.Add("X" + data[index].LeadOutEndX.ToString("0.#########") + " Y" + data[index].LeadOutEndY.ToString("0.#########") + string1);
+                    // This line states G1, since after an arc cut the active mode would be G2 or
+                    // G3.
+                    toWrite.Add("G1 X" + data[index].LeadOutEndX.ToString("0.#########") + " Y" + data[index].LeadOutEndY.ToString("0.#########") + string1);
                     break;
                 case "Arc":
                     double iOutArc, jOutArc;
