@@ -667,6 +667,7 @@ namespace PlasmaInterconStandalone.ViewModel {
                 default:
                     break;
             }
+            CalculateStartPoint();
         }
 
         /// <summary>
