@@ -702,6 +702,9 @@ namespace PlasmaInterconStandalone.ViewModel
                         }
                         _recFrameCornRadScreen = string.Format("{0:0.0000}", _recFrameCornRad);
                         OnPropertyChanged("RecFrameCornRadScreen");
+
+                        // Corners should be changed
+                        CalculateCornerRads();
                         return;
                     }
                 }
