@@ -1,5 +1,6 @@
 using PlasmaInterconStandalone.MessageBox;
 using System;
+using System.Globalization;
 using System.Windows;
 
 namespace PlasmaInterconStandalone.ViewModel
@@ -198,9 +199,9 @@ namespace PlasmaInterconStandalone.ViewModel
         }
 
         /// <summary>
-        /// Stored text is normally kept in "0.0000" form, so it has a '.' to split on. The shown
-        /// figure is cut, not rounded, to DecimalAccuracy digits; for example "12.3456" with
-        /// DecimalAccuracy 2 reads "12.34".
+        /// Stored text is normally kept in "0.0000" form, so it has a decimal separator to split
+        /// on. The shown figure is cut, not rounded, to DecimalAccuracy digits; for example
+        /// "12.3456" with DecimalAccuracy 2 reads "12.34".
         /// </summary>
         public string Circle1XScreen
         {
@@ -212,8 +213,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1XScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1XScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             // Takes an empty value as "UNKNOWN", an expression when the text starts with '=', or
@@ -293,8 +295,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1YScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1YScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -361,8 +364,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1RadiusScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -429,8 +433,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2XScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2XScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -497,8 +502,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2YScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2YScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -565,8 +571,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2RadiusScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -633,8 +640,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle3XScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle3XScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             // Written directly with no parsing. DisplayTanArc fills it with the found centre
@@ -656,8 +664,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle3YScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle3YScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -677,8 +686,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle3RadiusScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle3RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             // Circle 3's radius is an input: the radius of the arcs to look for. Changing it
@@ -747,8 +757,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _tan1XScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _tan1XScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -768,8 +779,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _tan1YScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _tan1YScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -789,8 +801,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _tan2XScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _tan2XScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -810,8 +823,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _tan2YScreen.Split('.');
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _tan2YScreen.Split(new[] { sep }, StringSplitOptions.None);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -970,9 +984,21 @@ namespace PlasmaInterconStandalone.ViewModel
             // The count comes from the solver's number. It is shown only through the text field.
             NumSolutionsScreen = solutions.ToString();
 
-            // Index 0 is shown even when there are no solutions, so the panel then shows whatever
-            // slot 0 holds.
-            DisplayTanArc(0);
+            // Index 0 is shown when there is a solution; otherwise the outputs are cleared.
+            if (solutions > 0)
+            {
+                DisplayTanArc(0);
+            }
+            else
+            {
+                DisplaySolutionScreen = "0";
+                Circle3XScreen = "UNKNOWN";
+                Circle3YScreen = "UNKNOWN";
+                Tan1XScreen = "UNKNOWN";
+                Tan1YScreen = "UNKNOWN";
+                Tan2XScreen = "UNKNOWN";
+                Tan2YScreen = "UNKNOWN";
+            }
         }
         /// <summary>
         /// Steps forward and wraps to the first solution after the last. With 3 solutions, showing
@@ -1020,7 +1046,7 @@ namespace PlasmaInterconStandalone.ViewModel
             App.LastFocusedElement.Focus();
             DisplaySolutionScreen = (index + 1).ToString();
 
-            // Outputs are formatted to four decimals, which keeps the '.' the getters split on.
+            // Outputs are formatted to four decimals, which keeps the separator the getters split on.
             Circle3XScreen = $"{trimmedTanCircs[index].cp.X:0.0000}";
             Circle3YScreen = $"{trimmedTanCircs[index].cp.Y:0.0000}";
             Tan1XScreen = $"{trimmedTanPoints1[index].X:0.0000}";
