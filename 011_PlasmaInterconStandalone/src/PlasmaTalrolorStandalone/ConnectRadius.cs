@@ -579,7 +579,7 @@ namespace PlasmaInterconStandalone
 
             // Both arcs heading the same way at arc1End means the join is already smooth, so there
             // is nothing to round and -2 is returned.
-            if (RoundoffEqual(event1Angle, event2Angle, 1e-9))
+            if (RoundoffEqual(event1Angle, event2Angle, 1e-9) || RoundoffEqual(Math.Abs(event1Angle - event2Angle), 2 * Math.PI, 1e-9))
             {
                 connArcCenter = shadEvent2 = shadEvent1 = arc1End;
                 dir = "CW";
@@ -1167,7 +1167,7 @@ namespace PlasmaInterconStandalone
             // touch, and only roots lying on the segment within 1e-9 are kept.
             if (roots.Count == 0) { return (1, new List<Point>()); }
 
-            point1 = new Point(roots[0], slope * roots[0] + yIntercept);
+            point1 = (line.p1.X == line.p2.X) ? new Point(line.p1.X, roots[0]) : new Point(roots[0], slope * roots[0] + yIntercept);
             if (TG_PointOnLine(line, point1, 1.0e-9))
             {
                 interPoints.Add(point1);
@@ -1175,7 +1175,7 @@ namespace PlasmaInterconStandalone
 
             if (roots.Count == 2)
             {
-                point2 = new Point(roots[1], slope * roots[1] + yIntercept);
+                point2 = (line.p1.X == line.p2.X) ? new Point(line.p1.X, roots[1]) : new Point(roots[1], slope * roots[1] + yIntercept);
                 if (TG_PointOnLine(line, point2, 1.0e-9))
                 {
                     interPoints.Add(point2);
