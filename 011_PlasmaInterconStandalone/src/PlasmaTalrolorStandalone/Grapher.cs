@@ -119,8 +119,8 @@ namespace PlasmaInterconStandalone
                 Point hashSecondaryStart = new Point();
                 Point hashSecondaryEnd = new Point();
 
-                hashSecondaryEnd.X = hashPrimaryStart.X = homeX + i * scaleFactor;
-                hashPrimaryEnd.Y = hashSecondaryStart.Y = homeY - i * scaleFactor;
+                hashPrimaryEnd.X = hashPrimaryStart.X = homeX + i * scaleFactor;
+                hashSecondaryEnd.Y = hashSecondaryStart.Y = homeY - i * scaleFactor;
 
                 //Hash marks becomes a mess when it draws every single possible marking means without this in place, the hash marks will draw outside the graphical grid.
                 //Horizontally draw hash marks
