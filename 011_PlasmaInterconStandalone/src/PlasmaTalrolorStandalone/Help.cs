@@ -67,10 +67,13 @@ namespace PlasmaInterconStandalone
                     return;
             }
             // Focus goes back to the field being edited before the highlight is worked out, since
-            // HighlightCorrectLabel picks its label from App.LastFocusedElement. Unlike CloseHelp,
-            // this call has no null check, so it throws if nothing has been focused yet.
-            App.LastFocusedElement.Focus();
-            HighlightCorrectLabel();
+            // HighlightCorrectLabel picks its label from App.LastFocusedElement. Like CloseHelp,
+            // both steps are skipped if nothing has been focused yet.
+            if (App.LastFocusedElement != null)
+            {
+                App.LastFocusedElement.Focus();
+                HighlightCorrectLabel();
+            }
         }
         private static void LoadLineHelpScreen(Assembly assembly)
         {
