@@ -60,7 +60,7 @@ namespace PlasmaInterconStandalone
                 if (tempSet.Type != Data.Shape.EndProg && tempSet.Type != Data.Shape.Rapid)
                 {
 
-                    // An empty LeadInType leaves currentEventPoint at (0,0). The lead-out is only
+                    // An empty LeadInType falls back to the plain end point. The lead-out is only
                     // honoured when a lead-in type is set.
                     if (!string.IsNullOrEmpty(tempSet.LeadInType))
                     {
@@ -76,6 +76,11 @@ namespace PlasmaInterconStandalone
                             currentEventPoint.X = tempSet.EndX;
                             currentEventPoint.Y = tempSet.EndY;
                         }
+                    }
+                    else
+                    {
+                        currentEventPoint.X = tempSet.EndX;
+                        currentEventPoint.Y = tempSet.EndY;
                     }
 
 
@@ -859,9 +864,8 @@ namespace PlasmaInterconStandalone
             Data tempSet = GetLastPositionEvent(data, currEvent);
             int oldIndex = currEvent;
             // Steps back past every event listed in the skip list held by the last element. If
-            // every earlier event is skipped, index 0 keeps being returned and this loop does not
-            // end.
-            while (data[data.Count-1].SkipEventList.Contains(tempSet.UID))
+            // every earlier event is skipped, the loop stops at index 0.
+            while (oldIndex > 0 && data[data.Count-1].SkipEventList.Contains(tempSet.UID))
             {
                 oldIndex--;
                 tempSet = GetLastPositionEvent(data, oldIndex);
