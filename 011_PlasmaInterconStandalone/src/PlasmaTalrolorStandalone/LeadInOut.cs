@@ -161,9 +161,9 @@ namespace PlasmaInterconStandalone
                         P1toP0 *= len;
                         break;
                     case "Perp. Line":
-                        // This swaps X and Y and does not negate either, unlike the arc case. Only
-                        // the Magnitude sign below chooses the side.
-                        P1toP0 = new Geometry.Vector(P1toP0.Y, P1toP0.X);
+                        // This turns the vector a quarter turn, as in the arc case. Only the
+                        // Magnitude sign below chooses the side.
+                        P1toP0 = new Geometry.Vector(P1toP0.Y, -P1toP0.X);
                         {
                             if (inDir == "CCW") P1toP0.Magnitude = len;
                             else if (inDir == "CW") P1toP0.Magnitude = -len;
@@ -424,7 +424,7 @@ namespace PlasmaInterconStandalone
                         P2toP3 *= len;
                         break;
                     case "Perp. Line":
-                        P2toP3 = new Geometry.Vector(P2toP3.Y, P2toP3.X);
+                        P2toP3 = new Geometry.Vector(-P2toP3.Y, P2toP3.X);
                         {
                             if (outDir == "CCW") P2toP3.Magnitude = len;
                             else if (outDir == "CW") P2toP3.Magnitude = -len;
