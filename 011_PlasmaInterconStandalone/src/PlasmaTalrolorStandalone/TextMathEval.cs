@@ -2,6 +2,7 @@ namespace PlasmaInterconStandalone
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Windows.Forms;
 
     internal class TextMathEval
@@ -52,6 +53,13 @@ namespace PlasmaInterconStandalone
 
             else if (IsOperator(subString[i]))
             {
+                // A sign at the start or directly after another operator or '(' belongs to the
+                // number that follows it and is applied there.
+                if ((subString[i] == '-' || subString[i] == '+') && (i == 0 || IsOperator(subString[i - 1]) || subString[i - 1] == '(') && i + 1 < subString.Length && (subString[i + 1] == '.' || IsDouble(subString[i + 1])))
+                {
+                    continue;
+                }
+
                 // Using <= applies equal-precedence operators left to right, so 8-3-2 gives 3 and
                 // 2^3^2 gives 64. '(' has precedence -1, so this loop never pops it.
                 while (operators.Count != 0 && Precedence(subString[i]) <= Precedence(operators.Peek()))
@@ -71,12 +79,12 @@ namespace PlasmaInterconStandalone
 
                         // A sign directly after another operator or '(' is applied to the number
                         // itself: "-" negates it and "+" forces it positive.
-                        if (i > 1 && subString[i - 1] == '-' && (IsOperator(subString[i - 2]) || subString[i - 2] == '('))
+                        if (i > 0 && subString[i - 1] == '-' && (i == 1 || IsOperator(subString[i - 2]) || subString[i - 2] == '('))
                         {
                             subStrDouble *= -1;
                         }
 
-                        else if (i > 1 && subString[i - 1] == '+' && (IsOperator(subString[i - 2]) || subString[i - 2] == '('))
+                        else if (i > 0 && subString[i - 1] == '+' && (i == 1 || IsOperator(subString[i - 2]) || subString[i - 2] == '('))
                         {
                             subStrDouble = Math.Abs(subStrDouble);
                         }
@@ -85,13 +93,14 @@ namespace PlasmaInterconStandalone
                         // temp[1] is the digit count minus one, so i stops on the number's last
                         // character and the for loop's i++ moves past it. For "12.5+3" at i=0, i
                         // becomes 3.
+                        int start = i;
                         i += Convert.ToInt32(temp[1]);
 
                         // Possible fraction found.  Look ahead
-                        if (i > 1 && subString.Length >= (i + 2))
+                        if (start > 1 && subString.Length >= (i + 2))
                         {
                             // One space found
-                            if (IsDouble(subString[i]) && subString[i - 1] == ' ' && IsDouble(subString[i - 2]) && subString[i + 1] == '/' && IsDouble(subString[i + 2]))
+                            if (IsDouble(subString[i]) && subString[start - 1] == ' ' && IsDouble(subString[start - 2]) && subString[i + 1] == '/' && IsDouble(subString[i + 2]))
                             {
                                 // Pushes '(' + / so the fraction reduces as whole + (numerator /
                                 // denominator). For "1 3/4" that is 3/4 = 0.75, then 1 + 0.75 =
@@ -120,7 +129,7 @@ namespace PlasmaInterconStandalone
                             }
 
                             // Two spaces found
-                            else if (subString.Length >= (i + 4) && IsDouble(subString[i]) && subString[i - 1] == ' ' && IsDouble(subString[i - 2]) && subString[i + 1] == ' ' && subString[i + 2] == '/' && subString[i + 3] == ' ' && IsDouble(subString[i + 4]))
+                            else if (subString.Length >= (i + 4) && IsDouble(subString[i]) && subString[start - 1] == ' ' && IsDouble(subString[start - 2]) && subString[i + 1] == ' ' && subString[i + 2] == '/' && subString[i + 3] == ' ' && IsDouble(subString[i + 4]))
                             {
                                 operators.Push('(');
                                 operators.Push('+');
@@ -272,7 +281,7 @@ namespace PlasmaInterconStandalone
         }
         #region Helper functions
         /// <summary>
-        /// Collects characters from i up to the next bracket, space or operator. It returns [value,
+        /// Collects characters from i up to the next character that is not a digit, '.' or ','. It returns [value,
         /// characters read - 1].
         /// </summary>
         public static object[] FindEndOfDouble(char[] subString, int i)
@@ -285,7 +294,7 @@ namespace PlasmaInterconStandalone
             while (j < subString.Length)
             {
                 // Not sure this is the best way to do this.  Feels kind of hacky.
-                if (subString[j] == '(' || subString[j] == ')' || subString[j] == ' ' || IsOperator(subString[j]))
+                if (subString[j] == '(' || subString[j] == ')' || subString[j] == ' ' || IsOperator(subString[j]) || (subString[j] != '.' && subString[j] != ',' && !IsDouble(subString[j])))
                 {
                     break;
                 }
@@ -296,7 +305,7 @@ namespace PlasmaInterconStandalone
 
             i = j - i - 1;
 
-            returnArray[0] = Convert.ToDouble(subStringDouble);
+            returnArray[0] = Convert.ToDouble(subStringDouble.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
             returnArray[1] = i;
 
             return returnArray;
