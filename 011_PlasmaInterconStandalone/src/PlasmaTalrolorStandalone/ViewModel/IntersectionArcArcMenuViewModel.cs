@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Policy;
@@ -184,8 +185,8 @@ namespace PlasmaInterconStandalone.ViewModel
         //Circle1XScreen
         public string Circle1XScreen
         {
-            // Stored text other than "UNKNOWN" must contain a '.' and at least DecimalAccuracy
-            // digits after it. The setters store it with four decimals. For example, "12.5000"
+            // Stored text other than "UNKNOWN" must contain the current culture's decimal separator
+            // and at least DecimalAccuracy digits after it. The setters store it with four decimals. For example, "12.5000"
             // with DecimalAccuracy 2 is shown as "12.50".
             get
             {
@@ -195,9 +196,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -915,6 +917,11 @@ namespace PlasmaInterconStandalone.ViewModel
 
                         Intersection2XScreen = string.Format("{0:0.0000}", ip2.X);
                         Intersection2YScreen = string.Format("{0:0.0000}", ip2.Y);
+                    }
+                    else
+                    {
+                        Intersection2XScreen = "UNKNOWN";
+                        Intersection2YScreen = "UNKNOWN";
                     }
 
                 }
