@@ -189,8 +189,9 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                // UNKNOWN is returned as is, because the split below needs a decimal point.
-                if (_circleXScreen.Equals("UNKNOWN")) return _circleXScreen;
+                // UNKNOWN, or any text without a decimal point, is returned as is, because the
+                // split below needs a decimal point.
+                if (_circleXScreen.Equals("UNKNOWN") || !_circleXScreen.Contains(".")) return _circleXScreen;
                 else
                 {
                     // This truncates the stored text rather than rounding it. It needs a '.' in
@@ -210,8 +211,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _circleXScreen = value;
                     // Going back to UNKNOWN restores the 100000 default without recalculating, and
-                    // leaves CircleXAstScreen as it was.
+                    // clears CircleXAstScreen.
                     CircleX = 100000d;
+                    CircleXAstScreen = "";
                     OnPropertyChanged("CircleXScreen");
                 }
                 else if (charArray[0] == '=')
@@ -284,7 +286,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_circleYScreen.Equals("UNKNOWN")) return _circleYScreen;
+                if (_circleYScreen.Equals("UNKNOWN") || !_circleYScreen.Contains(".")) return _circleYScreen;
                 else
                 {
                     var hld = _circleYScreen.Split('.');
@@ -299,6 +301,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _circleYScreen = value;
                     CircleY = 100000d;
+                    CircleYAstScreen = "";
                     OnPropertyChanged("CircleYScreen");
                 }
                 else if (charArray[0] == '=')
@@ -355,7 +358,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_circleRadiusScreen.Equals("UNKNOWN")) return _circleRadiusScreen;
+                if (_circleRadiusScreen.Equals("UNKNOWN") || !_circleRadiusScreen.Contains(".")) return _circleRadiusScreen;
                 else
                 {
                     var hld = _circleRadiusScreen.Split('.');
@@ -370,6 +373,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _circleRadiusScreen = value;
                     CircleRadius = 100000d;
+                    CircleRadiusAstScreen = "";
                     OnPropertyChanged("CircleRadiusScreen");
                 }
                 else if (charArray[0] == '=')
@@ -427,7 +431,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_lineX1Screen.Equals("UNKNOWN")) return _lineX1Screen;
+                if (_lineX1Screen.Equals("UNKNOWN") || !_lineX1Screen.Contains(".")) return _lineX1Screen;
                 else
                 {
                     var hld = _lineX1Screen.Split('.');
@@ -442,6 +446,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _lineX1Screen = value;
                     LineX1 = 100000d;
+                    LineX1AstScreen = "";
                     OnPropertyChanged("LineX1Screen");
                 }
                 else if (charArray[0] == '=')
@@ -495,7 +500,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_lineY1Screen.Equals("UNKNOWN")) return _lineY1Screen;
+                if (_lineY1Screen.Equals("UNKNOWN") || !_lineY1Screen.Contains(".")) return _lineY1Screen;
                 else
                 {
                     var hld = _lineY1Screen.Split('.');
@@ -510,6 +515,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _lineY1Screen = value;
                     LineY1 = 100000d;
+                    LineY1AstScreen = "";
                     OnPropertyChanged("LineY1Screen");
                 }
                 else if (charArray[0] == '=')
@@ -567,7 +573,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_lineX2Screen.Equals("UNKNOWN")) return _lineX2Screen;
+                if (_lineX2Screen.Equals("UNKNOWN") || !_lineX2Screen.Contains(".")) return _lineX2Screen;
                 else
                 {
                     var hld = _lineX2Screen.Split('.');
@@ -582,6 +588,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _lineX2Screen = value;
                     LineX2 = 100000d;
+                    LineX2AstScreen = "";
                     OnPropertyChanged("LineX2Screen");
                 }
                 else if (charArray[0] == '=')
@@ -635,7 +642,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_lineY2Screen.Equals("UNKNOWN")) return _lineY2Screen;
+                if (_lineY2Screen.Equals("UNKNOWN") || !_lineY2Screen.Contains(".")) return _lineY2Screen;
                 else
                 {
                     var hld = _lineY2Screen.Split('.');
@@ -650,6 +657,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _lineY2Screen = value;
                     LineY2 = 100000d;
+                    LineY2AstScreen = "";
                     OnPropertyChanged("LineY2Screen");
                 }
                 else if (charArray[0] == '=')
@@ -707,7 +715,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_lineAngleScreen.Equals("UNKNOWN")) return _lineAngleScreen;
+                if (_lineAngleScreen.Equals("UNKNOWN") || !_lineAngleScreen.Contains(".")) return _lineAngleScreen;
                 else
                 {
                     var hld = _lineAngleScreen.Split('.');
@@ -722,6 +730,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _lineAngleScreen = value;
                     LineAngle = 100000d;
+                    LineAngleAstScreen = "";
                     OnPropertyChanged("LineAngleScreen");
                 }
                 else if (charArray[0] == '=')
@@ -775,7 +784,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_intersection1XScreen.Equals("UNKNOWN")) return _intersection1XScreen;
+                if (_intersection1XScreen.Equals("UNKNOWN") || !_intersection1XScreen.Contains(".")) return _intersection1XScreen;
                 else
                 {
                     var hld = _intersection1XScreen.Split('.');
@@ -795,7 +804,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_intersection1YScreen.Equals("UNKNOWN")) return _intersection1YScreen;
+                if (_intersection1YScreen.Equals("UNKNOWN") || !_intersection1YScreen.Contains(".")) return _intersection1YScreen;
                 else
                 {
                     var hld = _intersection1YScreen.Split('.');
@@ -813,7 +822,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_intersection2XScreen.Equals("UNKNOWN")) return _intersection2XScreen;
+                if (_intersection2XScreen.Equals("UNKNOWN") || !_intersection2XScreen.Contains(".")) return _intersection2XScreen;
                 else
                 {
                     var hld = _intersection2XScreen.Split('.');
@@ -831,7 +840,7 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                if (_intersection2YScreen.Equals("UNKNOWN")) return _intersection2YScreen;
+                if (_intersection2YScreen.Equals("UNKNOWN") || !_intersection2YScreen.Contains(".")) return _intersection2YScreen;
                 else
                 {
                     var hld = _intersection2YScreen.Split('.');
@@ -859,7 +868,7 @@ namespace PlasmaInterconStandalone.ViewModel
         private string _circleXAstScreen = "";
         /// <summary>
         /// "*" marks a field as entered; TryCalculations uses a field only while its mark is set.
-        /// The Screen setters set it and ClearAll clears it.
+        /// The Screen setters set it, and clear it on UNKNOWN; ClearAll clears it too.
         /// </summary>
         public string CircleXAstScreen
         {
@@ -1076,6 +1085,11 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             Point[] intersections = new Point[2];
             var tup = Geometry.TG_IntLineCircle(line, circ);
+            UserMessage = "";
+            Intersection1XScreen = "UNKNOWN";
+            Intersection1YScreen = "UNKNOWN";
+            Intersection2XScreen = "UNKNOWN";
+            Intersection2YScreen = "UNKNOWN";
             // A single hit fills only the first pair of intersection fields.
             if (tup.Item1 > 0)
             {
