@@ -816,7 +816,9 @@ namespace PlasmaInterconStandalone.ViewModel
 
 
             //Check next event's type
-            var tempEvent = HelperFunctions.GetNextPositionEvent(dataList, currEvent);
+            var tempEvent = HelperFunctions.GetNextPositionEvent(dataList, (!MainWindow.modifyClicked && MainWindow.insertingFromHeader) ? currEvent + 1 : currEvent);
+            var oldStartX = tempEvent.ShadowStartX;
+            var oldStartY = tempEvent.ShadowStartY;
 
             // The next positioned event starts where this rapid ends. Rect and Circ events keep
             // their own start.
@@ -831,6 +833,11 @@ namespace PlasmaInterconStandalone.ViewModel
                 //Recalculate the succeeding arc that is already in the list
                 ArcMenuViewModel arc = new ArcMenuViewModel(new MainViewModel(), dataList, currEvent, true);
                 int arcCode = arc.RecalculateParams();
+                if (arcCode == 1 || arcCode == 2 || arcCode == 3)
+                {
+                    tempEvent.ShadowStartX = oldStartX;
+                    tempEvent.ShadowStartY = oldStartY;
+                }
 
                 if (arcCode == 1)
                 {
