@@ -705,8 +705,8 @@ namespace PlasmaInterconStandalone.ViewModel
             }
         }
         /// <summary>
-        /// The display is updated only when TG_IntCircles returns 1. Any other result leaves the
-        /// tangent point and counts as they were.
+        /// The tangent point is shown only when TG_IntCircles returns 1. Any other result resets the
+        /// tangent point and counts to their cleared values.
         /// </summary>
         public void CheckTangents(Geometry.Circle2D circ1, Geometry.Circle2D circ2)
         {
@@ -723,6 +723,13 @@ namespace PlasmaInterconStandalone.ViewModel
                 // 1.
                 DisplaySolutionScreen = "1";
                 NumSolutionsScreen = "1";
+            }
+            else
+            {
+                TanXScreen = "UNKNOWN";
+                TanYScreen = "UNKNOWN";
+                NumSolutionsScreen = "0";
+                DisplaySolutionScreen = "0";
             }
             return;
         }
