@@ -180,12 +180,13 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // The getter cuts the stored text at '.' and keeps DecimalAccuracy digits of
-                    // the fraction. For example, 12.5 is stored as "12.5000", and with
-                    // DecimalAccuracy 2 it shows "12.50". This needs a '.' in the text and
-                    // DecimalAccuracy of at most 4.
-                    string[] firstSplit = _circleXScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    // The getter cuts the stored text at the current decimal separator and keeps
+                    // DecimalAccuracy digits of the fraction. For example, 12.5 is stored as
+                    // "12.5000", and with DecimalAccuracy 2 it shows "12.50". This needs a
+                    // decimal separator in the text and DecimalAccuracy of at most 4.
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _circleXScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -225,8 +226,8 @@ namespace PlasmaInterconStandalone.ViewModel
                         changed = false;
                     }
                     // The number is taken from the stored text and then written back formatted as
-                    // "0.0000". This way every known field holds text with a '.' and four
-                    // decimals, which the getter's split needs.
+                    // "0.0000". This way every known field holds text with a decimal separator
+                    // and four decimals, which the getter's split needs.
                     CircleX = Convert.ToDouble(_circleXScreen);
                     _circleXScreen = string.Format("{0:0.0000}", _circleX);
                     OnPropertyChanged("CircleXScreen");
@@ -699,6 +700,12 @@ namespace PlasmaInterconStandalone.ViewModel
                     intercepts[1] = output.Item3;
                 }
                 DisplayTangentPoint(0);
+            }
+            else
+            {
+                DisplaySolutionScreen = "0";
+                TanXScreen = "UNKNOWN";
+                TanYScreen = "UNKNOWN";
             }
         }
 
