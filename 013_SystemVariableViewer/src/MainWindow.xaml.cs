@@ -192,6 +192,10 @@ namespace SystemVariableViewer
 
         private void ClearAllButton_Click(object sender, RoutedEventArgs e)
         {
+            for (int i = 0; i < VarList.Count; i++) //Saves description in dictionary
+            {
+                SaveNewDescriptionToDictionary(VarList[i]);
+            }
             VarList.Clear();
         }
 
@@ -225,6 +229,10 @@ namespace SystemVariableViewer
                 }
                 // The list is cleared only after the file has deserialized and passed the size
                 // check, so a rejected file leaves the current rows in place.
+                for (int i = 0; i < VarList.Count; i++) //Saves description in dictionary
+                {
+                    SaveNewDescriptionToDictionary(VarList[i]);
+                }
                 VarList.Clear(); //Clears previous input
                 for (int i = 0; i < inputIntList.Count; i++)
                 {
