@@ -2472,7 +2472,8 @@ namespace MivoLor
                     }
                 }
                 string returnCode;
-                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.StringPacket, new Object[] { bitListString, PLCClassRequests.SetUsbWatchList }, out returnCode);
+                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.StringPacket, new Object[] { bitListString, PLCClassRequests.SetUsbWatchList }, out returnCode);
+                if (retVal != ReturnCode.SUCCESS) return false; //return false if the bit return failed
                 int i = 0;
                 foreach (var bit in bitList)
                 {
