@@ -169,6 +169,25 @@ namespace Tests.PipeClients
         }
 
         [Fact]
+        public void PipeGoneAway_AxisReversal_ReportsTheFailure()
+        {
+            Server.Stop();
+
+            Assert.NotEqual(ReturnCode.SUCCESS, pipe.axis.GetAxisReversal(Axes.AXIS_1, out bool reversed));
+            Assert.False(reversed);
+        }
+
+        [Fact]
+        public void PipeGoneAway_UsbWatchList_ReportsTheFailure()
+        {
+            var bits = Enumerable.Range(1, 16).Select(n => new Plc.IOMBit { type = Plc.BitType.UsbInput, number = n }).ToList();
+            Server.Stop();
+
+            Assert.False(pipe.plc.GetUsbWatchList(ref bits));
+            Assert.False(pipe.plc.SetUsbWatchList(ref bits));
+        }
+
+        [Fact]
         public void PipeGoingAway_IsReported_AndANewClientConnects()
         {
             bool disconnected = false;

@@ -133,6 +133,18 @@ namespace Tests.PipeClients
         }
 
         [Fact]
+        public void PipeGoneAway_Getters_ReportTheFailure()
+        {
+            Assert.Equal(ReturnCode.SUCCESS, skin.parameter.GetMachineParameterValue(1, out double _));
+            Server.Stop();
+
+            Assert.NotEqual(ReturnCode.SUCCESS, skin.axis.GetAxisReversal(Axes.AXIS_1, out bool reversed));
+            Assert.False(reversed);
+            Assert.NotEqual(ReturnCode.SUCCESS, skin.axis.GetDeadstartVelocity(Axes.AXIS_1, out double _));
+            Assert.NotEqual(ReturnCode.SUCCESS, skin.tool.GetWearAdjustment(1, Tool.ToolWearAdjustmentType.TOOL_WEAR_ADJUSTMENT_X, out double _));
+        }
+
+        [Fact]
         public void PipeGoingAway_FailsRequests_AndANewClientConnects()
         {
             // A first answer makes sure the control took the client up before it goes away.
