@@ -133,7 +133,7 @@ namespace Tests.PipeClients
         }
 
         [Fact]
-        public void PipeGoneAway_Getters_ReportTheFailure()
+        public void PipeGoneAway_Requests_ReportTheFailure()
         {
             Assert.Equal(ReturnCode.SUCCESS, skin.parameter.GetMachineParameterValue(1, out double _));
             Server.Stop();
@@ -142,6 +142,7 @@ namespace Tests.PipeClients
             Assert.False(reversed);
             Assert.NotEqual(ReturnCode.SUCCESS, skin.axis.GetDeadstartVelocity(Axes.AXIS_1, out double _));
             Assert.NotEqual(ReturnCode.SUCCESS, skin.tool.GetWearAdjustment(1, Tool.ToolWearAdjustmentType.TOOL_WEAR_ADJUSTMENT_X, out double _));
+            Assert.Equal(ReturnCode.ERROR_PLC_SEND_SKINNING_DATA, skin.plc.SetSkinningDataWord(1, 5));
         }
 
         [Fact]
