@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -150,17 +151,17 @@ namespace Traverse
             tempJobList = new List<string>();
 
             double feedRate = GetFeedRate();
-            tempJobList.Add("F" + feedRate.ToString());
+            tempJobList.Add("F" + feedRate.ToString(CultureInfo.InvariantCulture));
 
             if (firstCall) { UpdatePosition(); }
 
             if (!usingMouseCoords)
             {
-                tempJobList.Add("N-3 G1 X" + currentXPosition.ToString() + " Y" + currentYPosition.ToString());
+                tempJobList.Add("N-3 G1 X" + currentXPosition.ToString(CultureInfo.InvariantCulture) + " Y" + currentYPosition.ToString(CultureInfo.InvariantCulture));
             }
             else
             {
-                tempJobList.Add("N-7 G1 X" + pickUpPoint.Value.X.ToString() + " Y" + pickUpPoint.Value.Y.ToString());
+                tempJobList.Add("N-7 G1 X" + pickUpPoint.Value.X.ToString(CultureInfo.InvariantCulture) + " Y" + pickUpPoint.Value.Y.ToString(CultureInfo.InvariantCulture));
             }
 
             if (_originalLineNumber == -4)
@@ -244,17 +245,17 @@ namespace Traverse
             tempJobList = new List<string>();
 
             double feedRate = GetFeedRate();
-            tempJobList.Add("F" + feedRate.ToString());
+            tempJobList.Add("F" + feedRate.ToString(CultureInfo.InvariantCulture));
 
             if (firstCall) { UpdatePosition(); }
 
             if (!usingMouseCoords)
             {
-                tempJobList.Add("N-3 G1 X" + currentXPosition.ToString() + " Y" + currentYPosition.ToString());
+                tempJobList.Add("N-3 G1 X" + currentXPosition.ToString(CultureInfo.InvariantCulture) + " Y" + currentYPosition.ToString(CultureInfo.InvariantCulture));
             }
             else
             {
-                tempJobList.Add("N-7 G1 X" + pickUpPoint.Value.X.ToString() + " Y" + pickUpPoint.Value.Y.ToString());
+                tempJobList.Add("N-7 G1 X" + pickUpPoint.Value.X.ToString(CultureInfo.InvariantCulture) + " Y" + pickUpPoint.Value.Y.ToString(CultureInfo.InvariantCulture));
             }
 
             if (_originalLineNumber == 1)
@@ -748,11 +749,11 @@ namespace Traverse
             {
                 if (usingMouseCoords)
                 {
-                    resume.Add("N-1 G1 X" + pickUpPoint.Value.X.ToString() + " Y" + pickUpPoint.Value.Y.ToString());
+                    resume.Add("N-1 G1 X" + pickUpPoint.Value.X.ToString(CultureInfo.InvariantCulture) + " Y" + pickUpPoint.Value.Y.ToString(CultureInfo.InvariantCulture));
                 }
                 else
                 {
-                    resume.Add("N-1 G1 X" + currentXPosition.ToString() + " Y" + currentYPosition.ToString());
+                    resume.Add("N-1 G1 X" + currentXPosition.ToString(CultureInfo.InvariantCulture) + " Y" + currentYPosition.ToString(CultureInfo.InvariantCulture));
                 }
             }
             else
@@ -785,7 +786,7 @@ namespace Traverse
                     deltaY = Math.Abs(leadInPoint.Value.Y - pickUpPoint.Value.Y);
                     previousPickupPointX = (float)pickUpPoint.Value.X;
                     previousPickupPointY = (float)pickUpPoint.Value.Y;
-                    resume.Add("N-6 G0 X" + leadInPoint.Value.X.ToString() + " Y" + leadInPoint.Value.Y.ToString());
+                    resume.Add("N-6 G0 X" + leadInPoint.Value.X.ToString(CultureInfo.InvariantCulture) + " Y" + leadInPoint.Value.Y.ToString(CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -793,7 +794,7 @@ namespace Traverse
                     deltaY = 0;
                     previousPickupPointX = (float)pickUpPoint.Value.X;
                     previousPickupPointY = (float)pickUpPoint.Value.Y;
-                    resume.Add("N-6 G0 X" + pickUpPoint.Value.X.ToString() + " Y" + pickUpPoint.Value.Y.ToString());
+                    resume.Add("N-6 G0 X" + pickUpPoint.Value.X.ToString(CultureInfo.InvariantCulture) + " Y" + pickUpPoint.Value.Y.ToString(CultureInfo.InvariantCulture));
                 }
             }
 
@@ -819,7 +820,7 @@ namespace Traverse
                 resume.Add("N-2 ; ");
                 return;
             }
-            if (usingMouseCoords) { resume.Add("N-9 G0 Z" + interruptPointZ.ToString()); }
+            if (usingMouseCoords) { resume.Add("N-9 G0 Z" + interruptPointZ.ToString(CultureInfo.InvariantCulture)); }
             resume.Add("N-2 M63");
         }
 
