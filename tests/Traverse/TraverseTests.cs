@@ -39,6 +39,23 @@ namespace Tests.Traverse
         }
 
         [Fact]
+        public void ParseGCode_ArcWithRadiusWord_HasItsCentre()
+        {
+            var lines = new List<string> { "N1 G0 X0 Y0", "N2 G2 X5 Y5 R5", "N3 G3 X10 Y0 R-5" };
+
+            List<Data> events = new ParseGCode(lines, new[] { true, true, false, false, false, false, false, false, false }).GetEvents();
+
+            Data small = events[1], large = events[2];
+            Assert.Equal(5, small.ArcCent.X, 6);
+            Assert.Equal(0, small.ArcCent.Y, 6);
+            Assert.Equal(90, small.ArcAngle, 6);
+            Assert.Equal(5, large.ArcCent.X, 6);
+            Assert.Equal(0, large.ArcCent.Y, 6);
+            Assert.Equal(270, large.ArcAngle, 6);
+            Assert.Equal(5, large.ArcRad, 6);
+        }
+
+        [Fact]
         public void FwdRevFiles_WritesForwardAndReverseFiles()
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
