@@ -682,9 +682,16 @@ namespace Wizard
         {
             // Runs on a thread-pool thread while the UI thread is still waiting in
             // InitializeSoftwareSkinning. The timer is stopped so the prompt does not repeat while
-            // open. Yes or any other answer waits another full interval, and No ends the process.
+            // open. If the connection came up while the box was open, the answer is ignored.
+            // Otherwise Yes or any other answer waits another full interval, and No ends the
+            // process.
             this.timeout.Stop();
-            switch (MessageUtils.ShowErrorMessage(Strings.Messages.WizardHasTimedOut, MessageBoxButton.YesNo))
+            MessageBoxResult result = MessageUtils.ShowErrorMessage(Strings.Messages.WizardHasTimedOut, MessageBoxButton.YesNo);
+            if (IsSkinningActive)
+            {
+                return;
+            }
+            switch (result)
             {
                 case MessageBoxResult.Yes:
                     this.timeout.Start();
