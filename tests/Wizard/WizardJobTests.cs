@@ -132,6 +132,19 @@ namespace Tests.Wizard
         }
 
         [Fact]
+        public void HomeAll_WithAnAxisHomeInput_IsReported()
+        {
+            var definitions = LoadDefinitions();
+            foreach (var name in new[] { "HomeAll", "FirstAxisHomeOk" })
+                definitions.All.Single(d => d.Function.Name == name).IsSelected = true;
+            var reporter = new ErrorReporter(definitions);
+
+            reporter.CheckForAxisBoundaryErrors();
+
+            Assert.True(reporter.HasErrors);
+        }
+
+        [Fact]
         public void DrivePreset_SavedListedLoadedAndDeleted()
         {
             var drive = new Drive { StepRate = 100000, Axes = new List<Drive.Axis> { new Drive.Axis { Number = 1, StepsPerRev = 400 } } };
@@ -161,6 +174,17 @@ namespace Tests.Wizard
 
             Assert.Equal(expected, result);
             Assert.Equal(on, GeneralUtils.IsBitSet(result, bit));
+        }
+
+        [Fact]
+        public void Password_EndingInZero_ReadsBackAsSet()
+        {
+            var preferences = (global::Wizard.Data.CncControlPreferencesData)FormatterServices.GetUninitializedObject(typeof(global::Wizard.Data.CncControlPreferencesData));
+            preferences.Password = 10;
+            preferences.UsePassword = true;
+
+            Assert.True(preferences.UsePassword);
+            Assert.Equal(10, preferences.Password);
         }
 
         [Theory]
