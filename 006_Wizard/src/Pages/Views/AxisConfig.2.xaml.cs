@@ -930,7 +930,8 @@ namespace Wizard.Pages.Views
             {
                 string msg = String.Format(Messages.ErrorSettingRates, limit.highRange);
                 MessageUtils.ShowWarningMessage(msg);
-                ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
+                if (!double.IsInfinity(limit.highRange) && !double.IsNaN(limit.highRange))
+                    ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
             }
         }
 
@@ -947,7 +948,8 @@ namespace Wizard.Pages.Views
             {
                 string msg = String.Format(Messages.ErrorSettingRates, limit.highRange);
                 MessageUtils.ShowWarningMessage(msg);
-                ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
+                if (!double.IsInfinity(limit.highRange) && !double.IsNaN(limit.highRange))
+                    ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
             }
         }
 
@@ -964,7 +966,8 @@ namespace Wizard.Pages.Views
             {
                 string msg = String.Format(Messages.ErrorSettingRates, limit.highRange);
                 MessageUtils.ShowWarningMessage(msg);
-                ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
+                if (!double.IsInfinity(limit.highRange) && !double.IsNaN(limit.highRange))
+                    ((TextBox)sender).Text = Convert.ToInt32(limit.highRange).ToString();
             }
         }
     }
