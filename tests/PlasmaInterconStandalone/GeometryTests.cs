@@ -246,9 +246,22 @@ namespace Tests.PlasmaInterconStandalone
         [InlineData("8-3-2", 0, 3)]
         [InlineData("1 3/4", 0, 1.75)]
         [InlineData("2+x", 1, 0)]
+        [InlineData("-2*(-3+1)", 0, 4)]
+        [InlineData("1 13/16", 0, 1.8125)]
+        [InlineData("2x", 1, 0)]
         public void TextMathEval_ExpressionOrError(string typed, double error, double value)
         {
             Assert.Equal(new[] { error, value }, TextMathEval.Evaluate(typed));
+        }
+
+        // Under a culture with a decimal comma, a decimal point reads as one too.
+        [Fact]
+        public void TextMathEval_DecimalPointOrComma_UnderCommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal(new[] { 0, 25.0, 0, 25.0 }, TextMathEval.Evaluate("12.5*2").Concat(TextMathEval.Evaluate("12,5*2"))); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
     }
 }

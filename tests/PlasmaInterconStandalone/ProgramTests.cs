@@ -58,6 +58,26 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal("G21", Posted("Millimeters")[2]);
         }
 
+        // The first cut, an arc, pierces at its lead-in start and leaves by a straight lead-out;
+        // a full-feed cut after a rapid that followed a half-feed cut states its feed again; a
+        // circle starting where that cut ends goes on without a rapid or a second pierce.
+        [Fact]
+        public void Post_FirstArcWithLeads_FullFeedAfterRapid_CircleGoesOn()
+        {
+            var program = new List<Data>
+            {
+                new Data { Type = Data.Shape.Header, EventNumber = 1 },
+                new Data { Type = Data.Shape.Arc, EventNumber = 2, StartX = 2, ShadowStartX = 2, EndX = 4, ShadowEndX = 4, ArcCentX = 3, ArcRad = 1, ArcAngle = 180, ArcDir = "CCW", FeedrateOverridePercentage = 50,
+                    LeadInType = "Tangent Line", LeadInLengthOrRadius = 0.5, LeadInStartX = 2, LeadInStartY = -0.5, LeadOutLengthOrRadius = 0.5, LeadOutEndX = 4, LeadOutEndY = -0.5 },
+                new Data { Type = Data.Shape.Rapid, EventNumber = 3 },
+                new Data { Type = Data.Shape.Line, EventNumber = 4, StartX = 5, ShadowStartX = 5, EndX = 6, ShadowEndX = 6 },
+                new Data { Type = Data.Shape.Circ, EventNumber = 5, StartX = 6, ShadowStartX = 6, EndX = 6, ShadowEndX = 6, CircFrameCentX = 6, CircFrameCentY = 1, CircFrameDia = 2, CutDir = "CCW" },
+                new Data { Type = Data.Shape.EndProg, EventNumber = 6 },
+            };
+            Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X2 Y-0.5", "M61", "G1 X2 Y0 F[<FEEDRATE>*0.5]", "G3 X4 Y0 I1 J0", "G1 X4 Y-0.5", "M62",
+                "N0003", "G0 X5 Y0", "N0004", "M61", "G1 X6 Y0 F[<FEEDRATE>]", "N0005", "G3 X6 Y0 I0 J1", "M62", "N0006", "M30" }, Posted(program, new MainViewModel { MachineUnits = "Inches", CommentGen = "Disabled", KerfWidth = 0 }));
+        }
+
         // An inside circle (CCW, kerf left) shrinks and its lead arc still ends on it.
         [Fact]
         public void CutterComp_InsideCircleShrinks_LeadFollows()
