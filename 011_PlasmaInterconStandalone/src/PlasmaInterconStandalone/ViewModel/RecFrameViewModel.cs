@@ -1669,8 +1669,8 @@ namespace PlasmaInterconStandalone.ViewModel
         #region Other
         /// <summary>
         /// Toggles absolute or incremental mode for whichever position box last had focus. fe must
-        /// not be null, and focus on any other box does nothing. The geometry is not recalculated
-        /// here.
+        /// not be null, and focus on any other box does nothing. The start and corners are then
+        /// recalculated for the new mode.
         /// </summary>
         public void AbsInc()
         {
@@ -1702,6 +1702,8 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     break;
             }
+            CalculateStartPoint();
+            CalculateCorners();
         }
         #endregion
 
