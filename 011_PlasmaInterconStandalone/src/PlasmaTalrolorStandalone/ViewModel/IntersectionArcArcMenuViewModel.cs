@@ -894,11 +894,14 @@ namespace PlasmaInterconStandalone.ViewModel
                 var result = Geometry.TG_IntCircles(Circle1, Circle2, ip1, ip2);
                 var n = result.Item1;
 
-                // When there are no crossings, the method returns early and leaves the
-                // intersection fields showing their previous values.
+                // When there are no crossings, the intersection fields are cleared.
                 if (n == 0)
                 {
                     //we dont have intersection points
+                    Intersection1XScreen = "UNKNOWN";
+                    Intersection1YScreen = "UNKNOWN";
+                    Intersection2XScreen = "UNKNOWN";
+                    Intersection2YScreen = "UNKNOWN";
                     return;
                 }
                 else
