@@ -303,9 +303,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -396,9 +397,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1RadiusScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -486,9 +488,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -574,9 +577,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -661,9 +665,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2RadiusScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -739,9 +744,9 @@ namespace PlasmaInterconStandalone.ViewModel
         //Intersection1 XScreen
         public string Intersection1XScreen
         {
-            // This getter has the same precondition as the circle getters. The text must contain a
-            // '.' with at least DecimalAccuracy digits after it, which TryCalculations ensures by
-            // writing four decimals.
+            // This getter has the same precondition as the circle getters. The text must contain the
+            // decimal separator with at least DecimalAccuracy digits after it, which TryCalculations
+            // ensures by writing four decimals.
             get
             {
                 if (_intersection1XScreen.Equals("UNKNOWN"))
@@ -750,9 +755,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection1XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection1XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -776,9 +782,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection1YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection1YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -800,9 +807,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection2XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection2XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -824,9 +832,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection2YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection2YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 

@@ -270,8 +270,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _circleYScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _circleYScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -344,8 +345,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _radiusScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _radiusScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -418,8 +420,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _lineXScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _lineXScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -492,8 +495,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _lineYScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _lineYScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -566,12 +570,13 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _tanXScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _tanXScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
-            // Filled by DisplayTangentPoint with "0.0000" text, so the getter's split on '.' finds
-            // four decimals.
+            // Filled by DisplayTangentPoint with "0.0000" text, so the getter's split on the decimal
+            // separator finds four decimals.
             set
             {
                 _tanXScreen = value;
@@ -589,8 +594,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] firstSplit = _tanYScreen.Split('.');
-                    return firstSplit[0] + "." + firstSplit[1].Substring(0, DecimalAccuracy);
+                    string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    string[] firstSplit = _tanYScreen.Split(new string[] { sep }, StringSplitOptions.None);
+                    return firstSplit[0] + sep + firstSplit[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
