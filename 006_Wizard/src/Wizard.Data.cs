@@ -476,13 +476,14 @@ namespace Wizard
                 
                 Utility.GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_OPTIONS_PARM, PWMParam);
 
-                // This divides the field itself, so a second Save without a Load divides again.
+                // This divides a copy, so a second Save without a Load stores the same floor.
                 // The factor follows the flag at save time, not the one that was loaded.
+                double storedFloor = minimums;
                 if (PWMVelocity100)
                 {
-                    minimums /= 10;
+                    storedFloor /= 10;
                 }
-                Utility.GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_FLOOR_PARM, minimums);
+                Utility.GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_PWM_FLOOR_PARM, storedFloor);
 
                 if (MainWindow.data.SecondSpindleSetup.SecondSpindleEnable == false)
                 {
