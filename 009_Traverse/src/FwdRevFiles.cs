@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -155,7 +156,7 @@ namespace Traverse
                             absolutePos[0] += xVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("X{0:0.#####}", absolutePos[0]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "X{0:0.#####}", absolutePos[0]));
                 }
                 if (axesValid[1])
                 {
@@ -171,7 +172,7 @@ namespace Traverse
                             absolutePos[1] += yVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("Y{0:0.#####}", absolutePos[1]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Y{0:0.#####}", absolutePos[1]));
                 }
                 if (axesValid[2])
                 {
@@ -187,7 +188,7 @@ namespace Traverse
                             absolutePos[2] += zVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("Z{0:0.#####}", absolutePos[2]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Z{0:0.#####}", absolutePos[2]));
                 }
                 if (axesValid[3])
                 {
@@ -203,7 +204,7 @@ namespace Traverse
                             absolutePos[3] += aVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("A{0:0.#####}", absolutePos[3]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "A{0:0.#####}", absolutePos[3]));
                 }
                 if (axesValid[4])
                 {
@@ -219,7 +220,7 @@ namespace Traverse
                             absolutePos[4] += bVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("B{0:0.#####}", absolutePos[4]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "B{0:0.#####}", absolutePos[4]));
                 }
                 if (axesValid[5])
                 {
@@ -235,7 +236,7 @@ namespace Traverse
                             absolutePos[5] += cVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("C{0:0.#####}", absolutePos[5]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "C{0:0.#####}", absolutePos[5]));
                 }
                 if (axesValid[6])
                 {
@@ -251,7 +252,7 @@ namespace Traverse
                             absolutePos[6] += uVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("U{0:0.#####}", absolutePos[6]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "U{0:0.#####}", absolutePos[6]));
                 }
                 if (axesValid[7])
                 {
@@ -267,7 +268,7 @@ namespace Traverse
                             absolutePos[7] += vVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("V{0:0.#####}", absolutePos[7]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "V{0:0.#####}", absolutePos[7]));
                 }
                 if (axesValid[8])
                 {
@@ -283,14 +284,14 @@ namespace Traverse
                             absolutePos[8] += wVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format("W{0:0.#####}", absolutePos[8]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "W{0:0.#####}", absolutePos[8]));
                 }
                 if (gCodeNumber == 2 || gCodeNumber == 3)
                 {
                     float? rVal = GetParameters.GetRParameter(originalLine);
                     if (rVal != null && rVal != 0)
                     {
-                        gCodeLine.Add(string.Format("R{0:0.####}", rVal));
+                        gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "R{0:0.####}", rVal));
                     }
                     else
                     {
@@ -299,13 +300,13 @@ namespace Traverse
                         {
                             iVal = 0.0F;
                         }
-                        gCodeLine.Add(string.Format("I{0:0.#####}", iVal));
+                        gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "I{0:0.#####}", iVal));
                         float? jVal = GetParameters.GetJParameter(originalLine);
                         if (jVal == null)
                         {
                             jVal = 0.0F;
                         }
-                        gCodeLine.Add(string.Format("J{0:0.#####}", jVal));
+                        gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "J{0:0.#####}", jVal));
                     }
                 }
             }
@@ -474,7 +475,7 @@ namespace Traverse
             {
                 if (axesValid[i])
                 {
-                    firstMove += Constants.ToAxis(i) + position[i].ToString("0.####") + " ";
+                    firstMove += Constants.ToAxis(i) + position[i].ToString("0.####", CultureInfo.InvariantCulture) + " ";
                 }
             }
 
@@ -595,7 +596,7 @@ namespace Traverse
                                         // X10. A missing word means the axis did not move.
                                         position[j] = current[j] - (parameter ?? 0);
                                     }
-                                    reverseLine += Constants.ToAxis(j) + string.Format("{0:0.####}", position[j]) + " ";
+                                    reverseLine += Constants.ToAxis(j) + string.Format(CultureInfo.InvariantCulture, "{0:0.####}", position[j]) + " ";
                                 }
                             }
                             if (gCode == 2 || gCode == 3)
@@ -605,13 +606,13 @@ namespace Traverse
                                 // changes.
                                 if (line.Contains("R"))
                                 {
-                                    reverseLine += "R" + GetParameters.GetRParameter(line).Value.ToString("0.####");
+                                    reverseLine += "R" + GetParameters.GetRParameter(line).Value.ToString("0.####", CultureInfo.InvariantCulture);
                                 }
                                 else
                                 {
                                     float I = GetNewArcCenterI(GetParameters.GetIParameter(line).Value, position[0], current[0]);
                                     float J = GetNewArcCenterJ(GetParameters.GetJParameter(line).Value, position[1], current[1]);
-                                    reverseLine += "I" + I.ToString("0.####") + " J" + J.ToString("0.####");
+                                    reverseLine += "I" + I.ToString("0.####", CultureInfo.InvariantCulture) + " J" + J.ToString("0.####", CultureInfo.InvariantCulture);
                                 }
                             }
                             BackwardsFile.Add(reverseLine);
