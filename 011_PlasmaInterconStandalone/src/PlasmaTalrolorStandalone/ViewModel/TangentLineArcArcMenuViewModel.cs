@@ -843,8 +843,7 @@ namespace PlasmaInterconStandalone.ViewModel
         }
         /// <summary>
         /// Asks the geometry helper for the tangent lines of the two circles, stores them, and
-        /// publishes the count. When tanLines is 0, nothing here changes: the old lines, count and
-        /// touch points remain.
+        /// publishes the count. When tanLines is 0, the count and touch points are cleared.
         /// </summary>
         private void CheckTangentLines(Geometry.Circle2D circ1, Geometry.Circle2D circ2)
         {
@@ -875,6 +874,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 // After every successful calculation, the first solution is shown.
                 DisplayTangents(0);
+            }
+            else
+            {
+                Tan1XScreen = "UNKNOWN";
+                Tan1YScreen = "UNKNOWN";
+                Tan2XScreen = "UNKNOWN";
+                Tan2YScreen = "UNKNOWN";
+                NumSolutionsScreen = "0";
+                DisplaySolutionScreen = "0";
             }
         }
         public void NextSolution()
