@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Policy;
@@ -184,8 +185,8 @@ namespace PlasmaInterconStandalone.ViewModel
         //Circle1XScreen
         public string Circle1XScreen
         {
-            // Stored text other than "UNKNOWN" must contain a '.' and at least DecimalAccuracy
-            // digits after it. The setters store it with four decimals. For example, "12.5000"
+            // Stored text other than "UNKNOWN" must contain the current culture's decimal separator
+            // and at least DecimalAccuracy digits after it. The setters store it with four decimals. For example, "12.5000"
             // with DecimalAccuracy 2 is shown as "12.50".
             get
             {
@@ -195,9 +196,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -301,9 +303,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -394,9 +397,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle1RadiusScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle1RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -484,9 +488,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -572,9 +577,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -659,9 +665,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _circle2RadiusScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _circle2RadiusScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -737,9 +744,9 @@ namespace PlasmaInterconStandalone.ViewModel
         //Intersection1 XScreen
         public string Intersection1XScreen
         {
-            // This getter has the same precondition as the circle getters. The text must contain a
-            // '.' with at least DecimalAccuracy digits after it, which TryCalculations ensures by
-            // writing four decimals.
+            // This getter has the same precondition as the circle getters. The text must contain the
+            // decimal separator with at least DecimalAccuracy digits after it, which TryCalculations
+            // ensures by writing four decimals.
             get
             {
                 if (_intersection1XScreen.Equals("UNKNOWN"))
@@ -748,9 +755,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection1XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection1XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -774,9 +782,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection1YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection1YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -798,9 +807,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection2XScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection2XScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -822,9 +832,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] temp = _intersection2YScreen.Split('.');
+                    string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                    string[] temp = _intersection2YScreen.Split(new[] { sep }, StringSplitOptions.None);
 
-                    return temp[0] + "." + temp[1].Substring(0, DecimalAccuracy);
+                    return temp[0] + sep + temp[1].Substring(0, DecimalAccuracy);
                 }
             }
 
@@ -892,11 +903,14 @@ namespace PlasmaInterconStandalone.ViewModel
                 var result = Geometry.TG_IntCircles(Circle1, Circle2, ip1, ip2);
                 var n = result.Item1;
 
-                // When there are no crossings, the method returns early and leaves the
-                // intersection fields showing their previous values.
+                // When there are no crossings, the intersection fields are cleared.
                 if (n == 0)
                 {
                     //we dont have intersection points
+                    Intersection1XScreen = "UNKNOWN";
+                    Intersection1YScreen = "UNKNOWN";
+                    Intersection2XScreen = "UNKNOWN";
+                    Intersection2YScreen = "UNKNOWN";
                     return;
                 }
                 else
@@ -915,6 +929,11 @@ namespace PlasmaInterconStandalone.ViewModel
 
                         Intersection2XScreen = string.Format("{0:0.0000}", ip2.X);
                         Intersection2YScreen = string.Format("{0:0.0000}", ip2.Y);
+                    }
+                    else
+                    {
+                        Intersection2XScreen = "UNKNOWN";
+                        Intersection2YScreen = "UNKNOWN";
                     }
 
                 }
