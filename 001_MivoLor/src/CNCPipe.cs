@@ -1604,8 +1604,7 @@ namespace MivoLor
             /// </summary>
             public System.DateTime TicksToDateTime(Int64 ticks)
             {
-                System.DateTime time = new System.DateTime(ticks, System.DateTimeKind.Utc);
-                return time;
+                return new System.DateTime(ticks, System.DateTimeKind.Utc);
             }
 
             public ReturnCode RespondToM2XX(bool continueCancelFlag, double input)
@@ -2089,16 +2088,12 @@ namespace MivoLor
                     }
                 }
 
-                ReturnCode retVal = GetSystemVariable(variable_number, out value);
-
-                return retVal;
+                return GetSystemVariable(variable_number, out value);
             }
 
             public ReturnCode GetUserStringSystemVariable(int variable_number, out string value)
             {
-                ReturnCode retVal = GetSystemVariable(variable_number, out value);
-
-                return retVal;
+                return GetSystemVariable(variable_number, out value);
             }
 
             /*
@@ -2191,12 +2186,8 @@ namespace MivoLor
                     return ReturnCode.ERROR_OUT_OF_RANGE;
                 }
 
-                ReturnCode retVal;
-
                 string Message;
-                retVal = m_parent.SendAndReceiveRaw(ClassType.Job, PacketType.IntStringPacket, new Object[] { variable_number, value, JobClassRequests.SetStringSystemVariable }, out Message);
-
-                return retVal;
+                return m_parent.SendAndReceiveRaw(ClassType.Job, PacketType.IntStringPacket, new Object[] { variable_number, value, JobClassRequests.SetStringSystemVariable }, out Message);
             }
 
             public ReturnCode GetCurrentlyRunningJob(out string current_job)
@@ -2797,11 +2788,8 @@ namespace MivoLor
 
             private string GetPlcData(PLCClassRequests requestType, int index, out ReturnCode return_code)
             {
-                ReturnCode retVal;
-
                 string Message;
-                retVal = m_parent.SendAndReceive(ClassType.Plc, PacketType.IntPacket, new Object[] { index, requestType }, out Message);
-                return_code = retVal;
+                return_code = m_parent.SendAndReceive(ClassType.Plc, PacketType.IntPacket, new Object[] { index, requestType }, out Message);
                 return Message;
             }
 
