@@ -2361,16 +2361,16 @@ namespace MivoLor
             public bool GetWatchList(ref List<IOMBit> bitList)
             {
                 if (bitList.Count == 0) return false;
-                string returnCode;
-                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetWatchList, out returnCode);
-                if (returnCode == null) return false; //return false if the bit return failed
+                string bitStates;
+                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetWatchList, out bitStates);
+                if (bitStates == null) return false; //return false if the bit return failed
 
-                if (returnCode.Length == bitList.Count)
+                if (bitStates.Length == bitList.Count)
                 {
                     int i = 0;
                     foreach (var item in bitList)
                     {
-                        item.state = returnCode[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
+                        item.state = bitStates[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
                         i++;
                     }
                 }
@@ -2409,14 +2409,14 @@ namespace MivoLor
                     packetBitList.Add(watchItem);
                 }
 
-                string returnCode;
-                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.SetWatchListPacket, new Object[] { bitList.Count, packetBitList.ToArray(), PLCClassRequests.SetWatchList }, out returnCode);
-                if (returnCode.Length == bitList.Count)
+                string bitStates;
+                m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.SetWatchListPacket, new Object[] { bitList.Count, packetBitList.ToArray(), PLCClassRequests.SetWatchList }, out bitStates);
+                if (bitStates.Length == bitList.Count)
                 {
                     int i = 0;
                     foreach (var bit in bitList)
                     {
-                        bit.state = returnCode[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
+                        bit.state = bitStates[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
                         i++;
                     }
                     return true;
@@ -2431,16 +2431,16 @@ namespace MivoLor
             public bool GetUsbWatchList(ref List<IOMBit> bitList)
             {
                 if (bitList.Count == 0) return false;
-                string returnCode;
-                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetUsbWatchList, out returnCode);
-                if (retVal != ReturnCode.SUCCESS || returnCode == null) return false; //return false if the bit return failed
+                string bitStates;
+                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.RegularPacket, PLCClassRequests.GetUsbWatchList, out bitStates);
+                if (retVal != ReturnCode.SUCCESS || bitStates == null) return false; //return false if the bit return failed
 
                 int i = 0;
                 foreach (var item in bitList)
                 {
                     if (item.type == BitType.UsbInput)
                     {
-                        item.state = returnCode[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
+                        item.state = bitStates[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
                         i++;
                     }
                 }
@@ -2462,15 +2462,15 @@ namespace MivoLor
                         bitListString += "U" + bit.number.ToString();
                     }
                 }
-                string returnCode;
-                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.StringPacket, new Object[] { bitListString, PLCClassRequests.SetUsbWatchList }, out returnCode);
+                string bitStates;
+                ReturnCode retVal = m_parent.SendAndReceiveRaw(ClassType.Plc, PacketType.StringPacket, new Object[] { bitListString, PLCClassRequests.SetUsbWatchList }, out bitStates);
                 if (retVal != ReturnCode.SUCCESS) return false; //return false if the bit return failed
                 int i = 0;
                 foreach (var bit in bitList)
                 {
                     if (bit.type == BitType.UsbInput)
                     {
-                        bit.state = returnCode[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
+                        bit.state = bitStates[i] == '0' ? IOState.IO_LOGICAL_0 : IOState.IO_LOGICAL_1;
                         i++;
                     }
                 }
