@@ -2067,10 +2067,10 @@ namespace MivoLor
                 }
             }
 
-            private ReturnCode LoadJob(string m_path)
+            private ReturnCode LoadJob(string path)
             {
                 string Message;
-                return m_parent.SendAndReceive(ClassType.Job, PacketType.StringPacket, new Object[] { m_path, JobClassRequests.LoadJob }, out Message);
+                return m_parent.SendAndReceive(ClassType.Job, PacketType.StringPacket, new Object[] { path, JobClassRequests.LoadJob }, out Message);
             }
 
             /// <summary>
