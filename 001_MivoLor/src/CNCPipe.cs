@@ -3706,10 +3706,10 @@ namespace MivoLor
 
             public ReturnCode SetUsbInputInversions(char[] inputInversions)
             {
-                string inversionType = new string(inputInversions);
+                string inversionBits = new string(inputInversions);
 
                 string Message;
-                return m_parent.SendAndReceive(ClassType.State, PacketType.StringPacket, new object[] { inversionType, StateClassRequests.SetUsbInputInversions }, out Message);
+                return m_parent.SendAndReceive(ClassType.State, PacketType.StringPacket, new object[] { inversionBits, StateClassRequests.SetUsbInputInversions }, out Message);
             }
 
             public ReturnCode ToggleUsbInputInversionBit(int inpNum)
