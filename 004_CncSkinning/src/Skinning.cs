@@ -769,7 +769,7 @@ namespace CncSkinning
             // and the text of the message.  The colors are passed as the RGB value
             // of the color.  The message can have returns embedded, up to 75 characters
             // per line.
-            public ReturnCode AddMessage(string message, int backgroundColor = unchecked((int)0x800000), int textColor = unchecked((int)0x0000FFFF))
+            public ReturnCode AddMessage(string message, int backgroundColor = 0x800000, int textColor = 0x0000FFFF)
             {
                 string command = "MSGW_AddMessage " + backgroundColor.ToString() + " " + textColor.ToString() + " " + message;
                 m_parent.SendAndReceive(command, out string response);
@@ -1917,7 +1917,7 @@ namespace CncSkinning
                 int offset = 8;
                 for (int i = 0; i < skinningData.W.Length; ++i)
                 {
-                    byte[] temp = BitConverter.GetBytes((Int32)skinningData.W[i]);
+                    byte[] temp = BitConverter.GetBytes(skinningData.W[i]);
                     for (int j = 0; j < temp.Length; ++j)
                     {
                         skinningPacket[offset++] = temp[j];
@@ -1925,7 +1925,7 @@ namespace CncSkinning
                 }
                 for (int i = 0; i < skinningData.FW.Length; ++i)
                 {
-                    byte[] temp = BitConverter.GetBytes((float)skinningData.FW[i]);
+                    byte[] temp = BitConverter.GetBytes(skinningData.FW[i]);
                     for (int j = 0; j < temp.Length; ++j)
                     {
                         skinningPacket[offset++] = temp[j];
@@ -1933,7 +1933,7 @@ namespace CncSkinning
                 }
                 for (int i = 0; i < skinningData.DFW.Length; ++i)
                 {
-                    byte[] temp = BitConverter.GetBytes((double)skinningData.DFW[i]);
+                    byte[] temp = BitConverter.GetBytes(skinningData.DFW[i]);
                     for (int j = 0; j < temp.Length; ++j)
                     {
                         skinningPacket[offset++] = temp[j];
