@@ -2232,8 +2232,7 @@ namespace CncSkinning
             {
                 IOState value = IOState.IO_STATE_UNKNOWN;
                 string command = "PLC_GetPcSystemVariableBit_";
-                int temp = (int)bit;
-                command += temp.ToString();
+                command += ((int)bit).ToString();
                 m_parent.SendAndReceive(command, out string response);
                 var result = FromString(response);
                 if (result == ReturnCode.SUCCESS)
@@ -2249,8 +2248,7 @@ namespace CncSkinning
             {
                 IOState value = IOState.IO_STATE_UNKNOWN;
                 string command = "PLC_GetPlcSystemVariableBit_";
-                int temp = (int)bit;
-                command += temp.ToString();
+                command += ((int)bit).ToString();
                 m_parent.SendAndReceive(command, out string response);
                 var result = FromString(response);
                 if (result == ReturnCode.SUCCESS)
@@ -3642,8 +3640,7 @@ namespace CncSkinning
                 }
                 // The control's WCS number is 1-based and the enum is 0-based. For example, "3"
                 // gives WCS_3, whose value is 2.
-                int temp = Convert.ToInt16(value);
-                wcs_number = (WCS)(temp - 1);
+                wcs_number = (WCS)(Convert.ToInt16(value) - 1);
                 return result;
             }
 
