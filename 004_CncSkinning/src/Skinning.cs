@@ -1889,7 +1889,7 @@ namespace CncSkinning
 
             public ReturnCode SetInputForceState(int inputBit, ForceState state)
             {
-                return SetInputOrForceState(inputBit, (int)state == 0 ? 0 : 1, true);
+                return SetInputOrForceState(inputBit, state == ForceState.NotForced ? 0 : 1, true);
             }
 
             ReturnCode SetInputOrForceState(int inputBit, int state, bool isForce)
