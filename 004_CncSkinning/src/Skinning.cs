@@ -1587,10 +1587,10 @@ namespace CncSkinning
             /// loadjob.txt holds one line, the job path, and is written relative to the current
             /// directory set by the caller.
             /// </summary>
-            private void LoadJob(string m_path)
+            private void LoadJob(string path)
             {
                 StreamWriter file = new StreamWriter(".\\loadjob.txt");
-                file.WriteLine(m_path);
+                file.WriteLine(path);
                 file.Close();
             }
 
