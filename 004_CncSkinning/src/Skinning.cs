@@ -1639,11 +1639,11 @@ namespace CncSkinning
                 return result;
             }
 
-            public ReturnCode SetMachineParameter(int def, double value)
+            public ReturnCode SetMachineParameter(int parameter_num, double value)
             {
                 // The value is sent with "F4". For example, parameter 5 set to 2 goes out as
                 // "PRMS_ParameterSet_5_2.0000".
-                string command = "PRMS_ParameterSet_" + def.ToString() + "_" + value.ToString("F4");
+                string command = "PRMS_ParameterSet_" + parameter_num.ToString() + "_" + value.ToString("F4");
                 m_parent.SendAndReceive(command, out string response);
                 return FromString(response);
             }
