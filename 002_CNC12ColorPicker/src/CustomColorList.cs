@@ -52,9 +52,7 @@ namespace CNC12ColorPicker
         /// </summary>
         private List<CustomColor> CreateDefaults()
         {
-            // This local shares the field's name but is a separate variable. The constructors
-            // assign the returned list to the field.
-            List<CustomColor> defaultColors = new List<CustomColor>()
+            return new List<CustomColor>()
             {
                 new CustomColor { Name = "Warning Speed Color", Color = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#e67300")), HexCode = "e67300", XmlElementName = "warnSpeedColor", IndexNumber = 0 },
                 new CustomColor { Name = "G-Code Background Color", Color = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#007600")), HexCode = "007600", XmlElementName = "gcodeBackground", IndexNumber = 1 },
@@ -184,8 +182,6 @@ namespace CNC12ColorPicker
                 new CustomColor { Name = "9000s Message Font Color", Color = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ffffff")), HexCode = "ffffff", XmlElementName = "font9000sColor", IndexNumber = 124 },
                 new CustomColor { Name = "Catch All Color", Color = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#fff700")), HexCode = "fff700", XmlElementName = "catchAllColor", IndexNumber = 125 },
             };
-
-            return defaultColors;
         }
 
         /// <summary>
