@@ -952,8 +952,7 @@ namespace CNC12PLCDiagnosticScreen
             // update focus to use new UI grids
             Dispatcher.BeginInvoke((Action)(() =>
             {
-                var _traversalRequest = new TraversalRequest(FocusNavigationDirection.First);
-                activeGrid?.MoveFocus(_traversalRequest);
+                activeGrid?.MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
             }), System.Windows.Threading.DispatcherPriority.Input);
         }
 
@@ -1419,9 +1418,7 @@ namespace CNC12PLCDiagnosticScreen
         /// <param name="e">message received event object (data.CommunicationType is accessed)</param>
         private void MessageReceived(object sender, MivoLor.MessageReceivedEventArgs e)
         {
-            var comType = e.Data.CommunicationType;
-
-            switch (comType)
+            switch (e.Data.CommunicationType)
             {
                 // Both messages end the process at once. Every other message is left unhandled for
                 // other listeners.
