@@ -88,16 +88,14 @@ namespace CNC12PLCDiagnosticScreen
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             string controlText = ((TextBox)sender).Text;
-            // This local shadows the static field, which is why the field is written as
-            // OptionsWindow.data below.
-            double data = 0;
-            if (double.TryParse(controlText, out data))
+            double value = 0;
+            if (double.TryParse(controlText, out value))
             {
                 if (((TextBox)sender).Name == "widthTextBox" || ((TextBox)sender).Name == "heightTextBox")
                 {
                     // Width and height must be greater than zero. Positions accept any number,
                     // including negative ones.
-                    if (data <= 0)
+                    if (value <= 0)
                     {
                         MessageBox.Show("This value is invalid.", "Error", MessageBoxButton.OK);
                         if (((TextBox)sender).Name == "widthTextBox")
