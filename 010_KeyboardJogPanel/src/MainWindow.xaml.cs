@@ -66,12 +66,12 @@ namespace KeyboardJogPanel
         {
             int x, y;
             skin.state.GetScreenPosition(out x, out y);
-            int right, down;
-            skin.state.GetScreenSize(out right, out down);
+            int width, height;
+            skin.state.GetScreenSize(out width, out height);
             // Centers the panel on the control software's screen area. For example, x=0,
-            // right=1920 and Width=800 give Left = 0 + 960 - 400 = 560.
-            this.Top = y + down / 2 - this.Height / 2; 
-            this.Left = x + right / 2 - this.Width / 2;
+            // width=1920 and Width=800 give Left = 0 + 960 - 400 = 560.
+            this.Top = y + height / 2 - this.Height / 2; 
+            this.Left = x + width / 2 - this.Width / 2;
         }
 
         private void ButtonMaximize_Click(object sender, RoutedEventArgs e)
