@@ -123,8 +123,8 @@ namespace Wizard.Pages.Views
 
             double dValue = 0.0f;
             // Cumulative is limited to 0..655, so the packed value stays at or below 65599.
-            bool yanlis = Limit.CheckLimitValue(655, 0, value);
-            if (yanlis)
+            bool valid = Limit.CheckLimitValue(655, 0, value);
+            if (valid)
             {
                 double.TryParse(value, out dValue);
             }
@@ -141,8 +141,8 @@ namespace Wizard.Pages.Views
             double dValue = 0.0f;
             // Pump-on must stay within 0..99 because it holds the last two decimal digits of the
             // packed value.
-            bool yanlis = Limit.CheckLimitValue(99, 0, value);
-            if (yanlis)
+            bool valid = Limit.CheckLimitValue(99, 0, value);
+            if (valid)
             {
                 double.TryParse(value, out dValue);
             }
