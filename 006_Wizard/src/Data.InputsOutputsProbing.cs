@@ -26,24 +26,24 @@ namespace Wizard
         GeneralUtils.SetParameterValue( CNC12Parameters.CONFIG_PASSWORD_PARM, cnc12ReturnedPassword);
 
         // DisplayMachineCoordinates
-        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter((bool)DisplayMachineCoordinates, 143, 6);
+        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayMachineCoordinates, 143, 6);
         // Parameter 143 is written back after bit 6 changes and before bit 3 is changed. Both
         // calls go through ModifyBitOfParameter on 143, so the second call follows the first
         // write.
         GeneralUtils.SetParameterValue( CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
 
         // Display Distance To Go
-        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter((bool)DisplayDistToGo, 143, 3);
+        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayDistToGo, 143, 3);
         GeneralUtils.SetParameterValue( CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
 
         // Worklight
-        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter((bool)Worklight, 419, 0);
+        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Worklight, 419, 0);
         // Parameter 419 is written after bit 0 and again after bit 1, in the same way as parameter
         // 143.
         GeneralUtils.SetParameterValue( CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
 
         // Poppins 
-        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter((bool)Poppins, 419, 1);
+        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Poppins, 419, 1);
         GeneralUtils.SetParameterValue( CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
 
         // Arc Diameter
@@ -80,7 +80,7 @@ namespace Wizard
         GeneralUtils.SetParameterValue( CNC12Parameters.RUN_MENU_PARAMETERS_CYCLE_START_ENABLED, allowCycleStartInRunMenuValue);
         
         // Keyboard jogging legend
-        GeneralUtils.SetParameterValue( CNC12Parameters.DISABLE_KEYBOARD_JOGGING_LEGEND_PARM, displayKeyboardJogging == (int)1 ? (double)0 : (double)1 );
+        GeneralUtils.SetParameterValue( CNC12Parameters.DISABLE_KEYBOARD_JOGGING_LEGEND_PARM, displayKeyboardJogging == 1 ? (double)0 : (double)1 );
         
         // Default onso Simple PLC mainstatus screen
         GeneralUtils.SetParameterValue( CNC12Parameters.DEFAULT_SIMPLE_PLC_DIAGNOSTICS_PARAM, DefaultSimplePLCDiagnostics ? (double)0 : (double)1);

@@ -985,7 +985,7 @@ namespace Wizard
             System.Windows.Controls.PrintDialog printDlg = new System.Windows.Controls.PrintDialog();
 
             // ShowDialog returns null or false when cancelled, and both skip printing.
-            if ((bool)printDlg.ShowDialog().GetValueOrDefault())
+            if (printDlg.ShowDialog().GetValueOrDefault())
             {
                 Printer printer = new Printer(data);
                 // Show progress window
