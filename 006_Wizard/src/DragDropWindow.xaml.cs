@@ -58,8 +58,7 @@ namespace Wizard
                     System.Windows.Forms.Control.MousePosition.X,
                     System.Windows.Forms.Control.MousePosition.Y
                 ));
-            double X = point.X;
-            MainWindow.mainWindow.AutoScrollMenuHorizontally(X);
+            MainWindow.mainWindow.AutoScrollMenuHorizontally(point.X);
         }
 
         private void Create(Visual dragElement)

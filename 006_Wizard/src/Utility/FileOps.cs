@@ -25,8 +25,7 @@ namespace Wizard.Utility
                 //build regex list
                 Regex regex = new Regex("[" + Regex.Escape(invalidCharsString) + "]");
                 //replace characters with underscore
-                string cleanFileName = regex.Replace(fileName, "_");
-                return cleanFileName;
+                return regex.Replace(fileName, "_");
             }
             catch (Exception)
             {
@@ -71,8 +70,7 @@ namespace Wizard.Utility
         {
             try
             {
-                List<string> fileContents = File.ReadAllLines(filePath).ToList();
-                return fileContents;
+                return File.ReadAllLines(filePath).ToList();
             }
             catch (Exception)
             {
