@@ -474,18 +474,18 @@ namespace Wizard
                 // a zero does not clear a flag already set.
                 if (MainWindow.mainWindow.IsAcornSix || MainWindow.mainWindow.IsHickory)
                 {
-                    if (FourthAxisPairedTo != 0)
+                    if (FourthAxisPairedTo != AxisHome.Unpaired)
                     {
                         Is4thAxisPairingEnabled = true;
                     }
-                    if (FifthAxisPairedTo != 0)
+                    if (FifthAxisPairedTo != AxisHome.Unpaired)
                     {
                         Is5thAxisPairingEnabled = true;
                     }
                 }
                 else
                 {
-                    if (FourthAxisPairedTo != 0)
+                    if (FourthAxisPairedTo != AxisHome.Unpaired)
                     {
                         Is4thAxisPairingEnabled = true;
                     }
@@ -580,7 +580,7 @@ namespace Wizard
                 var enc4Pairingval = (int)Utility.GeneralUtils.GetParameterValue(CNC12Parameters.AXIS_4_MASTER_SLAVE_PAIRING_PARM);
                 // Index 3 is the fourth axis's own slot in the reversal array.
                 var master4Val = 3; // index value is master
-                if (enc4Pairingval != 0)
+                if (enc4Pairingval != AxisHome.Unpaired)
                 {
                     // The fourth axis counts as reversed only when its reversal flag differs from
                     // the flag of the axis it is paired to. For example, a pairing value of 2
@@ -599,7 +599,7 @@ namespace Wizard
                 var enc5Pairingval = (int)Utility.GeneralUtils.GetParameterValue(CNC12Parameters.AXIS_5_MASTER_SLAVE_PAIRING_PARM);
                 // Index 4 is the fifth axis's own slot in the reversal array.
                 var master5Val = 4; // index value is master
-                if (enc5Pairingval != 0)
+                if (enc5Pairingval != AxisHome.Unpaired)
                 {
                     FifthAxisDirectionReversed = !(reversed[enc5Pairingval - 1] == reversed[master5Val]);
                 }

@@ -273,7 +273,7 @@ namespace Wizard
         public void UpdateHomeLimitTable()
             {
             ClearHomeLimitTable();
-            bool[] homed = new bool[6];
+            bool[] homed = new bool[Constants.NumAxes];
             List<Definition> boundaryInputs = Plc.Definitions.Selected.Where(definition => definition.Function is Boundary).ToList();
 
             // Sorting by axis and then reversing handles entries from the highest axis number

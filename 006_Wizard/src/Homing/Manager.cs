@@ -377,8 +377,8 @@ namespace Wizard.Homing
                 bool isAutomaticHoming = MainWindow.wizardSettings.HomingFileType == HomeFileType.Automatic;
                 bool refmarkHomeSwitch = MainWindow.wizardSettings.HomingFileType == HomeFileType.RefMark_HS;
                 bool isPaired = axis.Label != 'N' &&
-                    ((data.AxisHoming.FourthAxisPairedTo != 0 && axis.AxisNumber == 4) ||
-                     (data.AxisHoming.FifthAxisPairedTo != 0 && axis.AxisNumber == 5));
+                    ((data.AxisHoming.FourthAxisPairedTo != AxisHome.Unpaired && axis.AxisNumber == 4) ||
+                     (data.AxisHoming.FifthAxisPairedTo != AxisHome.Unpaired && axis.AxisNumber == 5));
 
                 string line;
                 string softLimitCommand = string.Empty;

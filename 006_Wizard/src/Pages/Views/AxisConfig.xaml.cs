@@ -292,7 +292,7 @@ namespace Wizard.Pages.Views
             // 1,200,000 divides evenly by every listed frequency: 100,000 gives 12, 200,000 gives
             // 6, 240,000 gives 5, 300,000 gives 4 and 400,000 gives 3. This parameter is written
             // on every Load as well as in Save.
-            double AcornStepPulseRate = 1200000 / Axis.StepFrequency;
+            double AcornStepPulseRate = Axis.PulseStepFrequency / Axis.StepFrequency;
             GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_STEPPER_PULSE_RATE_PARM, AcornStepPulseRate);
             TextBoxDriveFaultTimeoutTime.Text = Axis.DriveFaultDelay.ToString();
         }
@@ -354,7 +354,7 @@ namespace Wizard.Pages.Views
                 // Setting IsCAxis to false only if its a Lathe to avoid affecting 2-D machines that use task.c_axis for other things
                 data.Axis3.IsCAxis = false;
             }
-            if (data.Axis4.Label != 'N' || data.AxisHoming.FourthAxisPairedTo != 0)
+            if (data.Axis4.Label != 'N' || data.AxisHoming.FourthAxisPairedTo != AxisHome.Unpaired)
             {
                 HandleMaxRate(axis4MaxRateInput, data.Axis4);
             }
@@ -392,7 +392,7 @@ namespace Wizard.Pages.Views
             {
                 data.Axis5.Label = ((string)(axis5LabelBox.SelectedItem as ComboBoxItem).Content)[0];
                 data.Axis6.Label = ((string)(axis6LabelBox.SelectedItem as ComboBoxItem).Content)[0];
-                if (data.Axis5.Label != 'N' || data.AxisHoming.FifthAxisPairedTo != 0)
+                if (data.Axis5.Label != 'N' || data.AxisHoming.FifthAxisPairedTo != AxisHome.Unpaired)
                 {
                     HandleMaxRate(axis5MaxRateInput, data.Axis5);
                 }
@@ -443,7 +443,7 @@ namespace Wizard.Pages.Views
                     break;
             }
             // Recomputed after the switch so the parameter matches the frequency just stored.
-            double AcornStepPulseRate = 1200000 / Axis.StepFrequency;
+            double AcornStepPulseRate = Axis.PulseStepFrequency / Axis.StepFrequency;
             GeneralUtils.SetParameterValue(CNC12Parameters.ACORN_STEPPER_PULSE_RATE_PARM, AcornStepPulseRate);
             // The drive fault timeout is stored as whole milliseconds.
             Axis.DriveFaultDelay = Convert.ToInt32(TextBoxDriveFaultTimeoutTime.Text);

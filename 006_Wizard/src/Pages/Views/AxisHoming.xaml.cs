@@ -359,8 +359,8 @@ namespace Wizard.Pages.Views
                     data.AxisHoming.FourthAxisPairedTo = 3;
                     break;
                 default:
-                    fourthAxisPairedTo = 0;
-                    data.AxisHoming.FourthAxisPairedTo = 0;
+                    fourthAxisPairedTo = AxisHome.Unpaired;
+                    data.AxisHoming.FourthAxisPairedTo = AxisHome.Unpaired;
                     break;
             }
             switch (axis5SlaveBox.SelectedIndex)
@@ -383,8 +383,8 @@ namespace Wizard.Pages.Views
                     data.AxisHoming.FifthAxisPairedTo = 4;
                     break;
                 default:
-                    fifthAxisPairedTo = 0;
-                    data.AxisHoming.FifthAxisPairedTo = 0;
+                    fifthAxisPairedTo = AxisHome.Unpaired;
+                    data.AxisHoming.FifthAxisPairedTo = AxisHome.Unpaired;
                     break;
             }
             data.AxisHoming.FourthAxisPairedTo = fourthAxisPairedTo;

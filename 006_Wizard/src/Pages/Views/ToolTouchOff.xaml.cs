@@ -186,7 +186,7 @@ namespace Wizard.Pages.Views
             {
                 if (data.Probing.ProbeType == ProbeType.KP3)
                 {
-                    data.ToolTouchOff.ToolTouchOffType = 0;
+                    data.ToolTouchOff.ToolTouchOffType = ToolTouchOffType.Machine;
                 }
                 else
                 {
