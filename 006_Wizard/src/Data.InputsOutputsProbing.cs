@@ -20,30 +20,30 @@ namespace Wizard
       public void Save()
       {
         // Enabled USB startup menu
-        USB_Startup_param = Utility.GeneralUtils.ModifyBitOfParameter(USBStartup, 148, 2);
+        USB_Startup_param = Utility.GeneralUtils.ModifyBitOfParameter(USBStartup, (int)CNC12Parameters.MISC_JOGGING_OPTIONS, 2);
         GeneralUtils.SetParameterValue( CNC12Parameters.MISC_JOGGING_OPTIONS, USB_Startup_param);
         // Parameters and Configurations Password Support Support
         GeneralUtils.SetParameterValue( CNC12Parameters.CONFIG_PASSWORD_PARM, cnc12ReturnedPassword);
 
         // DisplayMachineCoordinates
-        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayMachineCoordinates, 143, 6);
+        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayMachineCoordinates, (int)CNC12Parameters.DRO_PROPERTIES_PARM, 6);
         // Parameter 143 is written back after bit 6 changes and before bit 3 is changed. Both
         // calls go through ModifyBitOfParameter on 143, so the second call follows the first
         // write.
         GeneralUtils.SetParameterValue( CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
 
         // Display Distance To Go
-        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayDistToGo, 143, 3);
+        distanceToGoValue = Utility.GeneralUtils.ModifyBitOfParameter(DisplayDistToGo, (int)CNC12Parameters.DRO_PROPERTIES_PARM, 3);
         GeneralUtils.SetParameterValue( CNC12Parameters.DRO_PROPERTIES_PARM, distanceToGoValue);
 
         // Worklight
-        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Worklight, 419, 0);
+        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Worklight, (int)CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, 0);
         // Parameter 419 is written after bit 0 and again after bit 1, in the same way as parameter
         // 143.
         GeneralUtils.SetParameterValue( CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
 
         // Poppins 
-        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Poppins, 419, 1);
+        PLC_Output_Features = Utility.GeneralUtils.ModifyBitOfParameter(Poppins, (int)CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, 1);
         GeneralUtils.SetParameterValue( CNC12Parameters.PLC_OUTPUT_FEATURE_PARM, PLC_Output_Features);
 
         // Arc Diameter

@@ -857,7 +857,7 @@ namespace Wizard
 			{
 				get { return GeneralUtils.IsBitSet((int)runtimeGraphicsValue, 0); }
 				// The getter only reflects bit 0 of the value cached in Load.
-				set { runtimeGraphicsValue = GeneralUtils.ModifyBitOfParameter(value, 150, 0); }
+				set { runtimeGraphicsValue = GeneralUtils.ModifyBitOfParameter(value, (int)CNC12Parameters.RUN_TIME_GRAPHICS_PARM, 0); }
 			}
 			double runtimeGraphicsValue = 0;
 
