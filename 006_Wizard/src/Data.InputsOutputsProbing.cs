@@ -257,7 +257,7 @@ namespace Wizard
           // This replaces the tool touch-off trigger value written by SetToolTouchOffTriggered
           // with the probe's input, so both read the same input.
           int itemValue = Plc.Definitions.FindIONumber(DefinitionTypes.ProbeTripped) + InputOffset;
-          GeneralUtils.SetParameterValue( MainWindow.mainWindow.IsLathe ? 244 : 44, (double)itemValue);
+          GeneralUtils.SetParameterValue( MainWindow.mainWindow.IsLathe ? (int)CNC12LatheParameters.TT1_INPUT_NUMBER : (int)CNC12MillParameters.TT1_INPUT_NUMBER, (double)itemValue);
         }
 
         if (Plc.Definitions.IsSelected(DefinitionTypes.ProbeDetected) && MainWindow.wizardSettings.CopyProbeDetect)
