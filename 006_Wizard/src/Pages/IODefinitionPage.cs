@@ -122,7 +122,7 @@ namespace Wizard.Pages
                 StartingAssignmentNumber = ether1616.StartingIONumber,
                 Title = "A" + ether1616.DeviceNumber.ToString(),
                 OnBoardIO = false,
-                NumIO = 16,
+                NumIO = Ether1616.NumberIO,
                 BoardLabel = ether1616.IP.ToString(),
                 Margin = new Thickness(5, 0, 5, 0)
             };

@@ -580,7 +580,7 @@ namespace Wizard.Plc.Configuration
                 {
                     expansionBoardsInstalled = true;
                     firstExpandedSlot = 17;
-                    lastExpandedSlot = 17 + (boardCount * 16);
+                    lastExpandedSlot = 17 + (boardCount * Ether1616.NumberIO);
                 }
             }
             if (MainWindow.mainWindow.IsAcornSix == true)
