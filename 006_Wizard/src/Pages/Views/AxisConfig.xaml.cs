@@ -1523,10 +1523,10 @@ namespace Wizard.Pages.Views
         /// </summary>
         private void HandleMaxRate(TextBox textBox, Axis axis)
         {
-            double dummyValue;
-            if (Number.IsValidNumber(textBox.Text, out dummyValue))
+            double maxRate;
+            if (Number.IsValidNumber(textBox.Text, out maxRate))
             {
-                axis.MaxRate = dummyValue;
+                axis.MaxRate = maxRate;
             }
         }
 
