@@ -213,16 +213,16 @@ namespace Wizard.Pages.Views
 
     private void HandleProbeType()
     {
-      bool inSelected = ProbeTypeComboBox.SelectedIndex == (int)ProbeType.Mechanical;
-      bool otherKP3 = ProbeTypeComboBox.SelectedIndex == (int)ProbeType.KP3;
-      // For a non-mechanical type the polarity works out to hickory || !otherKP3. It is normally
+      bool mechanicalSelected = ProbeTypeComboBox.SelectedIndex == (int)ProbeType.Mechanical;
+      bool kp3Selected = ProbeTypeComboBox.SelectedIndex == (int)ProbeType.KP3;
+      // For a non-mechanical type the polarity works out to hickory || !kp3Selected. It is normally
       // open on a Hickory, and on other machines for every type except KP-3.
       bool hickory = MainWindow.mainWindow.IsHickory;
       // Polarity is editable only for a mechanical probe.
-      ComboBoxProbeInputType.IsEnabled = inSelected;
+      ComboBoxProbeInputType.IsEnabled = mechanicalSelected;
       // When a non-mechanical type is selected, set the polarity to the default for that type.
-      if (!inSelected)
-        ComboBoxProbeInputType.IsChecked = (!hickory && !otherKP3) || hickory;
+      if (!mechanicalSelected)
+        ComboBoxProbeInputType.IsChecked = (!hickory && !kp3Selected) || hickory;
     }
 
     private void LabelProbeSetupHyper_RequestNavigate(object sender,
