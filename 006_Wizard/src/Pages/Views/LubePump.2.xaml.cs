@@ -47,7 +47,7 @@ namespace Wizard.Pages.Views
 
         public bool Save()
         {
-            string uTemi = "";
+            string answer = "";
 
             if (Radiomechanical.IsChecked == true)
             {
@@ -68,13 +68,13 @@ namespace Wizard.Pages.Views
                 // on empty or non-numeric text.
                 if (System.Convert.ToInt64(TextBoxpumpon.Text) < 10)
                 {
-                    uTemi = (TextBoxcumulative.Text.ToString() + "0" + TextBoxpumpon.Text.ToString());
+                    answer = (TextBoxcumulative.Text.ToString() + "0" + TextBoxpumpon.Text.ToString());
                 }
                 else
                 {
-                    uTemi = (TextBoxcumulative.Text.ToString() + TextBoxpumpon.Text.ToString());
+                    answer = (TextBoxcumulative.Text.ToString() + TextBoxpumpon.Text.ToString());
                 }
-                data.LubePump._LubePump = System.Convert.ToInt32(uTemi);
+                data.LubePump._LubePump = System.Convert.ToInt32(answer);
             }
             
 
