@@ -305,42 +305,42 @@ namespace Wizard.Dialogs
 
         private void steppermotorBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
+            string text = ((TextBox)sender).Text;
             // Each field accepts values from 0 to 100 as checked by Limit; anything else is
             // replaced by "0", which the Calculate checks then reject.
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
         }
 
         private void driversteppingBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            string text = ((TextBox)sender).Text;
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
         }
 
         private void stepperteethBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            string text = ((TextBox)sender).Text;
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
         }
 
         private void leadscrewteethBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            string text = ((TextBox)sender).Text;
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
         }
 
         private void leadscrewthreadsBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            string text = ((TextBox)sender).Text;
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
 
@@ -348,8 +348,8 @@ namespace Wizard.Dialogs
 
         private void leadscrewthreadstartBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string solidData = ((TextBox)sender).Text;
-            bool validData = Limit.CheckLimitValue(100.0000, 0, solidData);
+            string text = ((TextBox)sender).Text;
+            bool validData = Limit.CheckLimitValue(100.0000, 0, text);
             // display the source
             if (!validData) ((TextBox)sender).Text = "0";
 
