@@ -48,22 +48,16 @@ namespace Wizard.Utility
         {
             // The info, question and warning boxes are owned by the main window, so they assume it
             // already exists.
-            var result = MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitle, messageBoxButton, MessageBoxImage.Information);
-
-            return result;
+            return MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitle, messageBoxButton, MessageBoxImage.Information);
         }
 
         internal static MessageBoxResult ShowQuestionMessage(string message, MessageBoxButton messageBoxButton)
         {
-            var result = MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitle, messageBoxButton, MessageBoxImage.Question);
-
-            return result;
+            return MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitle, messageBoxButton, MessageBoxImage.Question);
         }
         internal static MessageBoxResult ShowWarningMessage(string message, MessageBoxButton messageBoxButton)
         {
-            var result = MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitleWarning, messageBoxButton, MessageBoxImage.Warning);
-
-            return result;
+            return MessageBox.Show(MainWindow.mainWindow, message, Messages.MessageboxTitleWarning, messageBoxButton, MessageBoxImage.Warning);
         }
 
         internal static MessageBoxResult ShowWarningMessage(string message)
