@@ -82,12 +82,12 @@ namespace Wizard.Plc
                         {
                             foreach (Definition boundary in AxisBoundaries)
                             {
-                                bool InnerLimit = boundary.Function.Name.Contains("HomeLimit");
-                                // OffDir is true when this boundary has the same Direction as the
-                                // first HomeLimit found on the axis. One message is added per such
-                                // boundary.
-                                bool OffDir = (boundary.Function as Boundary).Direction == (HomeLimit.Function as Boundary).Direction;
-                                if (!InnerLimit && OffDir)
+                                bool IsHomeLimit = boundary.Function.Name.Contains("HomeLimit");
+                                // SameDirection is true when this boundary has the same Direction as
+                                // the first HomeLimit found on the axis. One message is added per
+                                // such boundary.
+                                bool SameDirection = (boundary.Function as Boundary).Direction == (HomeLimit.Function as Boundary).Direction;
+                                if (!IsHomeLimit && SameDirection)
                                 {
                                     errorMessageQueue.Add(Messages.LimitinSameDir + string.Format(" {0}.", i));
                                 }
