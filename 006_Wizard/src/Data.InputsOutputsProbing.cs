@@ -224,7 +224,7 @@ namespace Wizard
       {
         // Mill, router and plasma use parameter 44 and every other machine uses 244. OverCorrectTT
         // chooses between the same two numbers by IsLathe instead.
-        var paramNumber = MainWindow.mainWindow.IsMill || MainWindow.mainWindow.IsRouter || MainWindow.mainWindow.IsPlasma ? 44 : 244;
+        var paramNumber = MainWindow.mainWindow.IsMill || MainWindow.mainWindow.IsRouter || MainWindow.mainWindow.IsPlasma ? (int)CNC12MillParameters.TT1_INPUT_NUMBER : (int)CNC12LatheParameters.TT1_INPUT_NUMBER;
 
         if (Plc.Definitions.IsSelected(DefinitionTypes.TTTripped))
         {
