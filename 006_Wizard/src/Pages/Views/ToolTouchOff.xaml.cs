@@ -138,7 +138,7 @@ namespace Wizard.Pages.Views
             {
                 if (data.Probing.ProbeType == ProbeType.KP3)
                 {
-                    ComboBoxToolTouchOffType.SelectedIndex = 0;
+                    ComboBoxToolTouchOffType.SelectedIndex = (int)TTTypes.Mechanical;
                     ComboBoxToolTouchOffType.IsEnabled = false;
                 }
                 else
@@ -300,8 +300,8 @@ namespace Wizard.Pages.Views
             // Copying is used only when a probe input exists, the copy row is shown and it is
             // ticked.
             bool copyProbeInput = MainWindow.data.Plc.Definitions.IsSelected(DefinitionTypes.ProbeTripped) == true && displayingCopyProbeInput && ComboBoxCopyProbeInput.IsChecked.Value;
-            bool isMechanical = ComboBoxToolTouchOffType.SelectedIndex == 0;
-            bool isTT4 = ComboBoxToolTouchOffType.SelectedIndex == 4;
+            bool isMechanical = ComboBoxToolTouchOffType.SelectedIndex == (int)TTTypes.Mechanical;
+            bool isTT4 = ComboBoxToolTouchOffType.SelectedIndex == (int)TTTypes.TT4;
 
             bool isHickory = MainWindow.mainWindow.IsHickory;
             // Only Mechanical lets the user pick the input state. The other types set it below.
