@@ -26,7 +26,7 @@ namespace Wizard
             }
             public void Save()
             {
-                var parmValue = GeneralUtils.ModifyBitOfParameter(UseG28, 5, 3);
+                var parmValue = GeneralUtils.ModifyBitOfParameter(UseG28, (int)CNC12Parameters.HOME_AND_WCS_PARM, 3);
                 GeneralUtils.SetParameterValue(CNC12Parameters.HOME_AND_WCS_PARM, parmValue);
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_1, Xposition);
                 GeneralUtils.SetWorkpieceReferencePoint(ReferencePoints.G28, (int)MivoLor.CNCPipe.Axes.AXIS_2, Yposition);
