@@ -628,7 +628,7 @@ namespace PlasmaInterconStandalone
                         if (currEvent.LeadInLengthOrRadius > 0)
                         {
                             Point leadInStart = new Point(homeX + (scaleFactor * currEvent.LeadInStartX), homeY - (scaleFactor * currEvent.LeadInStartY));
-                            Point leadInEnd = new Point(homeX + ((double)currEvent.ShadowStartX * scaleFactor), homeY - ((double)currEvent.ShadowStartY * scaleFactor));
+                            Point leadInEnd = new Point(homeX + (currEvent.ShadowStartX * scaleFactor), homeY - (currEvent.ShadowStartY * scaleFactor));
                             DrawLine(leadInStart, leadInEnd, currEvent.EventNumber);
                         }
                         //Draw lead out.
@@ -681,8 +681,8 @@ namespace PlasmaInterconStandalone
                 }
             }
 
-            Point lineStart = new Point(homeX + (double)currEvent.ShadowStartX * scaleFactor, homeY - (double)currEvent.ShadowStartY * scaleFactor);
-            Point lineEnd = new Point(homeX + (double)currEvent.ShadowEndX * scaleFactor, homeY - (double)currEvent.ShadowEndY * scaleFactor);
+            Point lineStart = new Point(homeX + currEvent.ShadowStartX * scaleFactor, homeY - currEvent.ShadowStartY * scaleFactor);
+            Point lineEnd = new Point(homeX + currEvent.ShadowEndX * scaleFactor, homeY - currEvent.ShadowEndY * scaleFactor);
             DrawLine(lineStart, lineEnd, currEvent.EventNumber);
 
             // The connecting radius is drawn from the line end as its own figure.
@@ -914,7 +914,7 @@ namespace PlasmaInterconStandalone
                         {
 
                             ctx.BeginFigure(new Point(homeX + (scaleFactor * currData.LeadInStartX), homeY - (scaleFactor * currData.LeadInStartY)), false, false);
-                            ctx.LineTo(new Point(homeX + (double)currData.ShadowStartX * scaleFactor, homeY - (double)currData.ShadowStartY * scaleFactor), true, false);
+                            ctx.LineTo(new Point(homeX + currData.ShadowStartX * scaleFactor, homeY - currData.ShadowStartY * scaleFactor), true, false);
                         }
                         //Draw lead out.
                         if (currData.LeadOutLengthOrRadius > 0)

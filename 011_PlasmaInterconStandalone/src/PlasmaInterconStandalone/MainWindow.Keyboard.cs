@@ -235,7 +235,7 @@ namespace PlasmaInterconStandalone
                 // Zoom out shrinks the scale by 10% per press, with a floor of 0.1. For example,
                 // 1.0 becomes 0.9, then 0.81. The zoom keys are ignored while a shape menu other
                 // than Setup is open, so that minus and plus can be typed into its fields.
-                scaleFactor = System.Math.Max((double)0.1, ((double)scaleFactor - 0.1 * (double)scaleFactor));
+                scaleFactor = System.Math.Max(0.1, (scaleFactor - 0.1 * scaleFactor));
                 // The scale and pan values are passed by ref, so UpdateGraph may adjust them in
                 // place.
                 grapher.UpdateGraph(ref scaleFactor, ref scaleLeftRight, ref scaleUpDown);
@@ -245,7 +245,7 @@ namespace PlasmaInterconStandalone
             {
                 // Zoom in grows the scale by 10% per press with no upper limit. For example, 1.0
                 // becomes 1.1, then 1.21.
-                scaleFactor = (double)scaleFactor + 0.1 * (double)scaleFactor;
+                scaleFactor = scaleFactor + 0.1 * scaleFactor;
                 grapher.UpdateGraph(ref scaleFactor, ref scaleLeftRight, ref scaleUpDown);
                 e.Handled = true;
             }
@@ -697,7 +697,7 @@ namespace PlasmaInterconStandalone
                 // visits that same child.
                 if (parent is Viewbox)
                 {
-                    uie = (parent as Viewbox).Child as UIElement;
+                    uie = (parent as Viewbox).Child;
                 }
                 else
                 {

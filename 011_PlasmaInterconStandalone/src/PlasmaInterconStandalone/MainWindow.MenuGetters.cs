@@ -111,7 +111,7 @@ namespace PlasmaInterconStandalone
                     else//If targets match
                     {
                         RestoreScreen();
-                        SelectEventFromUID((int)undoInfo.UID);
+                        SelectEventFromUID(undoInfo.UID);
                         ModifyFunction();
                     }
                     // Null is passed here, unlike the Main branch, because only the menu-level
