@@ -112,8 +112,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, start, len, "Line");
-            return xyPoint;
+            return SetPosition(xy, start, len, "Line");
         }
         //returns a Point which should be where the tooltip should be for lead in lines
         public static Point LeadInLineToRect(Point start, double len, string leadInType, MainViewModel.FrameTypes inOut, string inDir, string cutDir)
@@ -134,8 +133,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, start, len, "Line");
-            return xyPoint;
+            return SetPosition(xy, start, len, "Line");
         }
         //returns a Point which is the point the tooltip should be displayed at
         public static Point LeadInLineToBezier(Point start, List<Point> bezierPoints, string leadInType, double len, string inDir)
@@ -242,8 +240,7 @@ namespace PlasmaInterconStandalone
                     else xy = 4;
                 }
             }
-            Point xyPoint = SetPosition(xy, start, rad, "Arc");
-            return xyPoint;
+            return SetPosition(xy, start, rad, "Arc");
         }
         //returns a Point which should be the tooltop position
         public static Point LeadInArcToRect(Point start, double rad, MainViewModel.FrameTypes inOut, string inDir, string cutDir)
@@ -275,8 +272,7 @@ namespace PlasmaInterconStandalone
                     else xy = 4;
                 }
             }
-            Point xyPoint = SetPosition(xy, start, rad, "Arc");
-            return xyPoint;
+            return SetPosition(xy, start, rad, "Arc");
         }
         //returns where the lead in arc should start
         public static Point LeadInArcToBezier(Point start, List<Point> bezierPoints, double rad, string leadDir)
@@ -375,8 +371,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, end, len, "Line");
-            return xyPoint;
+            return SetPosition(xy, end, len, "Line");
         }
         //returns a Point which should be located where the lead out tooltip should
         public static Point LeadOutLineFromRect(Point end, double len, string leadOutType, MainViewModel.FrameTypes inOut, string outDir, string cutDir)
@@ -397,8 +392,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, end, len, "Line");
-            return xyPoint;
+            return SetPosition(xy, end, len, "Line");
         }
         //returns a Point which is teh point where the tooltip should lie
         public static Point LeadOutLineFromBezier(Point start, List<Point> bezierPoints, double len, string leadOutType, string outDir)
@@ -502,8 +496,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, end, rad, "Arc");
-            return xyPoint;
+            return SetPosition(xy, end, rad, "Arc");
         }
         //returns Point which should be the tooltip position
         public static Point LeadOutArcFromRect(Point end, double rad, MainViewModel.FrameTypes inOut, string outDir, string cutDir)
@@ -533,8 +526,7 @@ namespace PlasmaInterconStandalone
                     }
                     break;
             }
-            Point xyPoint = SetPosition(xy, end, rad, "Arc");
-            return xyPoint;
+            return SetPosition(xy, end, rad, "Arc");
         }
         //returns Point which is the Lead in Start
         public static Point LeadOutArcFromBezier(Point start, List<Point> bezierPoints, double rad, string leadDir)

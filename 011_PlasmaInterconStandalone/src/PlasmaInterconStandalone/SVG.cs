@@ -768,15 +768,13 @@ namespace PlasmaInterconStandalone
       private Data AbsoluteLine(string path, Point lastPoint, out string newPath, out Point endPoint)
       {
          endPoint = ReadPoint(path, out newPath);
-         Data d1 = HelperFunctions.LineBetweenTwoPoints(lastPoint, endPoint);
-         return d1;
+         return HelperFunctions.LineBetweenTwoPoints(lastPoint, endPoint);
       }
       private Data RelativeLine(string path, Point lastPoint, out string newPath, out Point endPoint)
       {
          endPoint = ReadPoint(path, out newPath);
          endPoint = new Point(endPoint.X + lastPoint.X, endPoint.Y + lastPoint.Y);
-         Data d1 = HelperFunctions.LineBetweenTwoPoints(lastPoint, endPoint);
-         return d1;
+         return HelperFunctions.LineBetweenTwoPoints(lastPoint, endPoint);
       }
 
       private Data AbsoluteHorizontalLine(string path, Point lastPoint, out string newPath, out Point endPoint)

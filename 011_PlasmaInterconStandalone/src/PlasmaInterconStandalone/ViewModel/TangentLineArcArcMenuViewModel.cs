@@ -180,8 +180,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     // without rounding. This needs a separator and at least DecimalAccuracy
                     // fractional digits. The setter's four-decimal format gives four, so
                     // DecimalAccuracy above 4 would make Substring throw.
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -277,8 +276,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _circle1YScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -358,8 +356,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _circle1RadiusScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -439,8 +436,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _circle2XScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -519,8 +515,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _circle2YScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -598,8 +593,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _circle2RadiusScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -682,8 +676,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _tan1XScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -704,8 +697,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _tan1YScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -726,8 +718,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _tan2XScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -748,8 +739,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     string[] resStr0;
                     resStr0 = _tan2YScreen.Split('.');
-                    string resStr = resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
-                    return resStr;
+                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
