@@ -174,13 +174,13 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle1XScreen.Split('.');
+                    string[] split;
+                    split = _circle1XScreen.Split('.');
                     // The stored string is cut to DecimalAccuracy digits after the separator,
                     // without rounding. This needs a separator and at least DecimalAccuracy
                     // fractional digits. The setter's four-decimal format gives four, so
                     // DecimalAccuracy above 4 would make Substring throw.
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -274,9 +274,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle1YScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _circle1YScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -354,9 +354,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle1RadiusScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _circle1RadiusScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -434,9 +434,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle2XScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _circle2XScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -513,9 +513,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle2YScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _circle2YScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -591,9 +591,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _circle2RadiusScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _circle2RadiusScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -674,9 +674,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _tan1XScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _tan1XScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -695,9 +695,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _tan1YScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _tan1YScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -716,9 +716,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _tan2XScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _tan2XScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -737,9 +737,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] resStr0;
-                    resStr0 = _tan2YScreen.Split('.');
-                    return resStr0[0] + "." + resStr0[1].Substring(0, DecimalAccuracy);
+                    string[] split;
+                    split = _tan2YScreen.Split('.');
+                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
