@@ -1351,12 +1351,12 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
 
 
-                (int, Point) rett = CheckForIntersections(l1, l2); // and find intersection
-                if (rett.Item1 == 0)
+                (int, Point) intersection = CheckForIntersections(l1, l2); // and find intersection
+                if (intersection.Item1 == 0)
                 {
                     if (_line2X1AstScreen == "*" && _line2Y1AstScreen == "*")       // l2 endpoint1 is known
                     {
-                        l2p2 = rett.Item2;
+                        l2p2 = intersection.Item2;
                         // These writes fill in the missing coordinates without asterisks. A later
                         // edit still treats this endpoint as not given and can overwrite it again.
                         Line2X2Screen = l2p2.X.ToString();
@@ -1364,7 +1364,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        l2p1 = rett.Item2;
+                        l2p1 = intersection.Item2;
                         Line2X1Screen = l2p1.X.ToString();
                         Line2Y1Screen = l2p1.Y.ToString();
                     }
@@ -1409,18 +1409,18 @@ namespace PlasmaInterconStandalone.ViewModel
                     l1.p2 = l1p2;
                 }
 
-                (int, Point) rett = CheckForIntersections(l1, l2); // and find intersection
-                if (rett.Item1 == 0)
+                (int, Point) intersection = CheckForIntersections(l1, l2); // and find intersection
+                if (intersection.Item1 == 0)
                 {
                     if (_line1X1AstScreen == "*" && _line1Y1AstScreen == "*")       // l1 endpoint1 is known
                     {
-                        l1p2 = rett.Item2;
+                        l1p2 = intersection.Item2;
                         Line1X2Screen = l1p2.X.ToString();
                         Line1Y2Screen = l1p2.Y.ToString();
                     }
                     else if (_line1X2AstScreen == "*" && _line1Y2AstScreen == "*")
                     {
-                        l1p1 = rett.Item2;
+                        l1p1 = intersection.Item2;
                         Line1X1Screen = l1p1.X.ToString();
                         Line1Y1Screen = l1p1.Y.ToString();
                     }
@@ -1463,12 +1463,12 @@ namespace PlasmaInterconStandalone.ViewModel
                     l2.p2 = l2p2;
                 }
 
-                (int, Point) rett = CheckForIntersections(l1, l2); // and find intersection
+                (int, Point) intersection = CheckForIntersections(l1, l2); // and find intersection
                 // Both missing endpoints get the same crossing point, so each derived segment ends
                 // exactly where the lines meet.
-                if (rett.Item1 == 0)
+                if (intersection.Item1 == 0)
                 {
-                    (int, Point) dummy = rett;
+                    (int, Point) dummy = intersection;
                     l1p2 = dummy.Item2;
                     Line1X2Screen = l1p2.X.ToString();
                     Line1Y2Screen = l1p2.Y.ToString();
@@ -1524,10 +1524,10 @@ namespace PlasmaInterconStandalone.ViewModel
                     l2.p2 = l2p2;
                 }
 
-                (int, Point) rett = CheckForIntersections(l1, l2); // and find intersection
-                if (rett.Item1 == 0)
+                (int, Point) intersection = CheckForIntersections(l1, l2); // and find intersection
+                if (intersection.Item1 == 0)
                 {
-                    (int, Point) dummy = rett;
+                    (int, Point) dummy = intersection;
                     l1p1 = dummy.Item2;
                     Line1X1Screen = l1p1.X.ToString();
                     Line1Y1Screen = l1p1.Y.ToString();
@@ -1578,14 +1578,14 @@ namespace PlasmaInterconStandalone.ViewModel
         /// </summary>
         public (int, Point) CheckForIntersections(Line2D line1, Line2D line2)
         {
-            (int, Point) rett = Geometry.TG_IntLines(line1, line2);                         // check for interesection
-            if (rett.Item1 == 0)
+            (int, Point) intersection = Geometry.TG_IntLines(line1, line2);                         // check for interesection
+            if (intersection.Item1 == 0)
             {
                 // A direct hit does not touch UserMessage, so any earlier message stays on screen.
-                Point intPoint = rett.Item2;
+                Point intPoint = intersection.Item2;
                 IntersectionXScreen = string.Format("{0:0.0000}", intPoint.X);
                 IntersectionYScreen = string.Format("{0:0.0000}", intPoint.Y);
-                return rett;
+                return intersection;
             }
             else
             {
@@ -1613,16 +1613,16 @@ namespace PlasmaInterconStandalone.ViewModel
                 line2.p1 = l2Lp1;
                 line2.p2 = l2Lp2;
 
-                rett = Geometry.TG_IntLines(line1, line2);
+                intersection = Geometry.TG_IntLines(line1, line2);
                 // A hit on the extended lines means the crossing lies outside at least one of the
                 // original segments.
-                if (rett.Item1 == 0)
+                if (intersection.Item1 == 0)
                 {
-                    Point intPoint = rett.Item2;
+                    Point intPoint = intersection.Item2;
                     IntersectionXScreen = string.Format("{0:0.0000}", intPoint.X);
                     IntersectionYScreen = string.Format("{0:0.0000}", intPoint.Y);
                     UserMessage = "Intersection occurs outside segment.";
-                    return rett;
+                    return intersection;
                 }
                 else
                 {
@@ -1630,7 +1630,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     // earlier text. Callers see Item1 not equal to 0 and leave the missing
                     // endpoints unknown.
                     UserMessage = "No intersection found.";
-                    return rett;
+                    return intersection;
                 }
             }
         }
