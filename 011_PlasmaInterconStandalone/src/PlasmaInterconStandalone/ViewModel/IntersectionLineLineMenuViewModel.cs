@@ -1468,20 +1468,19 @@ namespace PlasmaInterconStandalone.ViewModel
                 // exactly where the lines meet.
                 if (intersection.Item1 == 0)
                 {
-                    (int, Point) dummy = intersection;
-                    l1p2 = dummy.Item2;
+                    l1p2 = intersection.Item2;
                     Line1X2Screen = l1p2.X.ToString();
                     Line1Y2Screen = l1p2.Y.ToString();
 
                     if (_line2X1AstScreen == "*" && _line2Y1AstScreen == "*")
                     {
-                        l2p2 = dummy.Item2;
+                        l2p2 = intersection.Item2;
                         Line2X2Screen = l2p2.X.ToString();
                         Line2Y2Screen = l2p2.Y.ToString();
                     }
                     else if (_line2X2AstScreen == "*" && _line2Y2AstScreen == "*")
                     {
-                        l2p1 = dummy.Item2;
+                        l2p1 = intersection.Item2;
                         Line2X1Screen = l2p1.X.ToString();
                         Line2Y1Screen = l2p1.Y.ToString();
                     }
@@ -1527,20 +1526,19 @@ namespace PlasmaInterconStandalone.ViewModel
                 (int, Point) intersection = CheckForIntersections(l1, l2); // and find intersection
                 if (intersection.Item1 == 0)
                 {
-                    (int, Point) dummy = intersection;
-                    l1p1 = dummy.Item2;
+                    l1p1 = intersection.Item2;
                     Line1X1Screen = l1p1.X.ToString();
                     Line1Y1Screen = l1p1.Y.ToString();
 
                     if (_line2X1AstScreen == "*" && _line2Y1AstScreen == "*")
                     {
-                        l2p2 = dummy.Item2;
+                        l2p2 = intersection.Item2;
                         Line2X2Screen = l2p2.X.ToString();
                         Line2Y2Screen = l2p2.Y.ToString();
                     }
                     else if (_line2X2AstScreen == "*" && _line2Y2AstScreen == "*")
                     {
-                        l2p1 = dummy.Item2;
+                        l2p1 = intersection.Item2;
                         Line2X1Screen = l2p1.X.ToString();
                         Line2Y1Screen = l2p1.Y.ToString();
                     }
