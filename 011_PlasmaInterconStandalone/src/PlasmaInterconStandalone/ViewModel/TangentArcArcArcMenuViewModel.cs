@@ -234,10 +234,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     // Drops the leading '='. For example "=2*5" is passed on as "2*5".
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
+                    double[] result = TextMathEval.Evaluate(arg);
                     // The evaluator returns 1.0 in slot 0 to mark failure and the result in slot
                     // 1. On failure the old value is kept and the issue flag is raised.
-                    if (array2[0] == 1.0)
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
@@ -246,7 +246,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     {
                         // The raw text is stored before the calculation runs because
                         // TryCalculations reads the text fields, not the doubles.
-                        _circle1XScreen = array2[1].ToString();
+                        _circle1XScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -313,15 +313,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle1YScreen = array2[1].ToString();
+                        _circle1YScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -382,15 +382,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle1RadiusScreen = array2[1].ToString();
+                        _circle1RadiusScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -451,15 +451,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle2XScreen = array2[1].ToString();
+                        _circle2XScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -520,15 +520,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle2YScreen = array2[1].ToString();
+                        _circle2YScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -589,15 +589,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle2RadiusScreen = array2[1].ToString();
+                        _circle2RadiusScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -706,15 +706,15 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (array[0] == '=')
                 {
                     string arg = value.Substring(1, array.Length - 1);
-                    double[] array2 = TextMathEval.Evaluate(arg);
-                    if (array2[0] == 1.0)
+                    double[] result = TextMathEval.Evaluate(arg);
+                    if (result[0] == 1.0)
                     {
                         new RYOMessageBox("Invalid data entered", 0).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
                     {
-                        _circle3RadiusScreen = array2[1].ToString();
+                        _circle3RadiusScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;

@@ -203,8 +203,8 @@ namespace PlasmaInterconStandalone.ViewModel
                     // Element 0 of the result is an error flag (1 means failure), and element 1 is
                     // the value.
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -218,7 +218,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     {
                         // The screen string is assigned before TryCalculations because the
                         // calculation reads the strings.
-                        this._circle1XScreen = x[1].ToString();
+                        this._circle1XScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -293,8 +293,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (letters[0] == '=')
                 {
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -304,7 +304,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        this._circle1YScreen = x[1].ToString();
+                        this._circle1YScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -373,8 +373,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (letters[0] == '=')
                 {
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -384,7 +384,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        this._circle1RadiusScreen = x[1].ToString();
+                        this._circle1RadiusScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -452,8 +452,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (letters[0] == '=')
                 {
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -463,7 +463,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        this._circle2XScreen = x[1].ToString();
+                        this._circle2XScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -531,8 +531,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (letters[0] == '=')
                 {
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -542,7 +542,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        this._circle2YScreen = x[1].ToString();
+                        this._circle2YScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
@@ -609,8 +609,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else if (letters[0] == '=')
                 {
                     string inputEval = value.Substring(1, letters.Length - 1);
-                    double[] x = TextMathEval.Evaluate(inputEval);
-                    double err = x[0];
+                    double[] result = TextMathEval.Evaluate(inputEval);
+                    double err = result[0];
                     if (err == 1)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("Invalid data entered");
@@ -620,7 +620,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     }
                     else
                     {
-                        this._circle2RadiusScreen = x[1].ToString();
+                        this._circle2RadiusScreen = result[1].ToString();
                         if (!changed)
                         {
                             changed = true;
