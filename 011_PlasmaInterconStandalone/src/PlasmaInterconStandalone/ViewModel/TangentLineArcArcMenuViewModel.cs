@@ -238,8 +238,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     // Only the parse result is used here; the stored value is converted again from
                     // the trimmed string below.
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
@@ -319,8 +319,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
@@ -399,8 +399,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
@@ -478,8 +478,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
@@ -557,8 +557,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
@@ -635,8 +635,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    bool trans1 = double.TryParse(value, out double mytest);
-                    if (trans1 == false)
+                    bool isNumber = double.TryParse(value, out double mytest);
+                    if (isNumber == false)
                     {
                         RYOMessageBox messageBox = new RYOMessageBox("The X value for End-point must be a number");
                         messageBox.ShowDialog();
