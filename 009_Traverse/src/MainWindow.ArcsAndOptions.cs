@@ -375,32 +375,32 @@ namespace Traverse
             APIUtils.GetMachineParameterValue(parm538, out value);
             // A set bit 0 in parm538 turns off the CNC12 graph.
             useCNC12Graph = !GetParameters.IsBitSet((int)value, 0);
-            double aisx1;
-            APIUtils.GetMachineParameterValue(parm150, out aisx1);
-            double ts1;
-            APIUtils.GetMachineParameterValue(axis1Parm, out ts1);
-            double ts2;
-            APIUtils.GetMachineParameterValue(axis2Parm, out ts2);
-            double ts3;
-            APIUtils.GetMachineParameterValue(axis3Parm, out ts3);
-            double ts4;
-            APIUtils.GetMachineParameterValue(axis4Parm, out ts4);
-            double ts5;
-            APIUtils.GetMachineParameterValue(axis5Parm, out ts5);
-            double ts6;
-            APIUtils.GetMachineParameterValue(axis6Parm, out ts6);
-            double ts7;
-            APIUtils.GetMachineParameterValue(axis7Parm, out ts7);
-            double ts8;
-            APIUtils.GetMachineParameterValue(axis8Parm, out ts8);
+            double parm150Value;
+            APIUtils.GetMachineParameterValue(parm150, out parm150Value);
+            double axis1ParmValue;
+            APIUtils.GetMachineParameterValue(axis1Parm, out axis1ParmValue);
+            double axis2ParmValue;
+            APIUtils.GetMachineParameterValue(axis2Parm, out axis2ParmValue);
+            double axis3ParmValue;
+            APIUtils.GetMachineParameterValue(axis3Parm, out axis3ParmValue);
+            double axis4ParmValue;
+            APIUtils.GetMachineParameterValue(axis4Parm, out axis4ParmValue);
+            double axis5ParmValue;
+            APIUtils.GetMachineParameterValue(axis5Parm, out axis5ParmValue);
+            double axis6ParmValue;
+            APIUtils.GetMachineParameterValue(axis6Parm, out axis6ParmValue);
+            double axis7ParmValue;
+            APIUtils.GetMachineParameterValue(axis7Parm, out axis7ParmValue);
+            double axis8ParmValue;
+            APIUtils.GetMachineParameterValue(axis8Parm, out axis8ParmValue);
             // Bit 11 on any axis parameter marks a rotary axis parallel to X, and bit 12 marks one
             // parallel to Y.
-            rotaryParallelToX = GetParameters.IsBitSet((int)ts1, 11) || GetParameters.IsBitSet((int)ts1, 11) || GetParameters.IsBitSet((int)ts2, 11) || GetParameters.IsBitSet((int)ts3, 11) || GetParameters.IsBitSet((int)ts4, 11) || GetParameters.IsBitSet((int)ts5, 11) || GetParameters.IsBitSet((int)ts6, 11) || GetParameters.IsBitSet((int)ts7, 11) || GetParameters.IsBitSet((int)ts8, 11);
-            rotaryParallelToY = GetParameters.IsBitSet((int)ts1, 12) || GetParameters.IsBitSet((int)ts1, 12) || GetParameters.IsBitSet((int)ts2, 12) || GetParameters.IsBitSet((int)ts3, 12) || GetParameters.IsBitSet((int)ts4, 12) || GetParameters.IsBitSet((int)ts5, 12) || GetParameters.IsBitSet((int)ts6, 12) || GetParameters.IsBitSet((int)ts7, 12) || GetParameters.IsBitSet((int)ts8, 12);
-            bool x = rotaryParallelToX || rotaryParallelToY;
-            bool y = !GetParameters.IsBitSet((int)aisx1, 2);
+            rotaryParallelToX = GetParameters.IsBitSet((int)axis1ParmValue, 11) || GetParameters.IsBitSet((int)axis1ParmValue, 11) || GetParameters.IsBitSet((int)axis2ParmValue, 11) || GetParameters.IsBitSet((int)axis3ParmValue, 11) || GetParameters.IsBitSet((int)axis4ParmValue, 11) || GetParameters.IsBitSet((int)axis5ParmValue, 11) || GetParameters.IsBitSet((int)axis6ParmValue, 11) || GetParameters.IsBitSet((int)axis7ParmValue, 11) || GetParameters.IsBitSet((int)axis8ParmValue, 11);
+            rotaryParallelToY = GetParameters.IsBitSet((int)axis1ParmValue, 12) || GetParameters.IsBitSet((int)axis1ParmValue, 12) || GetParameters.IsBitSet((int)axis2ParmValue, 12) || GetParameters.IsBitSet((int)axis3ParmValue, 12) || GetParameters.IsBitSet((int)axis4ParmValue, 12) || GetParameters.IsBitSet((int)axis5ParmValue, 12) || GetParameters.IsBitSet((int)axis6ParmValue, 12) || GetParameters.IsBitSet((int)axis7ParmValue, 12) || GetParameters.IsBitSet((int)axis8ParmValue, 12);
+            bool hasRotaryAxis = rotaryParallelToX || rotaryParallelToY;
+            bool parm150Bit2Clear = !GetParameters.IsBitSet((int)parm150Value, 2);
             // Rotary graphics need such an axis and a clear bit 2 in parm150.
-            usingRotaryGraphics = x && y;
+            usingRotaryGraphics = hasRotaryAxis && parm150Bit2Clear;
         }
         #region Key Press Code
         /// <summary>
