@@ -19,7 +19,7 @@ namespace Traverse
 
         public List<string> ForwardsFile { get; set; } = new List<string>();
         public List<string> BackwardsFile { get; set; } = new List<string>();
-        private readonly bool[] axesValid = new bool[9];
+        private readonly bool[] axesValid = new bool[Constants.AxisLabelsCount];
         public List<int> IncrementalMoves { get; set; } = new List<int>();
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Traverse
 
             // Running machine position for all nine axes, starting at zero. Each move writes the
             // absolute value, so the output never depends on G90/G91 state.
-            float[] absolutePos = new float[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            float[] absolutePos = new float[Constants.AxisLabelsCount] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
             bool absoluteMode = true;
             // The mode starts absolute and changes only when a G90 or G91 line is seen. That line
             // itself is emitted as a bare N label.
@@ -401,7 +401,7 @@ namespace Traverse
         /// </summary>
         private void FindValidAxes()
         {
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < Constants.AxisLabelsCount; ++i)
             {
                 axesValid[i] = false;
             }
@@ -460,7 +460,7 @@ namespace Traverse
             int counter = alteredOriginal.Count;
             int reverseLineNumber = alteredOriginal.Count;
 
-            float[] current = new float[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            float[] current = new float[Constants.AxisLabelsCount] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
             //find first move
 
             BackwardsFile = new List<string>();
@@ -471,7 +471,7 @@ namespace Traverse
             float[] position = GetStartingPositionForReverseFile();
             string firstMove = "N" + (reverseLineNumber + 1) + " G0 ";
 
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < Constants.AxisLabelsCount; ++i)
             {
                 if (axesValid[i])
                 {
@@ -554,7 +554,7 @@ namespace Traverse
                             // this move's target.
                             GetAxisModalValues(reverseLineNumber, out position, current);
                             string reverseLine = "N" + reverseLineNumber + " " + prefix;
-                            for (int j = 0; j < 9; ++j)
+                            for (int j = 0; j < Constants.AxisLabelsCount; ++j)
                             {
                                 if (axesValid[j])
                                 {
@@ -632,12 +632,12 @@ namespace Traverse
         /// </summary>
         private void GetAxisModalValues(int lineNumber, out float[] modalPos, float[] startingPos = null)
         {
-            bool[] foundModalPos = new bool[9];
-            modalPos = new float[9];
+            bool[] foundModalPos = new bool[Constants.AxisLabelsCount];
+            modalPos = new float[Constants.AxisLabelsCount];
             int j = 2;
             string line;
 
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < Constants.AxisLabelsCount; ++i)
             {
                 foundModalPos[i] = !axesValid[i];
                 if (startingPos != null)
@@ -654,7 +654,7 @@ namespace Traverse
                 }
                 catch
                 {
-                    for (int i = 0; i < 9; ++i)
+                    for (int i = 0; i < Constants.AxisLabelsCount; ++i)
                     {
                         if (!foundModalPos[i])
                         {
@@ -671,7 +671,7 @@ namespace Traverse
                         // The forward copy of an incremental move holds its absolute end point.
                         line = ForwardsFile.First(l => l.StartsWith("N" + (testLineNumber + 1) + " "));
                     }
-                    for (int i = 0; i < 9; ++i)
+                    for (int i = 0; i < Constants.AxisLabelsCount; ++i)
                     {
                         if (!foundModalPos[i])
                         {
@@ -739,14 +739,14 @@ namespace Traverse
         /// </summary>
         private float[] GetStartingPositionForReverseFile()
         {
-            float[] position = new float[9];
+            float[] position = new float[Constants.AxisLabelsCount];
             for (int i = ForwardsFile.Count - 1; i > 0; --i)
             {
                 if (ForwardsFile[i].Contains("G0") || ForwardsFile[i].Contains("G1") ||
                     ForwardsFile[i].Contains("G2") || ForwardsFile[i].Contains("G3"))
                 {
                     string line = ForwardsFile[i];
-                    for (int j = 0; j < 9; ++j)
+                    for (int j = 0; j < Constants.AxisLabelsCount; ++j)
                     {
                         float? val = null;
                         switch (j)

@@ -47,7 +47,7 @@ namespace Traverse
                         MultiAxisPoint localEndPoint = new MultiAxisPoint();
                         // Index c follows the fixed order X, Y, Z, A, B, C, U, V, W, so axesValid
                         // needs at least nine entries.
-                        for (int c = 0; c < 9; c++)
+                        for (int c = 0; c < Constants.AxisLabelsCount; c++)
                         {
                             if (axesValid[c] == true)
                             {
