@@ -142,149 +142,149 @@ namespace Traverse
             if (gCodeNumber >= 0 && gCodeNumber <= 3)
             {
                 gCodeLine.Add(string.Format("G{0}", gCodeNumber));
-                if (axesValid[0])
+                if (axesValid[Constants.XAxis])
                 {
                     float? xVal = GetParameters.GetXParameter(originalLine);
                     if (xVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[0] = xVal.Value;
+                            absolutePos[Constants.XAxis] = xVal.Value;
                         }
                         else
                         {
-                            absolutePos[0] += xVal.Value;
+                            absolutePos[Constants.XAxis] += xVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "X{0:0.#####}", absolutePos[0]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "X{0:0.#####}", absolutePos[Constants.XAxis]));
                 }
-                if (axesValid[1])
+                if (axesValid[Constants.YAxis])
                 {
                     float? yVal = GetParameters.GetYParameter(originalLine);
                     if (yVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[1] = yVal.Value;
+                            absolutePos[Constants.YAxis] = yVal.Value;
                         }
                         else
                         {
-                            absolutePos[1] += yVal.Value;
+                            absolutePos[Constants.YAxis] += yVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Y{0:0.#####}", absolutePos[1]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Y{0:0.#####}", absolutePos[Constants.YAxis]));
                 }
-                if (axesValid[2])
+                if (axesValid[Constants.ZAxis])
                 {
                     float? zVal = GetParameters.GetZParameter(originalLine);
                     if (zVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[2] = zVal.Value;
+                            absolutePos[Constants.ZAxis] = zVal.Value;
                         }
                         else
                         {
-                            absolutePos[2] += zVal.Value;
+                            absolutePos[Constants.ZAxis] += zVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Z{0:0.#####}", absolutePos[2]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "Z{0:0.#####}", absolutePos[Constants.ZAxis]));
                 }
-                if (axesValid[3])
+                if (axesValid[Constants.AAxis])
                 {
                     float? aVal = GetParameters.GetAParameter(originalLine);
                     if (aVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[3] = aVal.Value;
+                            absolutePos[Constants.AAxis] = aVal.Value;
                         }
                         else
                         {
-                            absolutePos[3] += aVal.Value;
+                            absolutePos[Constants.AAxis] += aVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "A{0:0.#####}", absolutePos[3]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "A{0:0.#####}", absolutePos[Constants.AAxis]));
                 }
-                if (axesValid[4])
+                if (axesValid[Constants.BAxis])
                 {
                     float? bVal = GetParameters.GetBParameter(originalLine);
                     if (bVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[4] = bVal.Value;
+                            absolutePos[Constants.BAxis] = bVal.Value;
                         }
                         else
                         {
-                            absolutePos[4] += bVal.Value;
+                            absolutePos[Constants.BAxis] += bVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "B{0:0.#####}", absolutePos[4]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "B{0:0.#####}", absolutePos[Constants.BAxis]));
                 }
-                if (axesValid[5])
+                if (axesValid[Constants.CAxis])
                 {
                     float? cVal = GetParameters.GetCParameter(originalLine);
                     if (cVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[5] = cVal.Value;
+                            absolutePos[Constants.CAxis] = cVal.Value;
                         }
                         else
                         {
-                            absolutePos[5] += cVal.Value;
+                            absolutePos[Constants.CAxis] += cVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "C{0:0.#####}", absolutePos[5]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "C{0:0.#####}", absolutePos[Constants.CAxis]));
                 }
-                if (axesValid[6])
+                if (axesValid[Constants.UAxis])
                 {
                     float? uVal = GetParameters.GetUParameter(originalLine);
                     if (uVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[6] = uVal.Value;
+                            absolutePos[Constants.UAxis] = uVal.Value;
                         }
                         else
                         {
-                            absolutePos[6] += uVal.Value;
+                            absolutePos[Constants.UAxis] += uVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "U{0:0.#####}", absolutePos[6]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "U{0:0.#####}", absolutePos[Constants.UAxis]));
                 }
-                if (axesValid[7])
+                if (axesValid[Constants.VAxis])
                 {
                     float? vVal = GetParameters.GetVParameter(originalLine);
                     if (vVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[7] = vVal.Value;
+                            absolutePos[Constants.VAxis] = vVal.Value;
                         }
                         else
                         {
-                            absolutePos[7] += vVal.Value;
+                            absolutePos[Constants.VAxis] += vVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "V{0:0.#####}", absolutePos[7]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "V{0:0.#####}", absolutePos[Constants.VAxis]));
                 }
-                if (axesValid[8])
+                if (axesValid[Constants.WAxis])
                 {
                     float? wVal = GetParameters.GetWParameter(originalLine);
                     if (wVal != null)
                     {
                         if (absoluteMode)
                         {
-                            absolutePos[8] = wVal.Value;
+                            absolutePos[Constants.WAxis] = wVal.Value;
                         }
                         else
                         {
-                            absolutePos[8] += wVal.Value;
+                            absolutePos[Constants.WAxis] += wVal.Value;
                         }
                     }
-                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "W{0:0.#####}", absolutePos[8]));
+                    gCodeLine.Add(string.Format(CultureInfo.InvariantCulture, "W{0:0.#####}", absolutePos[Constants.WAxis]));
                 }
                 if (gCodeNumber == 2 || gCodeNumber == 3)
                 {
@@ -371,15 +371,15 @@ namespace Traverse
             }
             else
             {
-                atLeastOneAxis |= axesValid[0] && GetParameters.GetXParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[1] && GetParameters.GetYParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[2] && GetParameters.GetZParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[3] && GetParameters.GetAParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[4] && GetParameters.GetBParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[5] && GetParameters.GetCParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[6] && GetParameters.GetUParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[7] && GetParameters.GetVParameter(trimmedLine) != null;
-                atLeastOneAxis |= axesValid[8] && GetParameters.GetWParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.XAxis] && GetParameters.GetXParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.YAxis] && GetParameters.GetYParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.ZAxis] && GetParameters.GetZParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.AAxis] && GetParameters.GetAParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.BAxis] && GetParameters.GetBParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.CAxis] && GetParameters.GetCParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.UAxis] && GetParameters.GetUParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.VAxis] && GetParameters.GetVParameter(trimmedLine) != null;
+                atLeastOneAxis |= axesValid[Constants.WAxis] && GetParameters.GetWParameter(trimmedLine) != null;
                 if (atLeastOneAxis & findModalGCode)
                 {
                     gCode = GetModalGCode(lineNumber);
@@ -410,41 +410,41 @@ namespace Traverse
                 if (!alteredOriginal[i].Trim().StartsWith("#") &&
                     !alteredOriginal[i].Trim().StartsWith(";"))
                 {
-                    if (!axesValid[0])
+                    if (!axesValid[Constants.XAxis])
                     {
-                        axesValid[0] = GetParameters.GetXParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.XAxis] = GetParameters.GetXParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[1])
+                    if (!axesValid[Constants.YAxis])
                     {
-                        axesValid[1] = GetParameters.GetYParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.YAxis] = GetParameters.GetYParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[2])
+                    if (!axesValid[Constants.ZAxis])
                     {
-                        axesValid[2] = GetParameters.GetZParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.ZAxis] = GetParameters.GetZParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[3])
+                    if (!axesValid[Constants.AAxis])
                     {
-                        axesValid[3] = GetParameters.GetAParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.AAxis] = GetParameters.GetAParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[4])
+                    if (!axesValid[Constants.BAxis])
                     {
-                        axesValid[4] = GetParameters.GetBParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.BAxis] = GetParameters.GetBParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[5])
+                    if (!axesValid[Constants.CAxis])
                     {
-                        axesValid[5] = GetParameters.GetCParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.CAxis] = GetParameters.GetCParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[6])
+                    if (!axesValid[Constants.UAxis])
                     {
-                        axesValid[6] = GetParameters.GetUParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.UAxis] = GetParameters.GetUParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[7])
+                    if (!axesValid[Constants.VAxis])
                     {
-                        axesValid[7] = GetParameters.GetVParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.VAxis] = GetParameters.GetVParameter(alteredOriginal[i]) != null;
                     }
-                    if (!axesValid[8])
+                    if (!axesValid[Constants.WAxis])
                     {
-                        axesValid[8] = GetParameters.GetWParameter(alteredOriginal[i]) != null;
+                        axesValid[Constants.WAxis] = GetParameters.GetWParameter(alteredOriginal[i]) != null;
                     }
                 }
             }
@@ -489,15 +489,15 @@ namespace Traverse
 
                 // current holds the end point of the forward move being reversed, which is where
                 // this reverse move starts. position is then replaced by the forward start point.
-                current[0] = position[0];
-                current[1] = position[1];
-                current[2] = position[2];
-                current[3] = position[3];
-                current[4] = position[4];
-                current[5] = position[5];
-                current[6] = position[6];
-                current[7] = position[7];
-                current[8] = position[8];
+                current[Constants.XAxis] = position[Constants.XAxis];
+                current[Constants.YAxis] = position[Constants.YAxis];
+                current[Constants.ZAxis] = position[Constants.ZAxis];
+                current[Constants.AAxis] = position[Constants.AAxis];
+                current[Constants.BAxis] = position[Constants.BAxis];
+                current[Constants.CAxis] = position[Constants.CAxis];
+                current[Constants.UAxis] = position[Constants.UAxis];
+                current[Constants.VAxis] = position[Constants.VAxis];
+                current[Constants.WAxis] = position[Constants.WAxis];
 
                 if (!line.StartsWith(";"))
                 {
@@ -563,31 +563,31 @@ namespace Traverse
                                         float? parameter = null;
                                         switch (j)
                                         {
-                                            case 0:
+                                            case Constants.XAxis:
                                                 parameter = GetParameters.GetXParameter(line);
                                                 break;
-                                            case 1:
+                                            case Constants.YAxis:
                                                 parameter = GetParameters.GetYParameter(line);
                                                 break;
-                                            case 2:
+                                            case Constants.ZAxis:
                                                 parameter = GetParameters.GetZParameter(line);
                                                 break;
-                                            case 3:
+                                            case Constants.AAxis:
                                                 parameter = GetParameters.GetAParameter(line);
                                                 break;
-                                            case 4:
+                                            case Constants.BAxis:
                                                 parameter = GetParameters.GetBParameter(line);
                                                 break;
-                                            case 5:
+                                            case Constants.CAxis:
                                                 parameter = GetParameters.GetCParameter(line);
                                                 break;
-                                            case 6:
+                                            case Constants.UAxis:
                                                 parameter = GetParameters.GetUParameter(line);
                                                 break;
-                                            case 7:
+                                            case Constants.VAxis:
                                                 parameter = GetParameters.GetVParameter(line);
                                                 break;
-                                            case 8:
+                                            case Constants.WAxis:
                                                 parameter = GetParameters.GetWParameter(line);
                                                 break;
                                         }
@@ -610,8 +610,8 @@ namespace Traverse
                                 }
                                 else
                                 {
-                                    float I = GetNewArcCenterI(GetParameters.GetIParameter(line).Value, position[0], current[0]);
-                                    float J = GetNewArcCenterJ(GetParameters.GetJParameter(line).Value, position[1], current[1]);
+                                    float I = GetNewArcCenterI(GetParameters.GetIParameter(line).Value, position[Constants.XAxis], current[Constants.XAxis]);
+                                    float J = GetNewArcCenterJ(GetParameters.GetJParameter(line).Value, position[Constants.YAxis], current[Constants.YAxis]);
                                     reverseLine += "I" + I.ToString("0.####", CultureInfo.InvariantCulture) + " J" + J.ToString("0.####", CultureInfo.InvariantCulture);
                                 }
                             }
@@ -678,31 +678,31 @@ namespace Traverse
                             float? possibleParam = null;
                             switch (i)
                             {
-                                case 0:
+                                case Constants.XAxis:
                                     possibleParam = GetParameters.GetXParameter(line);
                                     break;
-                                case 1:
+                                case Constants.YAxis:
                                     possibleParam = GetParameters.GetYParameter(line);
                                     break;
-                                case 2:
+                                case Constants.ZAxis:
                                     possibleParam = GetParameters.GetZParameter(line);
                                     break;
-                                case 3:
+                                case Constants.AAxis:
                                     possibleParam = GetParameters.GetAParameter(line);
                                     break;
-                                case 4:
+                                case Constants.BAxis:
                                     possibleParam = GetParameters.GetBParameter(line);
                                     break;
-                                case 5:
+                                case Constants.CAxis:
                                     possibleParam = GetParameters.GetCParameter(line);
                                     break;
-                                case 6:
+                                case Constants.UAxis:
                                     possibleParam = GetParameters.GetUParameter(line);
                                     break;
-                                case 7:
+                                case Constants.VAxis:
                                     possibleParam = GetParameters.GetVParameter(line);
                                     break;
-                                case 8:
+                                case Constants.WAxis:
                                     possibleParam = GetParameters.GetWParameter(line);
                                     break;
                             }
@@ -751,31 +751,31 @@ namespace Traverse
                         float? val = null;
                         switch (j)
                         {
-                            case 0:
+                            case Constants.XAxis:
                                 val = GetParameters.GetXParameter(line);
                                 break;
-                            case 1:
+                            case Constants.YAxis:
                                 val = GetParameters.GetYParameter(line);
                                 break;
-                            case 2:
+                            case Constants.ZAxis:
                                 val = GetParameters.GetZParameter(line);
                                 break;
-                            case 3:
+                            case Constants.AAxis:
                                 val = GetParameters.GetAParameter(line);
                                 break;
-                            case 4:
+                            case Constants.BAxis:
                                 val = GetParameters.GetBParameter(line);
                                 break;
-                            case 5:
+                            case Constants.CAxis:
                                 val = GetParameters.GetCParameter(line);
                                 break;
-                            case 6:
+                            case Constants.UAxis:
                                 val = GetParameters.GetUParameter(line);
                                 break;
-                            case 7:
+                            case Constants.VAxis:
                                 val = GetParameters.GetVParameter(line);
                                 break;
-                            case 8:
+                            case Constants.WAxis:
                                 val = GetParameters.GetWParameter(line);
                                 break;
                         }

@@ -53,33 +53,33 @@ namespace Traverse
                             {
                                 switch (c)
                                 {
-                                    case 0:
+                                    case Constants.XAxis:
                                         // Value is read unconditionally, so every valid axis word
                                         // must be present on each move line or this throws.
                                         localEndPoint.X = GetParameters.GetXParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 1:
+                                    case Constants.YAxis:
                                         localEndPoint.Y = GetParameters.GetYParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 2:
+                                    case Constants.ZAxis:
                                         localEndPoint.Z = GetParameters.GetZParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 3:
+                                    case Constants.AAxis:
                                         localEndPoint.A = GetParameters.GetAParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 4:
+                                    case Constants.BAxis:
                                         localEndPoint.B = GetParameters.GetBParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 5:
+                                    case Constants.CAxis:
                                         localEndPoint.C = GetParameters.GetCParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 6:
+                                    case Constants.UAxis:
                                         localEndPoint.U = GetParameters.GetUParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 7:
+                                    case Constants.VAxis:
                                         localEndPoint.V = GetParameters.GetVParameter(jobFileContents[i]).Value;
                                         break;
-                                    case 8:
+                                    case Constants.WAxis:
                                         localEndPoint.W = GetParameters.GetWParameter(jobFileContents[i]).Value;
                                         break;
                                 }
