@@ -559,7 +559,7 @@ namespace Traverse
                     // For program lines 2 to 7, when the line before the current one has block
                     // number -7 and a pick-up point exists, that point is shown instead of the
                     // live position.
-                    if (currentLineNumber > 1 && tempJobList.Count > 0 && currentLineNumber < 8)
+                    if (currentLineNumber > 1 && tempJobList.Count > 0 && currentLineNumber < Constants.TempJobReadLength)
                     {
                         if (GetParameters.GetBlockNumber(tempJobList[currentLineNumber-1]) == -7 && pickUpPoint.HasValue)
                         {

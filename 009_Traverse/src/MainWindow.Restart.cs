@@ -462,7 +462,7 @@ namespace Traverse
                 {
                     // lineNum is 1-based, so the list index is lineNum - 1. A line number of 0, an
                     // index past the end, or a line without a block number leaves blockNum null.
-                    if (lineNum < 8)
+                    if (lineNum < Constants.TempJobReadLength)
                     {
                         blockNum = GetParameters.GetBlockNumber(tempJobList[lineNum - 1]);
                     }
@@ -473,7 +473,7 @@ namespace Traverse
                 }
                 else if (reverseButtonHeld)
                 {
-                    if (lineNum < 8)
+                    if (lineNum < Constants.TempJobReadLength)
                     {
                         blockNum = GetParameters.GetBlockNumber(tempJobList[lineNum - 1]);
                     }

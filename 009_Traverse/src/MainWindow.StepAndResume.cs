@@ -1027,7 +1027,7 @@ namespace Traverse
                 // The first seven lines of forward_reverse.cnc are this tool's own preamble, so a
                 // current line below 8 is read from tempJobList. From 8 on, the line is indexed in
                 // the backwards or forwards listing.
-                if (currentLineNumber < 8)
+                if (currentLineNumber < Constants.TempJobReadLength)
                 {
                     _originalLineNumber = GetParameters.GetBlockNumber(tempJobList[currentLineNumber - 1]).Value;
                 }
