@@ -60,8 +60,8 @@ namespace PlasmaInterconStandalone
 			else
 			{
 				// Check for 180 arcs
-				if (RoundoffEqual(angleMeasured, 180, 1e-9) ||
-					RoundoffEqual(angleMeasured, -180, 1e-9))
+				if (RoundoffEqual(angleMeasured, 180, Roundoff) ||
+					RoundoffEqual(angleMeasured, -180, Roundoff))
 				{
 					// Could be either CW or CCW
 					// Look at order of the points technically should be CCW if given in CW order but not sure

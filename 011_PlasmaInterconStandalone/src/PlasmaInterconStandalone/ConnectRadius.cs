@@ -41,7 +41,7 @@ namespace PlasmaInterconStandalone
 
             // A zero-length segment has no direction, because Atan2(0, 0) gives no usable angle.
             // It is rejected before any angle is taken.
-            if ((RoundoffEqual(event1Start.X, intersect.X, 1e-9) && RoundoffEqual(event1Start.Y, intersect.Y, 1e-9)) || (RoundoffEqual(intersect.X, event2End.X, 1e-9) && RoundoffEqual(intersect.Y, event2End.Y, 1e-9)))
+            if ((RoundoffEqual(event1Start.X, intersect.X, Roundoff) && RoundoffEqual(event1Start.Y, intersect.Y, Roundoff)) || (RoundoffEqual(intersect.X, event2End.X, Roundoff) && RoundoffEqual(intersect.Y, event2End.Y, Roundoff)))
             {
                 error = -1;
                 return (error, connCenter, shadEvent1, shadEvent2, dir);
@@ -57,7 +57,7 @@ namespace PlasmaInterconStandalone
 
             // If the second line leaves in the same heading as the first, there is no corner. All
             // three points collapse onto the intersection and -2 is returned.
-            if (RoundoffZero(cangle)||RoundoffEqual(cangle,2 * Math.PI,1.0e-9))
+            if (RoundoffZero(cangle)||RoundoffEqual(cangle,2 * Math.PI,Roundoff))
             {
                 connCenter = shadEvent2 = shadEvent1 = intersect;
                 dir = "CW";
@@ -129,7 +129,7 @@ namespace PlasmaInterconStandalone
             {
 
                 // Guards the Atan2 below: a tangent point at the centre has no radius direction.
-                if ((RoundoffEqual(event1Start.X, intersect.X, 1e-9) && RoundoffEqual(event1Start.Y, intersect.Y, 1e-9)) || (RoundoffEqual(shadEvent1.X, connCenter.X, 1e-9) && RoundoffEqual(shadEvent1.Y, connCenter.Y, 1e-9))) // end of line and center coincide
+                if ((RoundoffEqual(event1Start.X, intersect.X, Roundoff) && RoundoffEqual(event1Start.Y, intersect.Y, Roundoff)) || (RoundoffEqual(shadEvent1.X, connCenter.X, Roundoff) && RoundoffEqual(shadEvent1.Y, connCenter.Y, Roundoff))) // end of line and center coincide
                 {
                     error = -1;
                     return (error, new Point(), new Point(), new Point(), "CW");
@@ -145,7 +145,7 @@ namespace PlasmaInterconStandalone
                 double cangle1 = Math.Abs(connAngle - event1Angle); //for checking
 
 
-                if (RoundoffZero(cangle1) || RoundoffEqual(cangle1, 2 * Math.PI, 1.0e-9))
+                if (RoundoffZero(cangle1) || RoundoffEqual(cangle1, 2 * Math.PI, Roundoff))
                 {
                     dir = "CCW";
                 }
@@ -153,7 +153,7 @@ namespace PlasmaInterconStandalone
 
                 // Coinciding tangent points would give a zero-length arc, so this case is reported
                 // as -2.
-                if (RoundoffEqual(shadEvent1.X, shadEvent2.X, 1e-9) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, 1e-9)) // shadEvent1 and shadEvet2 belongs to same point
+                if (RoundoffEqual(shadEvent1.X, shadEvent2.X, Roundoff) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, Roundoff)) // shadEvent1 and shadEvet2 belongs to same point
                 {
                     error = -2;
                     return (error, new Point(), new Point(), new Point(), "CW");
@@ -202,7 +202,7 @@ namespace PlasmaInterconStandalone
 
             // A zero-length line, or a line ending on the arc centre, leaves no direction to
             // compare. Atan2 needs a non-zero vector.
-            if ((RoundoffEqual(lineStart.X, lineEnd.X, 1e-9) && RoundoffEqual(lineStart.Y, lineEnd.Y, 1e-9)) || (RoundoffEqual(lineEnd.X, arcCenter.X, 1e-9) && RoundoffEqual(lineEnd.Y, arcCenter.Y, 1e-9)))
+            if ((RoundoffEqual(lineStart.X, lineEnd.X, Roundoff) && RoundoffEqual(lineStart.Y, lineEnd.Y, Roundoff)) || (RoundoffEqual(lineEnd.X, arcCenter.X, Roundoff) && RoundoffEqual(lineEnd.Y, arcCenter.Y, Roundoff)))
             {       
 
                     error1 = -1;
@@ -222,7 +222,7 @@ namespace PlasmaInterconStandalone
             double cangle = Math.Abs(event2Angle - event1Angle); //for checking
 
 
-            if (RoundoffZero(cangle) || RoundoffEqual(cangle, 2 * Math.PI, 1.0e-9))
+            if (RoundoffZero(cangle) || RoundoffEqual(cangle, 2 * Math.PI, Roundoff))
             {
                 error1 = -2;
                 connCenter = shadEvent2 = shadEvent1 = lineEnd;
@@ -246,7 +246,7 @@ namespace PlasmaInterconStandalone
             // contact point is only kept if its angle falls within this sweep in arcDir.
             numb1= Angle(1, arcCenter, lineEnd);   numb2 = Angle(1, arcCenter, arcEnd );
 
-            if (RoundoffEqual(lineStart.X, lineEnd.X, 1e-9) && RoundoffEqual(lineStart.Y, lineEnd.Y, 1e-9))
+            if (RoundoffEqual(lineStart.X, lineEnd.X, Roundoff) && RoundoffEqual(lineStart.Y, lineEnd.Y, Roundoff))
             {
                 error1 = -1;
 
@@ -367,7 +367,7 @@ namespace PlasmaInterconStandalone
                     // is only nearly 180 goes to the else branch.
                     if (Math.Abs(cangle - cangle1) == 180)
                     {
-                        if (RoundoffEqual(shadEvent1.X, conArc.cp.X, 1e-9) && RoundoffEqual(shadEvent1.Y, conArc.cp.Y, 1e-9)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
+                        if (RoundoffEqual(shadEvent1.X, conArc.cp.X, Roundoff) && RoundoffEqual(shadEvent1.Y, conArc.cp.Y, Roundoff)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
                         event2Angle = Math.Atan2(shadEvent1.Y - conArc.cp.Y, shadEvent1.X - conArc.cp.X);
 
                         cangle1 = Math.Abs(event2Angle + (Math.PI / 2) - event1Angle);
@@ -392,7 +392,7 @@ namespace PlasmaInterconStandalone
                         }
                     }
                  
-                    if (RoundoffEqual(shadEvent1.X, connCenter.X, 1e-9) && RoundoffEqual(shadEvent1.Y, connCenter.Y, 1e-9)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
+                    if (RoundoffEqual(shadEvent1.X, connCenter.X, Roundoff) && RoundoffEqual(shadEvent1.Y, connCenter.Y, Roundoff)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
                         event2Angle = Math.Atan2(shadEvent1.Y - connCenter.Y, shadEvent1.X - connCenter.X);
 
                         // The connecting arc's travel direction at the line tangent point is its
@@ -419,7 +419,7 @@ namespace PlasmaInterconStandalone
                         // found is reset so the candidate is accepted only if the arc-side check
                         // below also passes.
                         found = 0;
-                        if (RoundoffEqual(shadEvent2.X, connCenter.X, 1e-9) && RoundoffEqual(shadEvent2.Y, connCenter.Y, 1e-9)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
+                        if (RoundoffEqual(shadEvent2.X, connCenter.X, Roundoff) && RoundoffEqual(shadEvent2.Y, connCenter.Y, Roundoff)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
                             event2Angle = Math.Atan2(shadEvent2.Y - connCenter.Y, shadEvent2.X - connCenter.X);
 
 
@@ -436,7 +436,7 @@ namespace PlasmaInterconStandalone
                             // At the arc contact, the connecting arc's travel direction must match
                             // the original arc's own travel direction there, otherwise the join
                             // would reverse.
-                            if (RoundoffEqual(shadEvent2.X, arcCenter.X, 1e-9) && RoundoffEqual(shadEvent2.Y, arcCenter.Y, 1e-9)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
+                            if (RoundoffEqual(shadEvent2.X, arcCenter.X, Roundoff) && RoundoffEqual(shadEvent2.Y, arcCenter.Y, Roundoff)) { error1 = -1; return (error1, new Point(), new Point(), new Point(), "CW"); }
                             double event3Angle = Math.Atan2(shadEvent2.Y - arcCenter.Y, shadEvent2.X - arcCenter.X);
                             double event4Angle;
                             if (arcDir == "CCW")
@@ -477,7 +477,7 @@ namespace PlasmaInterconStandalone
 
                     // Both tangent points at the same spot would give a zero-length connecting
                     // arc.
-                    if (RoundoffEqual(shadEvent1.X, shadEvent2.X, 1e-9) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, 1e-9))
+                    if (RoundoffEqual(shadEvent1.X, shadEvent2.X, Roundoff) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, Roundoff))
                 {
                         error1 = -2;
                         return (error1, new Point(), new Point(), new Point(), "CW");
@@ -563,7 +563,7 @@ namespace PlasmaInterconStandalone
             double shadowAngle, centerAngle, connAngle, arcAngle, angleDiff;
 
             // arc1End on either centre gives no radius direction for the tangent test below.
-            if ((RoundoffEqual(arc1End.X, arc1Cent.X, 1e-9) && RoundoffEqual(arc1End.Y, arc1Cent.Y, 1e-9)) || (RoundoffEqual(arc1End.X, arc2Cent.X, 1e-9) && RoundoffEqual(arc1End.Y, arc2Cent.Y, 1e-9)))
+            if ((RoundoffEqual(arc1End.X, arc1Cent.X, Roundoff) && RoundoffEqual(arc1End.Y, arc1Cent.Y, Roundoff)) || (RoundoffEqual(arc1End.X, arc2Cent.X, Roundoff) && RoundoffEqual(arc1End.Y, arc2Cent.Y, Roundoff)))
             {
 
                 error1 = -1;
@@ -579,7 +579,7 @@ namespace PlasmaInterconStandalone
 
             // Both arcs heading the same way at arc1End means the join is already smooth, so there
             // is nothing to round and -2 is returned.
-            if (RoundoffEqual(event1Angle, event2Angle, 1e-9) || RoundoffEqual(Math.Abs(event1Angle - event2Angle), 2 * Math.PI, 1e-9))
+            if (RoundoffEqual(event1Angle, event2Angle, Roundoff) || RoundoffEqual(Math.Abs(event1Angle - event2Angle), 2 * Math.PI, Roundoff))
             {
                 connArcCenter = shadEvent2 = shadEvent1 = arc1End;
                 dir = "CW";
@@ -716,7 +716,7 @@ namespace PlasmaInterconStandalone
                     // LineArcConnRad.
                     if (Math.Abs(event1Angle - event2Angle) == 180)
                     {
-                        if ((RoundoffEqual(shadEvent1.X, intCircle.cp.X, 1e-9) && RoundoffEqual(shadEvent1.Y, intCircle.cp.Y, 1e-9)) || (RoundoffEqual(shadEvent1.X, arc1Cent.X, 1e-9) && RoundoffEqual(shadEvent1.Y, arc1Cent.Y, 1e-9))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
+                        if ((RoundoffEqual(shadEvent1.X, intCircle.cp.X, Roundoff) && RoundoffEqual(shadEvent1.Y, intCircle.cp.Y, Roundoff)) || (RoundoffEqual(shadEvent1.X, arc1Cent.X, Roundoff) && RoundoffEqual(shadEvent1.Y, arc1Cent.Y, Roundoff))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
                         shadowAngle = Math.Atan2(shadEvent1.Y - intCircle.cp.Y, shadEvent1.X - intCircle.cp.X);
                         centerAngle = Math.Atan2(shadEvent1.Y - arc1Cent.Y, shadEvent1.X - arc1Cent.X);
                         if (arc1Direction == "CW")
@@ -747,7 +747,7 @@ namespace PlasmaInterconStandalone
 
                     // The connecting arc's travel direction at the arc-1 contact must equal arc
                     // 1's own travel direction there.
-                    if ((RoundoffEqual(shadEvent1.X, connArcCenter.X, 1e-9) && RoundoffEqual(shadEvent1.Y, connArcCenter.Y, 1e-9)) || (RoundoffEqual(shadEvent1.X, arc1Cent.X, 1e-9) && RoundoffEqual(shadEvent1.Y, arc1Cent.Y, 1e-9))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
+                    if ((RoundoffEqual(shadEvent1.X, connArcCenter.X, Roundoff) && RoundoffEqual(shadEvent1.Y, connArcCenter.Y, Roundoff)) || (RoundoffEqual(shadEvent1.X, arc1Cent.X, Roundoff) && RoundoffEqual(shadEvent1.Y, arc1Cent.Y, Roundoff))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
                     shadowAngle = Math.Atan2(shadEvent1.Y - connArcCenter.Y, shadEvent1.X - connArcCenter.X);
                     if (dir == "CCW")
                     {
@@ -779,7 +779,7 @@ namespace PlasmaInterconStandalone
                 {
                     count = 0;
                     // Same check at the arc-2 contact against arc 2's travel direction.
-                    if ((RoundoffEqual(shadEvent2.X, connArcCenter.X, 1e-9) && RoundoffEqual(shadEvent2.Y, connArcCenter.Y, 1e-9)) || (RoundoffEqual(shadEvent2.X, arc2Cent.X, 1e-9) && RoundoffEqual(shadEvent2.Y, arc2Cent.Y, 1e-9))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
+                    if ((RoundoffEqual(shadEvent2.X, connArcCenter.X, Roundoff) && RoundoffEqual(shadEvent2.Y, connArcCenter.Y, Roundoff)) || (RoundoffEqual(shadEvent2.X, arc2Cent.X, Roundoff) && RoundoffEqual(shadEvent2.Y, arc2Cent.Y, Roundoff))) { error1 = -1; return (error1, new Point(), arc1End, arc1End, "CW"); }
                         shadowAngle = Math.Atan2(shadEvent2.Y - connArcCenter.Y, shadEvent2.X - connArcCenter.X);
                         if (dir == "CCW")
                         {
@@ -826,7 +826,7 @@ namespace PlasmaInterconStandalone
                         }
                     }
                 }
-                if (RoundoffEqual(shadEvent1.X, shadEvent2.X, 1e-9) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, 1e-9))
+                if (RoundoffEqual(shadEvent1.X, shadEvent2.X, Roundoff) && RoundoffEqual(shadEvent1.Y, shadEvent2.Y, Roundoff))
                 {
                     error1 = -2;
                     return (error1, new Point(), arc1End, arc1End, "CW");
@@ -1168,7 +1168,7 @@ namespace PlasmaInterconStandalone
             if (roots.Count == 0) { return (1, new List<Point>()); }
 
             point1 = (line.p1.X == line.p2.X) ? new Point(line.p1.X, roots[0]) : new Point(roots[0], slope * roots[0] + yIntercept);
-            if (TG_PointOnLine(line, point1, 1.0e-9))
+            if (TG_PointOnLine(line, point1, Roundoff))
             {
                 interPoints.Add(point1);
             }
@@ -1176,7 +1176,7 @@ namespace PlasmaInterconStandalone
             if (roots.Count == 2)
             {
                 point2 = (line.p1.X == line.p2.X) ? new Point(line.p1.X, roots[1]) : new Point(roots[1], slope * roots[1] + yIntercept);
-                if (TG_PointOnLine(line, point2, 1.0e-9))
+                if (TG_PointOnLine(line, point2, Roundoff))
                 {
                     interPoints.Add(point2);
                 }

@@ -131,7 +131,7 @@ namespace PlasmaInterconStandalone
             double sweep = NormalizeDegrees(dir == "CW" ? start - end : end - start);
             double part = NormalizeDegrees(dir == "CW" ? start - angle : angle - start);
             if (sweep == 0) sweep = 360;
-            return RoundoffLessThanEqual(part, sweep) || RoundoffEqual(part, 360, 1e-9) ? 1 : 0;
+            return RoundoffLessThanEqual(part, sweep) || RoundoffEqual(part, 360, Roundoff) ? 1 : 0;
         }
 
         // Angle in degrees (0 to 180) between the radii from center to p1 and to p2.
@@ -253,8 +253,8 @@ namespace PlasmaInterconStandalone
         public static (int, Point, Point) TG_TanPtCircle(Point p, Circle2D c)
         {
             double d = LineLength(p, c.cp);
-            if (d < c.radius - 1e-9) return (0, new Point(), new Point());
-            if (d <= c.radius + 1e-9) return (1, p, p);
+            if (d < c.radius - Roundoff) return (0, new Point(), new Point());
+            if (d <= c.radius + Roundoff) return (1, p, p);
             var mid = new Circle2D { cp = new Point((p.X + c.cp.X) / 2, (p.Y + c.cp.Y) / 2), radius = d / 2 };
             return TG_IntCircles(c, mid, new Point(), new Point());
         }

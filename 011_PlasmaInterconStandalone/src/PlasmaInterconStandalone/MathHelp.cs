@@ -78,8 +78,8 @@ namespace PlasmaInterconStandalone
             // Two points within 1e-09 of each other on both axes have no direction. Callers must
             // check for the 100000 result before using the value as an angle. No real Atan2 result
             // in degrees can reach 100000, so it cannot be mistaken for one.
-            if (Geometry.RoundoffEqual(p1.X, p2.X, 1e-09) &&
-                Geometry.RoundoffEqual(p1.Y, p2.Y, 1e-09)) // p1 = p2
+            if (Geometry.RoundoffEqual(p1.X, p2.X, Geometry.Roundoff) &&
+                Geometry.RoundoffEqual(p1.Y, p2.Y, Geometry.Roundoff)) // p1 = p2
             {
                 angle = 100000;
                 return angle;

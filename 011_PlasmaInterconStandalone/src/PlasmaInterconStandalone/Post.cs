@@ -507,11 +507,11 @@ namespace PlasmaInterconStandalone
                     break;
                 case "Arc":
                     double iOutArc, jOutArc;
-                    if (Geometry.RoundoffEqual(data[index].ShadowEndX, data[index].LeadOutEndX, 1e-09) && (data[index].Type == Data.Shape.Arc || data[index].Type == Data.Shape.Circ)) {      //adjust for arc leadout in order to maintain tangency
+                    if (Geometry.RoundoffEqual(data[index].ShadowEndX, data[index].LeadOutEndX, Geometry.Roundoff) && (data[index].Type == Data.Shape.Arc || data[index].Type == Data.Shape.Circ)) {      //adjust for arc leadout in order to maintain tangency
                         iOutArc = (data[index].ShadowEndX - data[index].LeadOutCentX);
                         jOutArc = (data[index].ShadowEndY - data[index].LeadOutCentY) * -1;
                     }
-                    else if (Geometry.RoundoffEqual(data[index].ShadowEndY, data[index].LeadOutEndY, 1e-09) && (data[index].Type == Data.Shape.Arc || data[index].Type == Data.Shape.Circ)) {    //adjust for arc leadout in order to maintain tangency
+                    else if (Geometry.RoundoffEqual(data[index].ShadowEndY, data[index].LeadOutEndY, Geometry.Roundoff) && (data[index].Type == Data.Shape.Arc || data[index].Type == Data.Shape.Circ)) {    //adjust for arc leadout in order to maintain tangency
                         iOutArc = (data[index].ShadowEndX - data[index].LeadOutCentX) * -1;
                         jOutArc = (data[index].ShadowEndY - data[index].LeadOutCentY);
                     }
