@@ -888,7 +888,7 @@ namespace PlasmaInterconStandalone
                 if (MainWindow.checking && !MainWindow.mainWindow.cuttingItems) 
                 { 
                     MainWindow.mainWindow.checkFailed = true; 
-                    RYOMessageBox message = new RYOMessageBox("Invalid connecting radius detected.", 0); message.ShowDialog(); 
+                    RYOMessageBox message = new RYOMessageBox("Invalid connecting radius detected.", (int)MsgVals.ShowOk); message.ShowDialog(); 
                 }
 
                 return;
@@ -969,7 +969,7 @@ namespace PlasmaInterconStandalone
                 if (MainWindow.checking && !MainWindow.mainWindow.cuttingItems) 
                 {
                     MainWindow.mainWindow.checkFailed = true; 
-                    RYOMessageBox message = new RYOMessageBox("Invalid connecting radius detected.", 0); message.ShowDialog(); 
+                    RYOMessageBox message = new RYOMessageBox("Invalid connecting radius detected.", (int)MsgVals.ShowOk); message.ShowDialog(); 
                 }
                 return;
             }                

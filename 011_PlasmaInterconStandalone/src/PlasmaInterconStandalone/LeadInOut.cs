@@ -860,19 +860,19 @@ namespace PlasmaInterconStandalone
                         }
                         else if (PQRs.Item1 == 1)
                         {
-                            _ = new RYOMessageBox("Radius too small.", 0).ShowDialog();
+                            _ = new RYOMessageBox("Radius too small.", (int)MsgVals.ShowOk).ShowDialog();
                         }
                         else if (PQRs.Item1 == 2)
                         {
-                            _ = new RYOMessageBox("CenterPoint indeterminate.", 0).ShowDialog();
+                            _ = new RYOMessageBox("CenterPoint indeterminate.", (int)MsgVals.ShowOk).ShowDialog();
                         }
                         else if (PQRs.Item1 == 3)
                         {
-                            _ = new RYOMessageBox("EndPoint not on given arc.", 0).ShowDialog();
+                            _ = new RYOMessageBox("EndPoint not on given arc.", (int)MsgVals.ShowOk).ShowDialog();
                         }
                         else if (PQRs.Item1 == 4)
                         {
-                            _ = new RYOMessageBox("No Intersections Found", 0).ShowDialog();
+                            _ = new RYOMessageBox("No Intersections Found", (int)MsgVals.ShowOk).ShowDialog();
                         }
                     }
                     else

@@ -253,7 +253,7 @@ namespace PlasmaInterconStandalone
                     // connecting radius is.
                     if (arcMenu.RecalculateParams() != 0)
                     {
-                        new RYOMessageBox("Invalid arc detected.", 0).ShowDialog();
+                        new RYOMessageBox("Invalid arc detected.", (int)MsgVals.ShowOk).ShowDialog();
                         return 1;
                     }
                     result = AddData.AddArcData(data, currEvent);

@@ -122,7 +122,7 @@ namespace PlasmaInterconStandalone
             }
             else
             {
-                new MessageBox.RYOMessageBox("No more Redo actions available", 0).ShowDialog();
+                new MessageBox.RYOMessageBox("No more Redo actions available", (int)MessageBox.MsgVals.ShowOk).ShowDialog();
                 return;
             }
 
@@ -282,7 +282,7 @@ namespace PlasmaInterconStandalone
             }
             catch
             {
-                new MessageBox.RYOMessageBox("Could not open browser", 0).ShowDialog();
+                new MessageBox.RYOMessageBox("Could not open browser", (int)MessageBox.MsgVals.ShowOk).ShowDialog();
             }
         }
 
@@ -292,7 +292,7 @@ namespace PlasmaInterconStandalone
             // because it rewrites the list another menu may be editing.
             if (currMenu != Menu.Main && currMenu != Menu.Insert && checking == false)
             {
-                new MessageBox.RYOMessageBox("Cannot collapse groups while modifying an event", 0).ShowDialog();
+                new MessageBox.RYOMessageBox("Cannot collapse groups while modifying an event", (int)MessageBox.MsgVals.ShowOk).ShowDialog();
                 return;
             }
 
@@ -344,7 +344,7 @@ namespace PlasmaInterconStandalone
         {
             if (currMenu == Menu.Group)
             {
-                new MessageBox.RYOMessageBox("Cannot expand groups while modifying a group", 0).ShowDialog();
+                new MessageBox.RYOMessageBox("Cannot expand groups while modifying a group", (int)MessageBox.MsgVals.ShowOk).ShowDialog();
                 return;
             }
              

@@ -936,7 +936,7 @@ namespace PlasmaInterconStandalone
 				message.ShowDialog();
 				return;
 			}
-			RYOMessageBox message0 = new RYOMessageBox("Posting...", 1);
+			RYOMessageBox message0 = new RYOMessageBox("Posting...", (int)MsgVals.ShowNone);
 			Post post = new Post();
 			BackgroundWorker worker = new BackgroundWorker();
 			// Kerf compensation and post generation run on a background thread while the

@@ -578,13 +578,13 @@ namespace PlasmaInterconStandalone
 
                 // Two dialogs are shown one after the other: first the full save path, then the
                 // success notice.
-                MessageBox.RYOMessageBox resultMSG = new MessageBox.RYOMessageBox("File saved to " + d.FullName + @"\" + data[0].FileName.Substring(0, (data[0].FileName.Length) - 4) + ".cnc", 0);
-                MessageBox.RYOMessageBox doneMSG = new MessageBox.RYOMessageBox("G-Code Generated Successfully", 0);
+                MessageBox.RYOMessageBox resultMSG = new MessageBox.RYOMessageBox("File saved to " + d.FullName + @"\" + data[0].FileName.Substring(0, (data[0].FileName.Length) - 4) + ".cnc", (int)MessageBox.MsgVals.ShowOk);
+                MessageBox.RYOMessageBox doneMSG = new MessageBox.RYOMessageBox("G-Code Generated Successfully", (int)MessageBox.MsgVals.ShowOk);
                 resultMSG.ShowDialog();
                 doneMSG.ShowDialog();
             }
             catch {
-                MessageBox.RYOMessageBox error = new MessageBox.RYOMessageBox("An Error Occured", 0);
+                MessageBox.RYOMessageBox error = new MessageBox.RYOMessageBox("An Error Occured", (int)MessageBox.MsgVals.ShowOk);
                 error.ShowDialog();
             }
         }

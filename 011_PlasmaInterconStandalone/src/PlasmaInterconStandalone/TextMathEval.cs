@@ -238,7 +238,7 @@ namespace PlasmaInterconStandalone
             // The message boxes sit in a local function so this method loads without WPF.
             void ShowDivideByZero()
             {
-                var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", 0);
+                var myMessageBox = new MessageBox.RYOMessageBox("Cannot divide by 0.", (int)MessageBox.MsgVals.ShowOk);
                 myMessageBox.ShowDialog();
                 System.Windows.Forms.MessageBox.Show("Cannot divide by 0.");
             }

@@ -239,7 +239,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     // 1. On failure the old value is kept and the issue flag is raised.
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -265,7 +265,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -316,7 +316,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -335,7 +335,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -385,7 +385,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -404,7 +404,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -454,7 +454,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -473,7 +473,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -523,7 +523,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -542,7 +542,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -592,7 +592,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -611,7 +611,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
@@ -709,7 +709,7 @@ namespace PlasmaInterconStandalone.ViewModel
                     double[] result = TextMathEval.Evaluate(arg);
                     if (result[0] == 1.0)
                     {
-                        new RYOMessageBox("Invalid data entered", 0).ShowDialog();
+                        new RYOMessageBox("Invalid data entered", (int)MsgVals.ShowOk).ShowDialog();
                         MainWindow.isNumberIssue = true;
                     }
                     else
@@ -728,7 +728,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else if (!double.TryParse(value, out double _))
                 {
-                    new RYOMessageBox("The X value for End-point must be a number", 0).ShowDialog();
+                    new RYOMessageBox("The X value for End-point must be a number", (int)MsgVals.ShowOk).ShowDialog();
                     MainWindow.isNumberIssue = true;
                 }
                 else
