@@ -1297,8 +1297,7 @@ namespace PlasmaProfileManager
         {
             // This is a relative path, so the cache file is read and written in the process's
             // current working directory.
-            var optionsFile = _cacheFile;
-            StreamWriter writer = new StreamWriter(optionsFile);
+            StreamWriter writer = new StreamWriter(_cacheFile);
             // The list passed in is replaced. What gets written is rebuilt from CacheCollection,
             // so the argument's contents are never used.
             cached = new List<PlasmaProfileCache>(CacheCollection.Count);
