@@ -1302,9 +1302,9 @@ namespace PlasmaProfileManager
             // so the argument's contents are never used.
             cached = new List<PlasmaProfileCache>(CacheCollection.Count);
 
-            foreach (var prime in CacheCollection.Keys)
+            foreach (var key in CacheCollection.Keys)
             {
-                cached.Add(new PlasmaProfileCache(prime, CacheCollection[prime].Value));
+                cached.Add(new PlasmaProfileCache(key, CacheCollection[key].Value));
             }
             
             XmlSerializer xs = new XmlSerializer(typeof(List<PlasmaProfileCache>));
