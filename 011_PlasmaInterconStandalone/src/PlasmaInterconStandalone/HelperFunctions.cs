@@ -738,7 +738,7 @@ namespace PlasmaInterconStandalone
         public static Data LineBetweenTwoPoints(Point startPoint, Point endPoint)
         {
             //Create Line Data Object
-            Data line = new Data
+            return new Data
             {
                 Type = Data.Shape.Line,
                 PostComment = "--- Line ---",
@@ -756,14 +756,12 @@ namespace PlasmaInterconStandalone
                 Angle = Geometry.Angle(1, new Point(startPoint.X, startPoint.Y), new Point(endPoint.X, endPoint.Y)),
                 Length = Geometry.LineLength(startPoint.X, startPoint.Y, endPoint.X, endPoint.Y)
             };
-
-            return line;
         }
 
         public static Data RapidBetweenTwoPoints(Point startPoint, Point endPoint)
         {
             //Create Rapid Data Object
-            Data line = new Data
+            return new Data
             {
                 Type = Data.Shape.Rapid,
                 PostComment = "--- Rapid ---",
@@ -778,8 +776,6 @@ namespace PlasmaInterconStandalone
                 Angle = Geometry.Angle(1, new Point(startPoint.X, startPoint.Y), new Point(endPoint.X, endPoint.Y)),
                 Length = Geometry.LineLength(startPoint.X, startPoint.Y, endPoint.X, endPoint.Y)
             };
-
-            return line;
         }
 
         /// <summary>
