@@ -56,6 +56,8 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(new[] { "N0001", "G17", "G20", "G90", "M65", "N0002", "G0 X0.5 Y1.05", "N0003", "M61", "G1 X1 Y1.05", "G1 X5 Y1.05",
                 "N0004", "G3 X5 Y4.95 I0 J1.95", "M62", "N0005", "M30" }, Posted("Inches"));
             Assert.Equal("G21", Posted("Millimeters")[2]);
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal("G3 X5 Y4.95 I0 J1.95", Posted("Inches")[12]);
         }
 
         // The first cut, an arc, pierces at its lead-in start and leaves by a straight lead-out;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 
 namespace PlasmaInterconStandalone
 {
@@ -44,7 +46,11 @@ namespace PlasmaInterconStandalone
             }
 
             // All output is generated here, so the settings above must be set before this call.
-            ParseData();                //parse the event data
+            // G-code takes a decimal point whatever the culture the program runs under.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try { ParseData(); }                //parse the event data
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         /// <summary>
