@@ -1,6 +1,7 @@
 using PlasmaInterconStandalone.Commands;
 using PlasmaInterconStandalone.MessageBox;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -102,14 +103,14 @@ namespace PlasmaInterconStandalone.ViewModel {
 
         /// <summary>
         /// Getter cuts the stored text to DecimalAccuracy digits after the point, e.g. "12.3456"
-        /// with accuracy 2 shows "12.34". It expects a '.' and at least DecimalAccuracy digits
+        /// with accuracy 2 shows "12.34". It expects a '.' or ',' and at least DecimalAccuracy digits
         /// after it, which the setter's four-decimal formatting supplies.
         /// </summary>
         public string CircFrameCentPosXScreen {
             get {
                 string[] resultString;
-                resultString = _circFrameCentPosXScreen.Split('.');
-                return resultString[0] + "." + resultString[1].Substring(0, DecimalAccuracy);
+                resultString = _circFrameCentPosXScreen.Split('.', ',');
+                return resultString[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + resultString[1].Substring(0, DecimalAccuracy);
             }
             set {
                 value = HelperFunctions.CheckValueEmpty(value, "0.0000");
@@ -184,8 +185,8 @@ namespace PlasmaInterconStandalone.ViewModel {
         public string CircFrameCentPosYScreen {
             get {
                 string[] resultString;
-                resultString = _circFrameCentPosYScreen.Split('.');
-                return resultString[0] + "." + resultString[1].Substring(0, DecimalAccuracy);
+                resultString = _circFrameCentPosYScreen.Split('.', ',');
+                return resultString[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + resultString[1].Substring(0, DecimalAccuracy);
             }
             set {
                 value = HelperFunctions.CheckValueEmpty(value, "0.0000");
@@ -281,8 +282,8 @@ namespace PlasmaInterconStandalone.ViewModel {
         public string CircFrameDiaScreen {
             get {
                 string[] resultString;
-                resultString = _circFrameDiaScreen.Split('.');
-                return resultString[0] + "." + resultString[1].Substring(0, DecimalAccuracy);
+                resultString = _circFrameDiaScreen.Split('.', ',');
+                return resultString[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + resultString[1].Substring(0, DecimalAccuracy);
             }
             set {
                 value = HelperFunctions.CheckValueEmpty(value, "0.0000");

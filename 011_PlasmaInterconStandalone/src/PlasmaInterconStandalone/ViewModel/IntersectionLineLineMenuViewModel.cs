@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using static PlasmaInterconStandalone.Geometry;
 using System.Windows;
 
@@ -182,14 +183,12 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // This cuts the text after '.', so it truncates rather than rounds to
+                    // This cuts the text after '.' or ',', so it truncates rather than rounds to
                     // DecimalAccuracy decimals. For example, stored "12.3457" with DecimalAccuracy
-                    // 2 shows "12.34". The stored text must contain '.' followed by at least
-                    // DecimalAccuracy digits. The setter's "0.0000" format provides four digits,
-                    // and the split only finds the separator when the current culture formats
-                    // decimals with '.'.
-                    string[] words = _line1X1Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    // 2 shows "12.34". The stored text must contain '.' or ',' followed by at least
+                    // DecimalAccuracy digits. The setter's "0.0000" format provides four digits.
+                    string[] words = _line1X1Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -246,7 +245,7 @@ namespace PlasmaInterconStandalone.ViewModel
                         // This parses the raw stored text, so it must run before the reformatting
                         // on the next line replaces it.
                         Line1X1 = Convert.ToDouble(_line1X1Screen);
-                        // Reformatting guarantees the '.' and the four decimals that the getter's
+                        // Reformatting guarantees the '.' or ',' and the four decimals that the getter's
                         // split needs. For example, 5 becomes "5.0000" and 1.23456 becomes
                         // "1.2346".
                         _line1X1Screen = string.Format("{0:0.0000}", _line1X1);
@@ -302,8 +301,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line1Y1Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line1Y1Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -387,8 +386,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line1X2Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line1X2Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -472,8 +471,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line1Y2Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line1Y2Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -558,8 +557,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line1AngleScreen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line1AngleScreen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -640,8 +639,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line2X1Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line2X1Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -725,8 +724,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line2Y1Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line2Y1Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -810,8 +809,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line2X2Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line2X2Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -895,8 +894,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line2Y2Screen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line2Y2Screen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -980,8 +979,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _line2AngleScreen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _line2AngleScreen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -1067,8 +1066,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _intersectionXScreen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _intersectionXScreen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -1089,8 +1088,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] words = _intersectionYScreen.Split('.');
-                    return words[0] + "." + words[1].Substring(0, DecimalAccuracy);
+                    string[] words = _intersectionYScreen.Split('.', ',');
+                    return words[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + words[1].Substring(0, DecimalAccuracy);
                 }
             }
             set

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
@@ -116,11 +117,11 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] parts = _lineEndXScreen.Split('.');
+                string[] parts = _lineEndXScreen.Split('.', ',');
                 // Shows at most DecimalAccuracy fraction digits of the stored text. The stored
-                // text needs a '.' and at least that many digits after it, so "12" with no point,
+                // text needs a '.' or ',' and at least that many digits after it, so "12" with no point,
                 // or "1.5" with DecimalAccuracy 4, would throw here.
-                return parts[0] + "." + parts[1].Substring(0, DecimalAccuracy);
+                return parts[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + parts[1].Substring(0, DecimalAccuracy);
             }
             set
             {
@@ -177,7 +178,7 @@ namespace PlasmaInterconStandalone.ViewModel
                         }
                         // After the recompute, the stored text is rewritten from the numeric
                         // backer in four-place form, so "12" becomes "12.0000". The getter's
-                        // Split('.') relies on that point being present.
+                        // Split('.', ',') relies on that point being present.
                         _lineEndXScreen = string.Format("{0:0.0000}", _lineEndX);
                         OnPropertyChanged("LineEndXScreen");
                     }
@@ -235,8 +236,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] parts = _lineEndYScreen.Split('.');
-                return parts[0] + "." + parts[1].Substring(0, DecimalAccuracy);
+                string[] parts = _lineEndYScreen.Split('.', ',');
+                return parts[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + parts[1].Substring(0, DecimalAccuracy);
             }
             set
             {
@@ -330,8 +331,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] parts = _lineAngleScreen.Split('.');
-                return parts[0] + "." + parts[1].Substring(0, DecimalAccuracy);
+                string[] parts = _lineAngleScreen.Split('.', ',');
+                return parts[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + parts[1].Substring(0, DecimalAccuracy);
             }
             set
             {
@@ -434,8 +435,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] parts = _lineLengthScreen.Split('.');
-                return parts[0] + "." + parts[1].Substring(0, DecimalAccuracy);
+                string[] parts = _lineLengthScreen.Split('.', ',');
+                return parts[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + parts[1].Substring(0, DecimalAccuracy);
             }
             set
             {
@@ -535,8 +536,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] parts = _lineConnectRadiusScreen.Split('.');
-                return parts[0] + "." + parts[1].Substring(0, DecimalAccuracy);
+                string[] parts = _lineConnectRadiusScreen.Split('.', ',');
+                return parts[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + parts[1].Substring(0, DecimalAccuracy);
             }
             set
             {

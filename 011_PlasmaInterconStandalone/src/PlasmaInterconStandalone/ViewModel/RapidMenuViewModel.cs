@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -176,11 +177,11 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                // Assumes the stored text contains a '.' and at least DecimalAccuracy digits after
+                // Assumes the stored text contains a '.' or ',' and at least DecimalAccuracy digits after
                 // it. The setters always store four decimals, so DecimalAccuracy can be at most 4.
                 // Digits are cut off, not rounded: "12.3456" with an accuracy of 2 shows "12.34".
-                string[] splitNumber = _rapidEndXScreen.Split('.');
-                return splitNumber[0] + "." + splitNumber[1].Substring(0, DecimalAccuracy);
+                string[] splitNumber = _rapidEndXScreen.Split('.', ',');
+                return splitNumber[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + splitNumber[1].Substring(0, DecimalAccuracy);
 
             }
 
@@ -250,7 +251,7 @@ namespace PlasmaInterconStandalone.ViewModel
                             RapidEndX = Convert.ToDouble(_rapidEndXScreen);
                         }
                         // The stored text is reformatted to four decimals so that the getter
-                        // always finds a '.' and at least four digits after it.
+                        // always finds a '.' or ',' and at least four digits after it.
                         _rapidEndXScreen = string.Format("{0:0.0000}", _rapidEndX);
                         OnPropertyChanged("RapidEndXScreen");
                     }
@@ -318,8 +319,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] splitNumber = _rapidEndYScreen.Split('.');
-                return splitNumber[0] + "." + splitNumber[1].Substring(0, DecimalAccuracy);
+                string[] splitNumber = _rapidEndYScreen.Split('.', ',');
+                return splitNumber[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + splitNumber[1].Substring(0, DecimalAccuracy);
 
             }
 
@@ -438,8 +439,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] splitNumber = _rapidAngScreen.Split('.');
-                return splitNumber[0] + "." + splitNumber[1].Substring(0, DecimalAccuracy);
+                string[] splitNumber = _rapidAngScreen.Split('.', ',');
+                return splitNumber[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + splitNumber[1].Substring(0, DecimalAccuracy);
 
             }
 
@@ -560,8 +561,8 @@ namespace PlasmaInterconStandalone.ViewModel
         {
             get
             {
-                string[] splitNumber = _rapidLengthScreen.Split('.');
-                return splitNumber[0] + "." + splitNumber[1].Substring(0, DecimalAccuracy);
+                string[] splitNumber = _rapidLengthScreen.Split('.', ',');
+                return splitNumber[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + splitNumber[1].Substring(0, DecimalAccuracy);
 
             }
 

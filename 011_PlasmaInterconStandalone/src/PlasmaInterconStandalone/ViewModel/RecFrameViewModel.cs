@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -244,7 +245,7 @@ namespace PlasmaInterconStandalone.ViewModel
                             changed = false;
                         }
                         // The stored text is always rewritten with four decimals. The getter
-                        // depends on that, because it needs a '.' and at least DecimalAccuracy
+                        // depends on that, because it needs a '.' or ',' and at least DecimalAccuracy
                         // digits after it.
                         _recFrameCentPosXScreen = string.Format("{0:0.0000}", _recFrameCentPosX);
                         OnPropertyChanged("RecFramePosXScreen");
@@ -287,11 +288,11 @@ namespace PlasmaInterconStandalone.ViewModel
             get
             {
                 // Example: with stored text "12.5000" and DecimalAccuracy 2, this shows "12.50".
-                // Text with no '.' would make a[1] go out of range, so the setters must keep the
+                // Text with no '.' or ',' would make a[1] go out of range, so the setters must keep the
                 // four-decimal format.
-                String[] a = _recFrameCentPosXScreen.Split('.');
+                String[] a = _recFrameCentPosXScreen.Split('.', ',');
 
-                return a[0] + "." + a[1].Substring(0, DecimalAccuracy);
+                return a[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + a[1].Substring(0, DecimalAccuracy);
             }
         }
 
@@ -396,9 +397,9 @@ namespace PlasmaInterconStandalone.ViewModel
             }
             get
             {
-                String[] a = _recFrameCentPosYScreen.Split('.');
+                String[] a = _recFrameCentPosYScreen.Split('.', ',');
 
-                return a[0] + "." + a[1].Substring(0, DecimalAccuracy);
+                return a[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + a[1].Substring(0, DecimalAccuracy);
             }
         }
 
@@ -534,9 +535,9 @@ namespace PlasmaInterconStandalone.ViewModel
             }
             get
             {
-                String[] a = _recFrameLengthScreen.Split('.');
+                String[] a = _recFrameLengthScreen.Split('.', ',');
 
-                return a[0] + "." + a[1].Substring(0, DecimalAccuracy);
+                return a[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + a[1].Substring(0, DecimalAccuracy);
             }
         }
 
@@ -639,9 +640,9 @@ namespace PlasmaInterconStandalone.ViewModel
             }
             get
             {
-                String[] a = _recFrameWidthScreen.Split('.');
+                String[] a = _recFrameWidthScreen.Split('.', ',');
 
-                return a[0] + "." + a[1].Substring(0, DecimalAccuracy);
+                return a[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + a[1].Substring(0, DecimalAccuracy);
             }
         }
 
@@ -743,9 +744,9 @@ namespace PlasmaInterconStandalone.ViewModel
             }
             get
             {
-                String[] a = _recFrameCornRadScreen.Split('.');
+                String[] a = _recFrameCornRadScreen.Split('.', ',');
 
-                return a[0] + "." + a[1].Substring(0, DecimalAccuracy);
+                return a[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + a[1].Substring(0, DecimalAccuracy);
             }
         }
 

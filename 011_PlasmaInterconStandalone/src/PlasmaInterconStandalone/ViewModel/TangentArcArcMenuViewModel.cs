@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using PlasmaInterconStandalone.MessageBox;
 
@@ -94,11 +95,11 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // The text is cut at the first '.', so it must contain one with at least
+                    // The text is cut at the first '.' or ',', so it must contain one with at least
                     // DecimalAccuracy digits after it. Setters store four decimals, so "12.5" is
                     // held as "12.5000" and shown as "12.50" when DecimalAccuracy is 2.
-                    string[] split = _circle1XScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _circle1XScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -193,10 +194,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // This getter has the same rule as Circle1XScreen: a '.' is needed, followed
+                    // This getter has the same rule as Circle1XScreen: a '.' or ',' is needed, followed
                     // by at least DecimalAccuracy digits.
-                    string[] split = _circle1YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _circle1YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -275,9 +276,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // The cut at '.' needs the four-decimal text written by the setter.
-                    string[] split = _circle1RadiusScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    // The cut at '.' or ',' needs the four-decimal text written by the setter.
+                    string[] split = _circle1RadiusScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -356,10 +357,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // The stored text is split at '.', so it must contain one with at least
+                    // The stored text is split at '.' or ',', so it must contain one with at least
                     // DecimalAccuracy digits after it.
-                    string[] split = _circle2XScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _circle2XScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -437,10 +438,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // Same rule as the other getters: the '.' must be followed by at least
+                    // Same rule as the other getters: the '.' or ',' must be followed by at least
                     // DecimalAccuracy digits.
-                    string[] split = _circle2YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _circle2YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -516,9 +517,9 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // The getter cuts the four-decimal text at '.' down to DecimalAccuracy digits.
-                    string[] split = _circle2RadiusScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    // The getter cuts the four-decimal text at '.' or ',' down to DecimalAccuracy digits.
+                    string[] split = _circle2RadiusScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -597,10 +598,10 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    // CheckTangents writes four decimals here, so the cut at '.' has enough digits
+                    // CheckTangents writes four decimals here, so the cut at '.' or ',' has enough digits
                     // for DecimalAccuracy up to 4.
-                    string[] split = _tanXScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _tanXScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -621,8 +622,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 }
                 else
                 {
-                    string[] split = _tanYScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    string[] split = _tanYScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set { _tanYScreen = value; OnPropertyChanged("TanYScreen"); }
@@ -716,7 +717,7 @@ namespace PlasmaInterconStandalone.ViewModel
             {
                 A = p1;
                 // Four decimals are written so that the TanX and TanY getters can cut the text at
-                // '.' down to DecimalAccuracy digits.
+                // '.' or ',' down to DecimalAccuracy digits.
                 TanXScreen = string.Format("{0:0.0000}", A.X);
                 TanYScreen = string.Format("{0:0.0000}", A.Y);
                 // With a single result, both the shown solution and the solution count are set to

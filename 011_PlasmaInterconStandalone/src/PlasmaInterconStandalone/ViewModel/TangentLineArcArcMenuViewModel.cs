@@ -1,6 +1,7 @@
 using PlasmaInterconStandalone;
 using PlasmaInterconStandalone.MessageBox;
 using System;
+using System.Globalization;
 
 namespace PlasmaInterconStandalone.ViewModel
 {
@@ -175,12 +176,12 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle1XScreen.Split('.');
+                    split = _circle1XScreen.Split('.', ',');
                     // The stored string is cut to DecimalAccuracy digits after the separator,
                     // without rounding. This needs a separator and at least DecimalAccuracy
                     // fractional digits. The setter's four-decimal format gives four, so
                     // DecimalAccuracy above 4 would make Substring throw.
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -275,8 +276,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle1YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _circle1YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -355,8 +356,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle1RadiusScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _circle1RadiusScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
 
             }
@@ -435,8 +436,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle2XScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _circle2XScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -514,8 +515,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle2YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _circle2YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -592,8 +593,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _circle2RadiusScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _circle2RadiusScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -675,8 +676,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _tan1XScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _tan1XScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -696,8 +697,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _tan1YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _tan1YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -717,8 +718,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _tan2XScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _tan2XScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
@@ -738,8 +739,8 @@ namespace PlasmaInterconStandalone.ViewModel
                 else
                 {
                     string[] split;
-                    split = _tan2YScreen.Split('.');
-                    return split[0] + "." + split[1].Substring(0, DecimalAccuracy);
+                    split = _tan2YScreen.Split('.', ',');
+                    return split[0] + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + split[1].Substring(0, DecimalAccuracy);
                 }
             }
             set
