@@ -3649,8 +3649,8 @@ namespace MivoLor
                     homing_type = HomingType.UNKNOWN;
                     return ReturnCode.ERROR_INVALID_RETURN;
                 }
-                // HomingTypes 0 - 4 are reserved for future use so interpreter will return only >=5
-                homing_type = (HomingType)Math.Max((int)HomingType.UNKNOWN, homingTypeNum);
+                // HomingTypes 0 - 4 are the known types; anything larger is reported as UNKNOWN
+                homing_type = (HomingType)Math.Min((int)HomingType.UNKNOWN, homingTypeNum);
                 return retVal;
             }
 

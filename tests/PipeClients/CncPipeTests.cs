@@ -157,6 +157,15 @@ namespace Tests.PipeClients
         }
 
         [Fact]
+        public void State_MachineHomeAtPowerUp_SetThenGet()
+        {
+            pipe.state.SetMachineHomeAtPowerUp(State.HomingType.HOMESWITCH);
+            pipe.state.GetMachineHomeAtPowerUp(out State.HomingType homingType);
+
+            Assert.Equal(State.HomingType.HOMESWITCH, homingType);
+        }
+
+        [Fact]
         public void PushedMessage_ReachesMessageReceived()
         {
             var received = new List<InboundComm.CommPacket>();
