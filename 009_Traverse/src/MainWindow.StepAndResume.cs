@@ -546,12 +546,13 @@ namespace Traverse
                 ExecuteJob(Constants.Directory + "resume_job.rsm");
             }
 
-            // Busy-waits until the controller reports an automatic run in progress. loadingRSM
-            // therefore stays set for the entire load, and this never returns if the job fails to
-            // start.
+            // Busy-waits until the controller reports an automatic run in progress, for at most
+            // 10 seconds, so a job that fails to start doesn't hang the button logic. loadingRSM
+            // therefore stays set for the entire load.
             IOState jobState;
+            DateTime giveUp = DateTime.Now.AddSeconds(10);
             do APIUtils.GetPcSystemVariableBit(PcToMpuSysVarBit.AutoOperationInProgressPcToMpuFlag, out jobState);
-            while (jobState != IOState.IO_LOGICAL_1);
+            while (jobState != IOState.IO_LOGICAL_1 && DateTime.Now < giveUp);
 
             loadingRSM = false;
             cycleStartHit = true;
