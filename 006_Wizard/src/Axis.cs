@@ -264,6 +264,7 @@ namespace Wizard
             MainWindow.skin.axis.SetScrewPitch(skinningAxis, TurnRatio);
             MainWindow.skin.axis.SetCountsPerTurn(skinningAxis, StepsPerRev);
             MainWindow.skin.axis.SetLashComp(skinningAxis, LashComp);
+            MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG, FastJogRate);
             MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS, FastJogPositiveRate);
             MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS, FastJogMinusRate);
             MainWindow.skin.axis.SetRate(skinningAxis, MivoLor.CNCPipe.Axis.Rate.HOME_JOG, HomingRate);
