@@ -47,7 +47,6 @@ namespace Wizard.Pages.Views
         public ATCSetup(Data data)
         {
             InitializeComponent();
-            Load(data);
 
             // Items Source for ATCTypeCombobox
             if (MainWindow.mainWindow.IsMill || MainWindow.mainWindow.IsRouter)
@@ -72,6 +71,7 @@ namespace Wizard.Pages.Views
                 ATCLicenseNote.Text = nonAcornRequirements;
             }
 
+            Load(data);
             SetBindings();
             HandleSettings();
 
