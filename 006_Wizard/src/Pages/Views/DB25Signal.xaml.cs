@@ -70,10 +70,15 @@ namespace Wizard.Pages.Views
             pinMapEnableComboBox.IsChecked = data.DB25Signal.AcornDB25Table.mapEnable == 1;
 
             //Record the widths for the two collapsable columns
-            previousSignalColumnWidth = GridPinMapping.ColumnDefinitions[Grid.GetColumn(signalNameLabel)].Width;
-            // Record both widths before DetermineHeaderType can collapse the columns. The widths
-            // read afterwards would be the collapsed ones and could not restore the layout.
-            previousPinColumnWidth = GridPinMapping.ColumnDefinitions[Grid.GetColumn(db25PinConfigLabel)].Width;
+            // The two columns are always collapsed together. When an earlier Load left them at width
+            // 0, the widths recorded then are kept.
+            if (GridPinMapping.ColumnDefinitions[Grid.GetColumn(signalNameLabel)].Width.Value != 0)
+            {
+                previousSignalColumnWidth = GridPinMapping.ColumnDefinitions[Grid.GetColumn(signalNameLabel)].Width;
+                // Record both widths before DetermineHeaderType can collapse the columns. The widths
+                // read afterwards would be the collapsed ones and could not restore the layout.
+                previousPinColumnWidth = GridPinMapping.ColumnDefinitions[Grid.GetColumn(db25PinConfigLabel)].Width;
+            }
 
             // Runs last, after the checkbox and widths are set. For a screw terminal it overrides
             // the loaded mapEnable with 0.
