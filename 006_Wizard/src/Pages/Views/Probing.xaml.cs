@@ -312,8 +312,12 @@ namespace Wizard.Pages.Views
       }
       else
       {
-        // Write the value immediately to the CNC axis.
-        MainWindow.skin.axis.SetCountsPerTurn(MivoLor.CNCPipe.Axes.AXIS_3, Convert.ToDouble(jogRate));
+        // Write the value immediately to the CNC axis. The box's grid column is its axis number, and
+        // its row picks the probe rate: 1 slow, 2 fast minus, 3 fast plus.
+        int row = Grid.GetRow((TextBox) sender);
+        var rate = row == 1 ? MivoLor.CNCPipe.Axis.Rate.SLOW_JOG_PROBE
+          : row == 2 ? MivoLor.CNCPipe.Axis.Rate.FAST_JOG_MINUS_PROBE : MivoLor.CNCPipe.Axis.Rate.FAST_JOG_PLUS_PROBE;
+        MainWindow.skin.axis.SetRate((MivoLor.CNCPipe.Axes)(Grid.GetColumn((TextBox) sender) - 1), rate, Convert.ToDouble(jogRate));
       }
     }
 
