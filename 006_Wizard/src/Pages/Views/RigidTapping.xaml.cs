@@ -55,12 +55,14 @@ namespace Wizard.Pages.Views
             {
                 data.SpindleSetup.RigidTappingIsEnabled = false;
             }
-            data.SpindleSetup.MinimumRigidTappingRpm = Convert.ToDouble(rigidTappingMinRigidTappingSpinSpeedTextBox.Text);
-            data.SpindleSetup.DurationforMinTappingRpm = Convert.ToDouble(rigidTappingDurationOfMinSpinSpeedTextBox.Text);
-            data.SpindleSetup.SpindleDrift = Convert.ToDouble(rigidTappingSpindleDriftTextBox.Text);
-            data.SpindleSetup.SpindleDecelTime = Convert.ToDouble(rigidTappingSpindleAccelTextBox.Text);
-            data.SpindleSetup.RigidTappingAccelDistance = Convert.ToDouble(rigidTappingAccelDistTextBox.Text);
-            data.SpindleSetup.RigidTappingSyncDistance = Convert.ToDouble(rigidTappingZSyncDistTextBox.Text);
+            // Empty or non-numeric text keeps the stored value, and Save then returns false.
+            bool valid = true;
+            if (double.TryParse(rigidTappingMinRigidTappingSpinSpeedTextBox.Text, out double minRpm)) data.SpindleSetup.MinimumRigidTappingRpm = minRpm; else valid = false;
+            if (double.TryParse(rigidTappingDurationOfMinSpinSpeedTextBox.Text, out double minRpmDuration)) data.SpindleSetup.DurationforMinTappingRpm = minRpmDuration; else valid = false;
+            if (double.TryParse(rigidTappingSpindleDriftTextBox.Text, out double drift)) data.SpindleSetup.SpindleDrift = drift; else valid = false;
+            if (double.TryParse(rigidTappingSpindleAccelTextBox.Text, out double decelTime)) data.SpindleSetup.SpindleDecelTime = decelTime; else valid = false;
+            if (double.TryParse(rigidTappingAccelDistTextBox.Text, out double accelDistance)) data.SpindleSetup.RigidTappingAccelDistance = accelDistance; else valid = false;
+            if (double.TryParse(rigidTappingZSyncDistTextBox.Text, out double syncDistance)) data.SpindleSetup.RigidTappingSyncDistance = syncDistance; else valid = false;
             // Substring(1) drops the first character whatever it is, so an entry typed without the
             // leading "M" loses its first digit. An empty box throws here.
             data.SpindleSetup.MfuncToRunBottomOfG84 = Convert.ToDouble(rigidTappingMFuncBottomOfHole84TextBox.Text.Substring(1)); // Truncate "M" from input text
@@ -76,7 +78,7 @@ namespace Wizard.Pages.Views
             if (data.SpindleSetup.DoNotWaitForIndexPulse) data.SpindleSetup.RigidTappingEnabledBits += 2;
             if (data.SpindleSetup.AllowSpindleOverride) data.SpindleSetup.RigidTappingEnabledBits += 4;
 
-            return true;
+            return valid;
         }
 
     }
