@@ -34,8 +34,7 @@ namespace Wizard.Pages.Views
             rigidTappingSpindleAccelTextBox.Text = data.SpindleSetup.SpindleDecelTime.ToString();
             rigidTappingAccelDistTextBox.Text = data.SpindleSetup.RigidTappingAccelDistance.ToString();
             rigidTappingZSyncDistTextBox.Text = data.SpindleSetup.RigidTappingSyncDistance.ToString();
-            // M codes are shown with an "M" prefix; Save strips the first character, so the prefix
-            // must stay the first character of the text.
+            // M codes are shown with an "M" prefix; Save takes the number with or without it.
             rigidTappingMFuncBottomOfHole84TextBox.Text = "M" + data.SpindleSetup.MfuncToRunBottomOfG84.ToString();
             rigidTappingMFuncBottomOfHole74TextBox.Text = "M" + data.SpindleSetup.MfuncToRunBottomOfG74.ToString();
         }
@@ -63,10 +62,9 @@ namespace Wizard.Pages.Views
             if (double.TryParse(rigidTappingSpindleAccelTextBox.Text, out double decelTime)) data.SpindleSetup.SpindleDecelTime = decelTime; else valid = false;
             if (double.TryParse(rigidTappingAccelDistTextBox.Text, out double accelDistance)) data.SpindleSetup.RigidTappingAccelDistance = accelDistance; else valid = false;
             if (double.TryParse(rigidTappingZSyncDistTextBox.Text, out double syncDistance)) data.SpindleSetup.RigidTappingSyncDistance = syncDistance; else valid = false;
-            // Substring(1) drops the first character whatever it is, so an entry typed without the
-            // leading "M" loses its first digit. An empty box throws here.
-            data.SpindleSetup.MfuncToRunBottomOfG84 = Convert.ToDouble(rigidTappingMFuncBottomOfHole84TextBox.Text.Substring(1)); // Truncate "M" from input text
-            data.SpindleSetup.MfuncToRunBottomOfG74 = Convert.ToDouble(rigidTappingMFuncBottomOfHole74TextBox.Text.Substring(1)); // Truncate "M" from input text
+            // The leading "M" is optional, so "M5" and "5" both store 5.
+            if (double.TryParse(rigidTappingMFuncBottomOfHole84TextBox.Text.TrimStart('M', 'm'), out double mfunc84)) data.SpindleSetup.MfuncToRunBottomOfG84 = mfunc84; else valid = false; // Truncate "M" from input text
+            if (double.TryParse(rigidTappingMFuncBottomOfHole74TextBox.Text.TrimStart('M', 'm'), out double mfunc74)) data.SpindleSetup.MfuncToRunBottomOfG74 = mfunc74; else valid = false; // Truncate "M" from input text
             data.SpindleSetup.DoNotWaitForIndexPulse = (bool)rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked;
             data.SpindleSetup.AllowSpindleOverride = (bool)rigidTappingAllowSpindleOverrideCheckBox.IsChecked;
 
