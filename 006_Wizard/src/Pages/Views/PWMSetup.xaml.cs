@@ -283,8 +283,9 @@ namespace Wizard.Pages.Views
         }
 
         /// <summary>
-        /// Checking the box sets 1000 Hz on Acorn, or index 2 (1221 Hz) on other boards. On Acorn
-        /// it also frees output 2 and moves the "PWM Output" definition onto it.
+        /// Checking the box sets 1000 Hz in the text box, or index 2 (1221 Hz) on Acorn Six and
+        /// Hickory, which use the fixed list. On Acorn it also frees output 2 and moves the "PWM
+        /// Output" definition onto it.
         /// </summary>
         private void PWMEnableBox_Click(object sender, RoutedEventArgs e)
         {
@@ -305,8 +306,10 @@ namespace Wizard.Pages.Views
                         }
                     } 
                 }
-                else
+                else if (MainWindow.mainWindow.IsAcornSix || MainWindow.mainWindow.IsHickory)
                     frequencyComboBox.SelectedIndex = 2;
+                else
+                    frequencyInput.Text = "1000";
             }
             else
             {
