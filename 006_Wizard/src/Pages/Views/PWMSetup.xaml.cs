@@ -329,7 +329,7 @@ namespace Wizard.Pages.Views
                 VFDRadio.IsChecked = false;
                 BLDCRadio.IsChecked = false;
                 pwmEnableBox.IsChecked = true;
-                if (MainWindow.mainWindow.IsAcorn)
+                if (!MainWindow.mainWindow.IsAcornSix && !MainWindow.mainWindow.IsHickory)
                     frequencyInput.Text = "1000";
                 else
                     frequencyComboBox.SelectedIndex = 2;
@@ -344,9 +344,9 @@ namespace Wizard.Pages.Views
                 VFDRadio.IsChecked = false;
                 BLDCRadio.IsChecked = false;
                 pwmEnableBox.IsChecked = true;
-                // J Tech uses 5000 Hz on Acorn and the nearest fixed entry, 4883 Hz, on other
-                // boards. The remaining types use 1000 Hz or 1221 Hz.
-                if (MainWindow.mainWindow.IsAcorn)
+                // J Tech uses 5000 Hz in the text box and the nearest fixed entry, 4883 Hz, on
+                // Acorn Six and Hickory. The remaining types use 1000 Hz or 1221 Hz.
+                if (!MainWindow.mainWindow.IsAcornSix && !MainWindow.mainWindow.IsHickory)
                     frequencyInput.Text = "5000";
                 else
                     frequencyComboBox.SelectedIndex = 3;
@@ -392,7 +392,7 @@ namespace Wizard.Pages.Views
                 jtechRadio.IsChecked = false;
                 VFDRadio.IsChecked = false;
                 pwmEnableBox.IsChecked = true;
-                if (MainWindow.mainWindow.IsAcorn)
+                if (!MainWindow.mainWindow.IsAcornSix && !MainWindow.mainWindow.IsHickory)
                     frequencyInput.Text = "1000";
                 else
                     frequencyComboBox.SelectedIndex = 2;
@@ -449,7 +449,7 @@ namespace Wizard.Pages.Views
                 jtechRadio.IsChecked = false;
                 BLDCRadio.IsChecked = false;
                 pwmEnableBox.IsChecked = true;
-                if (MainWindow.mainWindow.IsAcorn)
+                if (!MainWindow.mainWindow.IsAcornSix && !MainWindow.mainWindow.IsHickory)
                     frequencyInput.Text = "1000";
                 else
                     frequencyComboBox.SelectedIndex = 2;
