@@ -196,8 +196,9 @@ namespace Wizard.Pages.Views
 				TextBoxSlaveAxisAlignment.IsEnabled = false;
 				TextBoxDeadbandDistance.IsEnabled = false;
 				TextBoxFeedrate.IsEnabled = false;
-				// Unpairing falls back to manual squaring, so Save's FigureOutHomeFileType does
-				// not keep an automatic homing file.
+				// Unpairing falls back to manual squaring, which Save stores as the squaring mode.
+				// The box is disabled, so Save's FigureOutHomeFileType leaves the homing file type as
+				// it is.
 				ComboBoxAxesSquaring.SelectedItem = comboBoxAxesSquaringItems[0];
 			}
 		}
