@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows;
 using PlasmaInterconStandalone;
@@ -240,6 +241,25 @@ namespace Tests.PlasmaInterconStandalone
         }
 
         static Point FromAngle(double degrees) => MathHelp.FindEndPoint(new Point(0, 0), 1, degrees);
+
+        // Line 1 is given by its second end point and angle and line 2 by its angle alone, each
+        // entry marked as the setters mark it (they and the constructor reach WPF types, so the
+        // fields are set here): there is no line 2 to meet, so nothing is worked out.
+        [Fact]
+        public void IntersectionLineLine_NoLine2Point_NothingWorkedOut()
+        {
+            var menu = (IntersectionLineLineMenuViewModel)FormatterServices.GetUninitializedObject(typeof(IntersectionLineLineMenuViewModel));
+            var fields = typeof(IntersectionLineLineMenuViewModel).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).ToDictionary(f => f.Name);
+            foreach (var f in fields.Values)
+                f.SetValue(menu, f.Name.EndsWith("Screen") && !f.Name.EndsWith("AstScreen") ? "UNKNOWN" : "");
+            foreach (var (field, value) in new[] { ("_line1X2", "10"), ("_line1Y2", "5"), ("_line1Angle", "0"), ("_line2Angle", "90") })
+            {
+                fields[field + "Screen"].SetValue(menu, value);
+                fields[field + "AstScreen"].SetValue(menu, "*");
+            }
+            menu.TryCalculations();
+            Assert.Equal(("UNKNOWN", ""), (menu.IntersectionXScreen, menu.UserMessage));
+        }
 
         [Theory]
         [InlineData("2*(3+4)", 0, 14)]

@@ -1429,7 +1429,7 @@ namespace PlasmaInterconStandalone.ViewModel
             else if (_line1X1AstScreen == "*" && _line1Y1AstScreen == "*" && _line1AngleAstScreen == "*" 
                     && _line2AngleAstScreen == "*"
                     && ((_line2X1AstScreen == "*" && _line2Y1AstScreen == "*") || 
-                        (_line1X2AstScreen == "*" && _line1Y2AstScreen == "*")))
+                        (_line2X2AstScreen == "*" && _line2Y2AstScreen == "*")))
             {
                 // CALCULATE LINE 1'S MISSING ELEMENTS
                 // CALCULATE OTHER POINT ON LINE 2
@@ -1489,7 +1489,7 @@ namespace PlasmaInterconStandalone.ViewModel
             else if (_line1X2AstScreen == "*" && _line1Y2AstScreen == "*" && _line1AngleAstScreen == "*"
                     && _line2AngleAstScreen == "*" &&
                         ((_line2X1AstScreen == "*" && _line2Y1AstScreen == "*") ||
-                        (_line1X2AstScreen == "*" && _line1Y2AstScreen == "*"))){
+                        (_line2X2AstScreen == "*" && _line2Y2AstScreen == "*"))){
 
                 // CALCULATE LINE 1'S MISSING ELEMENTS
                 // CALCULATE OTHER POINT ON LINE 2
