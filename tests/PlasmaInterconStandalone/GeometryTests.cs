@@ -206,6 +206,8 @@ namespace Tests.PlasmaInterconStandalone
             Near(new Point(0, 1), new Point(turned.ShadowStartX, turned.ShadowStartY));
             Near(new Point(-1, 0), new Point(turned.ShadowEndX, turned.ShadowEndY));
             Near(new Point(-1, 0), turned.EventBezierPoints[turned.EventBezierPoints.Count - 1]);
+            var doubled = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Scale, Point = new Point(2, 2) }, arc)[0];
+            Assert.Equal((2.0, 0.0, 2.0), (doubled.ArcRad, doubled.ShadowEndX, doubled.ShadowEndY));
 
             var aboutPoint = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90, Point = new Point(3, 4) }, line)[0];
             Near(new Point(3, 4), new Point(aboutPoint.ShadowEndX, aboutPoint.ShadowEndY));

@@ -196,9 +196,10 @@ namespace PlasmaInterconStandalone
             data.Type = Data.Shape.Arc;
             data.KerfOff = currData.KerfOff;
             data.ArcDir = currData.ArcDir;
-            // Radius and sweep are copied unchanged, so under non-uniform scale or skew the arc
-            // stays circular while its end points move.
-            data.ArcRad = currData.ArcRad;
+            // The radius is scaled by the square root of the matrix's determinant, the factor of a
+            // uniform scale (1 for a turn or skew), and the sweep is copied unchanged, so under
+            // non-uniform scale or skew the arc stays circular while its end points move.
+            data.ArcRad = currData.ArcRad * Math.Sqrt(Math.Abs(transform.Matrix[0] * transform.Matrix[3] - transform.Matrix[1] * transform.Matrix[2]));
             data.ArcAngle = currData.ArcAngle;
             data.ArcAngleLess = data.ArcAngle <= 180 ? "YES" : "NO";
             data.StartX = transform.Matrix[0] * currData.StartX + transform.Matrix[2] * currData.StartY + transform.Matrix[4];
