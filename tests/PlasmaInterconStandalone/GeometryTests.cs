@@ -212,6 +212,8 @@ namespace Tests.PlasmaInterconStandalone
             var aboutPoint = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90, Point = new Point(3, 4) }, line)[0];
             Near(new Point(3, 4), new Point(aboutPoint.ShadowEndX, aboutPoint.ShadowEndY));
             Near(new Point(7, 1), new Point(aboutPoint.ShadowStartX, aboutPoint.ShadowStartY));
+            var circle = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90, Point = new Point(3, 4) }, new Data { Type = Data.Shape.Circ, CircFrameDia = 2 })[0];
+            Near(new Point(7, 1), new Point(circle.CircFrameCentX, circle.CircFrameCentY));
         }
 
         [Fact]

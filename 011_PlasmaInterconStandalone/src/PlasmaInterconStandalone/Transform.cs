@@ -113,13 +113,12 @@ namespace PlasmaInterconStandalone
                     {
                         return RotateEventsWithoutRapid(BreakRect(currData), data, 0);
                     }
-                    else if (currData.Type == Data.Shape.Arc || currData.Type == Data.Shape.Line)
+                    else if (currData.Type == Data.Shape.Arc || currData.Type == Data.Shape.Line || currData.Type == Data.Shape.Circ || currData.Type == Data.Shape.Bezier)
                     {
                         datas.Add(currData);
                         return RotateEventsWithoutRapid(datas, data, 0);
                     }
-                    // Other shapes, such as circles and curves, are returned unrotated in this
-                    // case.
+                    // Other shapes, such as rapids, are returned unrotated in this case.
                     datas.Add(currData);
                     return datas;
 
