@@ -480,7 +480,7 @@ namespace PlasmaInterconStandalone
          // Each pass reads one command letter and then all the coordinate groups that repeat it.
          // An unknown letter is consumed and ignored. Its numbers are then read as the next
          // "command", one character at a time.
-         while (!String.IsNullOrEmpty(path))
+         while (!String.IsNullOrWhiteSpace(path))
          {
             SkipWhiteSpace(path, false, out path);
 
