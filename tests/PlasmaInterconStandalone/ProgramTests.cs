@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Xml.Linq;
 using System.Windows;
 using netDxf;
 using PlasmaInterconStandalone;
@@ -130,6 +131,18 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Equal(new[] { Data.Shape.Rapid, Data.Shape.Line, Data.Shape.Line, Data.Shape.Arc, Data.Shape.Bezier }, read.Select(s => s.Type).ToArray());
             Assert.Equal((0.0, 10.0, 2), (read[4].ShadowStartX, read[4].ShadowStartY, read[4].Degree));
             Assert.Equal(new[] { new Point(-3, 5), new Point(0, 0) }, read[4].EventBezierPoints);
+        }
+
+        // Under a culture with a decimal comma, the drawing's decimal points are still read as such.
+        [Fact]
+        public void Svg_DecimalPoints_ReadUnderCommaCulture()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var svg = new SVG();
+            typeof(SVG).GetField("doc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(svg, XDocument.Parse("<svg><line x1='0.5' y1='0' x2='1.5' y2='2.5'/><circle cx='1' cy='1' r='0.25'/><path d='M 0 0 L 1.5 0'/></svg>"));
+            var steps = svg.ParseFile(out _).Where(d => d.Type != Data.Shape.Rapid).ToList();
+            Assert.Equal((0.5, 1.5, 2.5), (steps[0].ShadowStartX, steps[0].ShadowEndX, steps[0].ShadowEndY));
+            Assert.Equal((0.5, 1.5), (steps[1].CircFrameDia, steps[2].ShadowEndX));
         }
 
         // A closed outline of lines from corner to corner, drawn in the order given.

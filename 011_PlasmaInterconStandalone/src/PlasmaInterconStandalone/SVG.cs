@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Windows;
 using System.Windows.Media;
@@ -220,8 +221,8 @@ namespace PlasmaInterconStandalone
          y1 = (string)node.Attribute("y1");
          x2 = (string)node.Attribute("x2");
          y2 = (string)node.Attribute("y2");
-         Point start = new Point(Convert.ToDouble(x1), Convert.ToDouble(y1));
-         Point end = new Point(Convert.ToDouble(x2), Convert.ToDouble(y2));
+         Point start = new Point(Convert.ToDouble(x1, CultureInfo.InvariantCulture), Convert.ToDouble(y1, CultureInfo.InvariantCulture));
+         Point end = new Point(Convert.ToDouble(x2, CultureInfo.InvariantCulture), Convert.ToDouble(y2, CultureInfo.InvariantCulture));
          return Transform.ApplyTransform(GetTransform(node), HelperFunctions.LineBetweenTwoPoints(start, end));
       }
 
@@ -238,9 +239,9 @@ namespace PlasmaInterconStandalone
             PostComment = "--- Center Circ Frame ---",
             KerfOff = "Center",
             LeadInDir = "CW",
-            CircFrameCentX = Convert.ToDouble(cx),
-            CircFrameCentY = Convert.ToDouble(cy),
-            CircFrameDia = Convert.ToDouble(r) * 2,
+            CircFrameCentX = Convert.ToDouble(cx, CultureInfo.InvariantCulture),
+            CircFrameCentY = Convert.ToDouble(cy, CultureInfo.InvariantCulture),
+            CircFrameDia = Convert.ToDouble(r, CultureInfo.InvariantCulture) * 2,
             FrameType = MainViewModel.FrameTypes.Center,
             CutDir = "CW",
          };
@@ -251,7 +252,7 @@ namespace PlasmaInterconStandalone
          double startEndY = d1.CircFrameCentY + (0.5 * d1.CircFrameDia);
          d1.ShadowEndY = d1.EndY = d1.ShadowStartY = d1.StartY = startEndY;
          // A full 360° circle. The final true is passed for the clockwise cut direction.
-         d1.EventBezierPoints = ArcCalc.CalculateBezierPoints(new Point(d1.CircFrameCentX, d1.CircFrameCentY), new Point(d1.ShadowStartX, d1.ShadowStartY), new Point(d1.ShadowEndX, d1.ShadowEndY), Convert.ToDouble(r), 360.0, true);
+         d1.EventBezierPoints = ArcCalc.CalculateBezierPoints(new Point(d1.CircFrameCentX, d1.CircFrameCentY), new Point(d1.ShadowStartX, d1.ShadowStartY), new Point(d1.ShadowEndX, d1.ShadowEndY), Convert.ToDouble(r, CultureInfo.InvariantCulture), 360.0, true);
 
          return Transform.ApplyTransform(GetTransform(node), d1);
       }
@@ -274,23 +275,23 @@ namespace PlasmaInterconStandalone
          RecFrameViewModel temp = new RecFrameViewModel(new MainViewModel(), new List<Data>(), 0, false);
          temp.FrameTypeScreen = MainViewModel.FrameTypes.Center.ToString();
          temp.RecFramePosType = MainViewModel.PositionTypes.LowerLeft;
-         double posx = Convert.ToDouble(x);
-         double posy = Convert.ToDouble(y);
+         double posx = Convert.ToDouble(x, CultureInfo.InvariantCulture);
+         double posy = Convert.ToDouble(y, CultureInfo.InvariantCulture);
          temp.RecFramePosXScreen = posx.ToString();
          temp.RecFramePosYScreen = posy.ToString();
-         temp.RecFrameWidthScreen = height;
-         temp.RecFrameLengthScreen = width;
+         temp.RecFrameWidthScreen = Convert.ToDouble(height, CultureInfo.InvariantCulture).ToString();
+         temp.RecFrameLengthScreen = Convert.ToDouble(width, CultureInfo.InvariantCulture).ToString();
 
          // Rounded corners are handled only when both rx and ry are present. Equal radii smaller
          // than the width become a corner radius. Equal radii at or beyond the width turn the
          // shape into a circle. Unequal radii go through the elliptic corner builder.
          if (!(String.IsNullOrEmpty(rx) || String.IsNullOrEmpty(ry)))
          {
-            double radx = Convert.ToDouble(rx);
-            double rady = Convert.ToDouble(ry);
-            double wide = Convert.ToDouble(width);
+            double radx = Convert.ToDouble(rx, CultureInfo.InvariantCulture);
+            double rady = Convert.ToDouble(ry, CultureInfo.InvariantCulture);
+            double wide = Convert.ToDouble(width, CultureInfo.InvariantCulture);
             if (radx == rady && radx < wide)
-               temp.RecFrameCornRadScreen = rx;
+               temp.RecFrameCornRadScreen = radx.ToString();
             else if (radx == rady && radx >= wide)
                circ = true;
             else
@@ -336,7 +337,7 @@ namespace PlasmaInterconStandalone
          {
             // The elliptic path returns before CalculateLeadInOutRect, so lead-ins are not
             // computed for it here.
-            return Transform.ApplyTransform(GetTransform(node), ConnectRadius.FindEllipticCornerRadiusOfRect(d, Convert.ToDouble(rx), Convert.ToDouble(ry)));
+            return Transform.ApplyTransform(GetTransform(node), ConnectRadius.FindEllipticCornerRadiusOfRect(d, Convert.ToDouble(rx, CultureInfo.InvariantCulture), Convert.ToDouble(ry, CultureInfo.InvariantCulture)));
          }
          if (circ)
          {
@@ -348,7 +349,7 @@ namespace PlasmaInterconStandalone
             d.CircFrameCentX = p.X;
             d.CircFrameCentY = p.Y;
             // The circle diameter is the rectangle width, taken from the original SVG value.
-            d.CircFrameDia = Convert.ToDouble(width);
+            d.CircFrameDia = Convert.ToDouble(width, CultureInfo.InvariantCulture);
             d.EventBezierPoints = ArcCalc.CalculateBezierPoints(new Point(d.CircFrameCentX, d.CircFrameCentY), new Point(d.StartX, d.StartY), new Point(d.EndX, d.EndY), d.CircFrameDia / 2, 360.0, false);
          }
          LeadInOut.CalculateLeadInOutRect(d);
@@ -364,7 +365,7 @@ namespace PlasmaInterconStandalone
          ry = (string)node.Attribute("ry");
          List<Data> eventResult = new List<Data>();
 
-         double CX = Convert.ToDouble(cx), CY = Convert.ToDouble(cy), RX = Convert.ToDouble(rx), RY = Convert.ToDouble(ry);
+         double CX = Convert.ToDouble(cx, CultureInfo.InvariantCulture), CY = Convert.ToDouble(cy, CultureInfo.InvariantCulture), RX = Convert.ToDouble(rx, CultureInfo.InvariantCulture), RY = Convert.ToDouble(ry, CultureInfo.InvariantCulture);
          double left = CX - RX, top = CY - RY;
          // 0.5522848 is the usual control-point factor for approximating a quarter ellipse with
          // one cubic bezier. With rx 10, each horizontal control point sits 5.52 from the axis
@@ -1127,7 +1128,7 @@ namespace PlasmaInterconStandalone
          // built one input character at a time.
          newPath = path.Substring(num.Length);
 
-         return Convert.ToDouble(num);
+         return Convert.ToDouble(num, CultureInfo.InvariantCulture);
       }
 
       /// <summary>

@@ -39,8 +39,9 @@ namespace PlasmaInterconStandalone
         public static List<Data> CreateDataObjectFromString(string text, Typeface typeface, double fontSize)
         {
             List<Data> dataList;
-            // Relies on PathGeometry.ToString giving path markup text for ParsePath to read.
-            dataList = new SVG().ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString());
+            // Relies on PathGeometry.ToString giving path markup text for ParsePath to read; the
+            // invariant culture writes its numbers with the decimal point that ParsePath reads.
+            dataList = new SVG().ParsePath(CreatePathGeometry(text, typeface, fontSize).ToString(CultureInfo.InvariantCulture));
             // Text geometry has Y pointing down, so it is flipped to match the drawing's Y-up
             // orientation.
             dataList = SVG.FlipImage(dataList);
