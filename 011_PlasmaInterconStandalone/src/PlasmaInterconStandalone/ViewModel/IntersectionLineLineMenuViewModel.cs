@@ -197,13 +197,13 @@ namespace PlasmaInterconStandalone.ViewModel
                 // call.
                 value = HelperFunctions.CheckValueEmpty(value, "UNKNOWN");
                 char[] valueArray = value.ToCharArray();
-                // Resetting to UNKNOWN restores the 100000 numeric value, but it leaves the
-                // asterisk flag as it was and does not recalculate. ClearAll clears the flags
-                // separately.
+                // Resetting to UNKNOWN restores the 100000 numeric value and clears the asterisk
+                // flag, so the field no longer counts as given, and does not recalculate.
                 if (value.Equals("UNKNOWN"))        // DEFAULT VALUE CHECK
                 {
                     _line1X1Screen = value;
                     Line1X1 = 100000;
+                    Line1X1AstScreen = "";
                     OnPropertyChanged(nameof(Line1X1Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -313,6 +313,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line1Y1Screen = value;
                     Line1Y1 = 100000;
+                    Line1Y1AstScreen = "";
                     OnPropertyChanged(nameof(Line1Y1Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -398,6 +399,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line1X2Screen = value;
                     Line1X2 = 100000;
+                    Line1X2AstScreen = "";
                     OnPropertyChanged(nameof(Line1X2Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -483,6 +485,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line1Y2Screen = value;
                     Line1Y2 = 100000;
+                    Line1Y2AstScreen = "";
                     OnPropertyChanged(nameof(Line1Y2Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -569,6 +572,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line1AngleScreen = value;
                     Line1Angle = 100000;
+                    Line1AngleAstScreen = "";
                     OnPropertyChanged(nameof(Line1AngleScreen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -651,6 +655,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line2X1Screen = value;
                     Line2X1 = 100000;
+                    Line2X1AstScreen = "";
                     OnPropertyChanged(nameof(Line2X1Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -736,6 +741,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line2Y1Screen = value;
                     Line2Y1 = 100000;
+                    Line2Y1AstScreen = "";
                     OnPropertyChanged(nameof(Line2Y1Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -821,6 +827,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line2X2Screen = value;
                     Line2X2 = 100000;
+                    Line2X2AstScreen = "";
                     OnPropertyChanged(nameof(Line2X2Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -906,6 +913,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line2Y2Screen = value;
                     Line2Y2 = 100000;
+                    Line2Y2AstScreen = "";
                     OnPropertyChanged(nameof(Line2Y2Screen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -991,6 +999,7 @@ namespace PlasmaInterconStandalone.ViewModel
                 {
                     _line2AngleScreen = value;
                     Line2Angle = 100000;
+                    Line2AngleAstScreen = "";
                     OnPropertyChanged(nameof(Line2AngleScreen));
                 }
                 else if (valueArray[0] == '=')      // '=' FUNCTION CHECK
@@ -1238,7 +1247,7 @@ namespace PlasmaInterconStandalone.ViewModel
 
         /// <summary>
         /// Writing UNKNOWN starts no calculation, so the order of these assignments does not
-        /// matter. The asterisks are cleared here because the UNKNOWN reset leaves them set.
+        /// matter. The UNKNOWN reset clears each asterisk, and the asterisks are cleared here too.
         /// </summary>
         public void ClearAll()
         {
