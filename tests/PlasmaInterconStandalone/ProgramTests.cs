@@ -114,6 +114,8 @@ namespace Tests.PlasmaInterconStandalone
             var steps = new SVG().ParsePath("M 0 0 L 10 0 L 10 10 A 10 10 0 0 1 0 10 Q -3 5 0 0");
             Assert.Equal(new[] { Data.Shape.Line, Data.Shape.Line, Data.Shape.Arc, Data.Shape.Bezier }, steps.Select(s => s.Type).ToArray());
             Assert.Empty(new SVG().ParsePath("\n  "));
+            var exponents = new SVG().ParsePath("M 0 0 L 1.5e2 -2E-3").Single();
+            Assert.Equal((150.0, -0.002), (exponents.ShadowEndX, exponents.ShadowEndY));
             var arc = steps[2];
             Assert.Equal(("CCW", 10.0, 5.0), (arc.ArcDir, arc.ArcRad, arc.ArcCentX));
             Assert.Equal(10 - Math.Sqrt(75), arc.ArcCentY, 9);

@@ -1086,10 +1086,10 @@ namespace PlasmaInterconStandalone
 
       /// <summary>
       /// Reads one signed number from the start of the text, after skipping spaces and commas, and
-      /// returns the rest of the text through newPath. Only a leading '+' or '-' is kept as a sign.
-      /// A later '-' ends the number, so "10-5" reads as 10 and leaves "-5". A letter such as a
-      /// path command also ends it. "Infinity" and "NaN" are recognised by their first letter and
-      /// cut off whole.
+      /// returns the rest of the text through newPath. Only a leading '+' or '-', or one right after
+      /// an exponent's 'e' or 'E' (as in "1.5e-3"), is kept as a sign. A later '-' ends the number,
+      /// so "10-5" reads as 10 and leaves "-5". A letter such as a path command also ends it.
+      /// "Infinity" and "NaN" are recognised by their first letter and cut off whole.
       /// </summary>
       private double ReadNumber(string path, out string newPath)
       {
@@ -1097,11 +1097,11 @@ namespace PlasmaInterconStandalone
          SkipWhiteSpace(path, true, out path);
          for (int i = 0; i < path.Length; i++)
          {
-            if(i == 0 && (path[i].Equals('-') || path[i].Equals('+')))
+            if((i == 0 || path[i - 1].Equals('e') || path[i - 1].Equals('E')) && (path[i].Equals('-') || path[i].Equals('+')))
             {
                num += path[i].ToString();
             }
-            else if (!path[i].Equals('.') && (!path[i].Equals('E') || !path[i].Equals('e')) && !Int32.TryParse(path[i].ToString(), out int res))
+            else if (!path[i].Equals('.') && (!path[i].Equals('E') && !path[i].Equals('e')) && !Int32.TryParse(path[i].ToString(), out int res))
             {
                if (path[i].Equals('I'))
                {
