@@ -54,17 +54,25 @@ namespace Wizard.Pages.Views
             {
                 data.SpindleSetup.RigidTappingIsEnabled = false;
             }
-            // Empty or non-numeric text keeps the stored value, and Save then returns false.
-            bool valid = true;
-            if (double.TryParse(rigidTappingMinRigidTappingSpinSpeedTextBox.Text, out double minRpm)) data.SpindleSetup.MinimumRigidTappingRpm = minRpm; else valid = false;
-            if (double.TryParse(rigidTappingDurationOfMinSpinSpeedTextBox.Text, out double minRpmDuration)) data.SpindleSetup.DurationforMinTappingRpm = minRpmDuration; else valid = false;
-            if (double.TryParse(rigidTappingSpindleDriftTextBox.Text, out double drift)) data.SpindleSetup.SpindleDrift = drift; else valid = false;
-            if (double.TryParse(rigidTappingSpindleAccelTextBox.Text, out double decelTime)) data.SpindleSetup.SpindleDecelTime = decelTime; else valid = false;
-            if (double.TryParse(rigidTappingAccelDistTextBox.Text, out double accelDistance)) data.SpindleSetup.RigidTappingAccelDistance = accelDistance; else valid = false;
-            if (double.TryParse(rigidTappingZSyncDistTextBox.Text, out double syncDistance)) data.SpindleSetup.RigidTappingSyncDistance = syncDistance; else valid = false;
+            // Text that does not parse as a number, including empty text, keeps the stored value.
+            double minRpm, minRpmDuration, drift, decelTime, accelDistance, syncDistance, mfunc84, mfunc74;
+            if (double.TryParse(rigidTappingMinRigidTappingSpinSpeedTextBox.Text, out minRpm))
+                data.SpindleSetup.MinimumRigidTappingRpm = minRpm;
+            if (double.TryParse(rigidTappingDurationOfMinSpinSpeedTextBox.Text, out minRpmDuration))
+                data.SpindleSetup.DurationforMinTappingRpm = minRpmDuration;
+            if (double.TryParse(rigidTappingSpindleDriftTextBox.Text, out drift))
+                data.SpindleSetup.SpindleDrift = drift;
+            if (double.TryParse(rigidTappingSpindleAccelTextBox.Text, out decelTime))
+                data.SpindleSetup.SpindleDecelTime = decelTime;
+            if (double.TryParse(rigidTappingAccelDistTextBox.Text, out accelDistance))
+                data.SpindleSetup.RigidTappingAccelDistance = accelDistance;
+            if (double.TryParse(rigidTappingZSyncDistTextBox.Text, out syncDistance))
+                data.SpindleSetup.RigidTappingSyncDistance = syncDistance;
             // The leading "M" is optional, so "M5" and "5" both store 5.
-            if (double.TryParse(rigidTappingMFuncBottomOfHole84TextBox.Text.TrimStart('M', 'm'), out double mfunc84)) data.SpindleSetup.MfuncToRunBottomOfG84 = mfunc84; else valid = false; // Truncate "M" from input text
-            if (double.TryParse(rigidTappingMFuncBottomOfHole74TextBox.Text.TrimStart('M', 'm'), out double mfunc74)) data.SpindleSetup.MfuncToRunBottomOfG74 = mfunc74; else valid = false; // Truncate "M" from input text
+            if (double.TryParse(rigidTappingMFuncBottomOfHole84TextBox.Text.TrimStart('M', 'm'), out mfunc84))
+                data.SpindleSetup.MfuncToRunBottomOfG84 = mfunc84;
+            if (double.TryParse(rigidTappingMFuncBottomOfHole74TextBox.Text.TrimStart('M', 'm'), out mfunc74))
+                data.SpindleSetup.MfuncToRunBottomOfG74 = mfunc74;
             data.SpindleSetup.DoNotWaitForIndexPulse = (bool)rigidTappingDoNotWaitForIndexPulseCheckBox.IsChecked;
             data.SpindleSetup.AllowSpindleOverride = (bool)rigidTappingAllowSpindleOverrideCheckBox.IsChecked;
 
@@ -76,7 +84,7 @@ namespace Wizard.Pages.Views
             if (data.SpindleSetup.DoNotWaitForIndexPulse) data.SpindleSetup.RigidTappingEnabledBits += 2;
             if (data.SpindleSetup.AllowSpindleOverride) data.SpindleSetup.RigidTappingEnabledBits += 4;
 
-            return valid;
+            return true;
         }
 
     }
