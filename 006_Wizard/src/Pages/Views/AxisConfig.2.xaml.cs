@@ -496,7 +496,9 @@ namespace Wizard.Pages.Views
         #region Fast Jog Rate
         private void Axis1FastJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            // A box that doesn't parse, such as a cleared one, is set to 0 and checked as 0.
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             // A fast jog rate must lie between 0 and this axis's max rate. Out of range only shows
@@ -517,7 +519,8 @@ namespace Wizard.Pages.Views
 
         private void Axis2FastJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis2MaxRateInput.Text);
@@ -535,7 +538,8 @@ namespace Wizard.Pages.Views
 
         private void Axis3FastJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis3MaxRateInput.Text);
@@ -553,7 +557,8 @@ namespace Wizard.Pages.Views
 
         private void Axis4FastJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis4MaxRateInput.Text);
@@ -574,7 +579,8 @@ namespace Wizard.Pages.Views
         private void Axis1SlowJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
             // A slow jog rate must lie between 0 and the fast jog rate. This gives a warning only.
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis1FastJogRateInput.Text);
@@ -587,7 +593,8 @@ namespace Wizard.Pages.Views
 
         private void Axis2SlowJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis2FastJogRateInput.Text);
@@ -600,7 +607,8 @@ namespace Wizard.Pages.Views
 
         private void Axis3SlowJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis3FastJogRateInput.Text);
@@ -613,7 +621,8 @@ namespace Wizard.Pages.Views
 
         private void Axis4SlowJogRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 0;
             limit.highRange = Convert.ToDouble(axis4FastJogRateInput.Text);
@@ -888,7 +897,8 @@ namespace Wizard.Pages.Views
 
         private void axis1MaxRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 1;
             // Ceiling is the step frequency times 60, divided by steps per unit of travel, so it
@@ -917,7 +927,8 @@ namespace Wizard.Pages.Views
 
         private void axis2MaxRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 1;
            
@@ -937,7 +948,8 @@ namespace Wizard.Pages.Views
 
         private void axis3MaxRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 1;
             // Same ceiling as axis 1, built from this column's boxes.
@@ -955,7 +967,8 @@ namespace Wizard.Pages.Views
 
         private void axis4MaxRateInput_LostFocus(object sender, RoutedEventArgs e)
         {
-            double val = Convert.ToDouble(((TextBox)sender).Text);
+            if (!double.TryParse(((TextBox)sender).Text, out double val))
+                ((TextBox)sender).Text = "0";
             Utility.Validation.Limit.LimitCheckDouble limit = new Utility.Validation.Limit.LimitCheckDouble();
             limit.lowRange = 1;
             // Same ceiling as axis 1, built from this column's boxes.
