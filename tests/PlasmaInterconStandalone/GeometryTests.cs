@@ -214,6 +214,8 @@ namespace Tests.PlasmaInterconStandalone
             Near(new Point(7, 1), new Point(aboutPoint.ShadowStartX, aboutPoint.ShadowStartY));
             var circle = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Rotate, Angle = 90, Point = new Point(3, 4) }, new Data { Type = Data.Shape.Circ, CircFrameDia = 2 })[0];
             Near(new Point(7, 1), new Point(circle.CircFrameCentX, circle.CircFrameCentY));
+            var grouped = Transform.ApplyTransform(new Transform { TransformType = Transform.TransformTypes.Translate, Point = new Point(1, 0) }, new Data { Type = Data.Shape.Circ, CircFrameDia = 2, GroupNumber = 3, UID = 7, EventNumber = 5, FeedrateOverridePercentage = 50 })[0];
+            Assert.Equal((3, 7, 5, 50), (grouped.GroupNumber, grouped.UID, grouped.EventNumber, grouped.FeedrateOverridePercentage));
         }
 
         [Fact]

@@ -193,6 +193,10 @@ namespace PlasmaInterconStandalone
         {
             Data data = new Data();
             data.Type = Data.Shape.Arc;
+            data.EventNumber = currData.EventNumber;
+            data.UID = currData.UID;
+            data.GroupNumber = currData.GroupNumber;
+            data.FeedrateOverridePercentage = currData.FeedrateOverridePercentage;
             data.KerfOff = currData.KerfOff;
             data.ArcDir = currData.ArcDir;
             // The radius is scaled by the square root of the matrix's determinant, the factor of a
