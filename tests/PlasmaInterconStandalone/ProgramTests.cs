@@ -116,6 +116,8 @@ namespace Tests.PlasmaInterconStandalone
             Assert.Empty(new SVG().ParsePath("\n  "));
             var exponents = new SVG().ParsePath("M 0 0 L 1.5e2 -2E-3").Single();
             Assert.Equal((150.0, -0.002), (exponents.ShadowEndX, exponents.ShadowEndY));
+            var compact = new SVG().ParsePath("M 0 0 L 1 0 .5 .5 +2 0");
+            Assert.Equal((3, 2.0), (compact.Count, compact[2].ShadowEndX));
             var arc = steps[2];
             Assert.Equal(("CCW", 10.0, 5.0), (arc.ArcDir, arc.ArcRad, arc.ArcCentX));
             Assert.Equal(10 - Math.Sqrt(75), arc.ArcCentY, 9);
@@ -145,6 +147,18 @@ namespace Tests.PlasmaInterconStandalone
             var steps = svg.ParseFile(out _).Where(d => d.Type != Data.Shape.Rapid).ToList();
             Assert.Equal((0.5, 1.5, 2.5), (steps[0].ShadowStartX, steps[0].ShadowEndX, steps[0].ShadowEndY));
             Assert.Equal((0.5, 1.5), (steps[1].CircFrameDia, steps[2].ShadowEndX));
+        }
+
+        // A drawing's transforms and default units, read in SVG coordinates.
+        [Fact]
+        public void Svg_File_TransformsAndUnits()
+        {
+            var svg = new SVG();
+            typeof(SVG).GetField("doc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(svg, XDocument.Parse("<svg><namedview/><polygon points='0,0 4,0 4,4' transform='translate(10)'/><line x1='1' y1='0' x2='2' y2='0' transform='rotate(90)'/></svg>"));
+            var steps = svg.ParseFile(out string units).Where(d => d.Type != Data.Shape.Rapid).ToList();
+            Assert.Equal("Other", units);
+            Assert.Equal(new[] { (10.0, 0.0, 14.0, 0.0), (14, 0, 14, 4), (14, 4, 10, 0) }, steps.Take(3).Select(l => (l.ShadowStartX, l.ShadowStartY, l.ShadowEndX, l.ShadowEndY)));
+            Assert.Equal((0.0, 1.0), (Math.Round(steps[3].ShadowStartX, 9), Math.Round(steps[3].ShadowStartY, 9)));
         }
 
         // A closed outline of lines from corner to corner, drawn in the order given.

@@ -129,9 +129,8 @@ namespace PlasmaInterconStandalone
             {
                case "namedview":
                   // This attribute is in the Inkscape namespace. If a namedview lacks it, units
-                  // becomes null, and ConvertToUnits then matches no case and leaves values
-                  // unchanged.
-                  units = ParsePathUnits(node);
+                  // keeps its default.
+                  units = ParsePathUnits(node) ?? units;
                   break;
 
                case "path":
@@ -261,6 +260,7 @@ namespace PlasmaInterconStandalone
       {
          bool eFix = false;
          bool circ = false;
+         double radx = 0, rady = 0;
          string x, y, width, height, rx, ry;
          x = (string)node.Attribute("x");
          y = (string)node.Attribute("y");
@@ -282,17 +282,20 @@ namespace PlasmaInterconStandalone
          temp.RecFrameWidthScreen = Convert.ToDouble(height, CultureInfo.InvariantCulture).ToString();
          temp.RecFrameLengthScreen = Convert.ToDouble(width, CultureInfo.InvariantCulture).ToString();
 
-         // Rounded corners are handled only when both rx and ry are present. Equal radii smaller
-         // than the width become a corner radius. Equal radii at or beyond the width turn the
-         // shape into a circle. Unequal radii go through the elliptic corner builder.
+         // A radius given alone stands for both, and each is capped at half the side it runs
+         // along. Equal radii become a corner radius, unless they round a square whole, which
+         // makes a circle. Unequal radii go through the elliptic corner builder.
+         if (String.IsNullOrEmpty(rx)) rx = ry;
+         if (String.IsNullOrEmpty(ry)) ry = rx;
          if (!(String.IsNullOrEmpty(rx) || String.IsNullOrEmpty(ry)))
          {
-            double radx = Convert.ToDouble(rx, CultureInfo.InvariantCulture);
-            double rady = Convert.ToDouble(ry, CultureInfo.InvariantCulture);
             double wide = Convert.ToDouble(width, CultureInfo.InvariantCulture);
-            if (radx == rady && radx < wide)
+            double high = Convert.ToDouble(height, CultureInfo.InvariantCulture);
+            radx = Math.Min(Convert.ToDouble(rx, CultureInfo.InvariantCulture), wide / 2);
+            rady = Math.Min(Convert.ToDouble(ry, CultureInfo.InvariantCulture), high / 2);
+            if (radx == rady && (radx < wide / 2 || wide != high))
                temp.RecFrameCornRadScreen = radx.ToString();
-            else if (radx == rady && radx >= wide)
+            else if (radx == rady)
                circ = true;
             else
                eFix = true;
@@ -337,7 +340,7 @@ namespace PlasmaInterconStandalone
          {
             // The elliptic path returns before CalculateLeadInOutRect, so lead-ins are not
             // computed for it here.
-            return Transform.ApplyTransform(GetTransform(node), ConnectRadius.FindEllipticCornerRadiusOfRect(d, Convert.ToDouble(rx, CultureInfo.InvariantCulture), Convert.ToDouble(ry, CultureInfo.InvariantCulture)));
+            return Transform.ApplyTransform(GetTransform(node), ConnectRadius.FindEllipticCornerRadiusOfRect(d, radx, rady));
          }
          if (circ)
          {
@@ -445,13 +448,11 @@ namespace PlasmaInterconStandalone
       {
          List<Data> result = ParsePolyLine(node);
          // The closing segment uses the shadow ends of the lines built by ParsePolyLine, which
-         // already include the element's transform.
+         // already include the element's transform, so the list is not transformed again.
          Point endOrig = new Point(result[result.Count() - 1].ShadowEndX, result[result.Count() - 1].ShadowEndY);
          Point startOrig = new Point(result[0].ShadowStartX, result[0].ShadowStartY);
          result.Add(HelperFunctions.LineBetweenTwoPoints(endOrig, startOrig));
-         // ApplyTransform runs again on the full list, including the lines ParsePolyLine already
-         // transformed.
-         return Transform.ApplyTransform(GetTransform(node), result);
+         return result;
       }
 
       private List<Data> ParsePath(XElement node)
@@ -507,10 +508,8 @@ namespace PlasmaInterconStandalone
 
                      SkipWhiteSpace(path, false, out path);
                      // Coordinate pairs after a moveto are implicit lineto commands. A following
-                     // digit or '-' means another pair follows. This test does not recognise '.'
-                     // or '+', so a pair that starts with one of them is taken as a command
-                     // letter.
-                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')))
+                     // digit, sign or '.' means another pair follows.
+                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')))
                      {
                         eventResult.Add(RelativeLine(path, lastPoint, out path, out lastPoint));
                         prev = 'L';
@@ -526,7 +525,7 @@ namespace PlasmaInterconStandalone
                      prev = 'M';
 
                      SkipWhiteSpace(path, false, out path);
-                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')))
+                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')))
                      {
                         eventResult.Add(AbsoluteLine(path, lastPoint, out path, out lastPoint));
                         prev = 'L';
@@ -541,7 +540,7 @@ namespace PlasmaInterconStandalone
                      prev = 'C';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'C':
                   do
@@ -550,7 +549,7 @@ namespace PlasmaInterconStandalone
                      prev = 'C';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'S':
                   do
@@ -568,7 +567,7 @@ namespace PlasmaInterconStandalone
                      prev = 'S';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 's':
                   do
@@ -584,7 +583,7 @@ namespace PlasmaInterconStandalone
                      prev = 'S';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'Q':
                   do
@@ -593,7 +592,7 @@ namespace PlasmaInterconStandalone
                      prev = 'Q';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'q':
                   do
@@ -602,7 +601,7 @@ namespace PlasmaInterconStandalone
                      prev = 'Q';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'T':
                   do
@@ -620,7 +619,7 @@ namespace PlasmaInterconStandalone
                      prev = 'T';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 't':
                   do
@@ -636,7 +635,7 @@ namespace PlasmaInterconStandalone
                      prev = 'T';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'l':
                   do
@@ -646,7 +645,7 @@ namespace PlasmaInterconStandalone
                      prev = 'L';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'L':
                   do
@@ -656,7 +655,7 @@ namespace PlasmaInterconStandalone
                      prev = 'L';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'H':
                   do
@@ -666,7 +665,7 @@ namespace PlasmaInterconStandalone
                      prev = 'H';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'h':
                   do
@@ -676,7 +675,7 @@ namespace PlasmaInterconStandalone
                      prev = 'H';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'V':
                   do
@@ -686,7 +685,7 @@ namespace PlasmaInterconStandalone
                      prev = 'V';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'v':
                   do
@@ -696,7 +695,7 @@ namespace PlasmaInterconStandalone
                      prev = 'V';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'Z':
                case 'z':
@@ -723,7 +722,7 @@ namespace PlasmaInterconStandalone
                      prev = 'A';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
                case 'a':
                   do
@@ -736,7 +735,7 @@ namespace PlasmaInterconStandalone
                      prev = 'A';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-')));
+                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
                   break;
             }
          }
@@ -1236,8 +1235,8 @@ namespace PlasmaInterconStandalone
                            transform = transform.Substring(7);
                            basicTraform.Angle = ReadNumber(transform, out transform);
                            SkipWhiteSpace(transform, true, out transform);
-                           // rotate(a, cx, cy) keeps the angle as given. With a single argument,
-                           // the centre is the origin and the angle is stored as 360 - a.
+                           // The angle is kept as given. With a single argument, the centre is
+                           // the origin.
                            if (!String.IsNullOrEmpty(transform) && !transform[0].Equals(')')) //more arguments
                            {
                               basicTraform.Point = new Point(ReadNumber(transform, out transform), ReadNumber(transform, out transform));
@@ -1245,7 +1244,6 @@ namespace PlasmaInterconStandalone
                            else //one argument
                            {
                               basicTraform.Point = new Point(0.0, 0.0);
-                              basicTraform.Angle = 360.0 - basicTraform.Angle; // Inkscape uses 360.0 - angle
                            }
 
                            return basicTraform;
