@@ -478,7 +478,6 @@ namespace PlasmaInterconStandalone
          firstPoint = default(Point);
          Data temp;
          char prev = ' ';
-         int cmds;
          // Each pass reads one command letter and then all the coordinate groups that repeat it.
          // An unknown letter is consumed and ignored. Its numbers are then read as the next
          // "command", one character at a time.
@@ -509,7 +508,7 @@ namespace PlasmaInterconStandalone
                      SkipWhiteSpace(path, false, out path);
                      // Coordinate pairs after a moveto are implicit lineto commands. A following
                      // digit, sign or '.' means another pair follows.
-                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')))
+                     while (StartsWithNumber(path))
                      {
                         eventResult.Add(RelativeLine(path, lastPoint, out path, out lastPoint));
                         prev = 'L';
@@ -525,7 +524,7 @@ namespace PlasmaInterconStandalone
                      prev = 'M';
 
                      SkipWhiteSpace(path, false, out path);
-                     while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')))
+                     while (StartsWithNumber(path))
                      {
                         eventResult.Add(AbsoluteLine(path, lastPoint, out path, out lastPoint));
                         prev = 'L';
@@ -540,7 +539,7 @@ namespace PlasmaInterconStandalone
                      prev = 'C';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'C':
                   do
@@ -549,7 +548,7 @@ namespace PlasmaInterconStandalone
                      prev = 'C';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'S':
                   do
@@ -567,7 +566,7 @@ namespace PlasmaInterconStandalone
                      prev = 'S';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 's':
                   do
@@ -583,7 +582,7 @@ namespace PlasmaInterconStandalone
                      prev = 'S';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'Q':
                   do
@@ -592,7 +591,7 @@ namespace PlasmaInterconStandalone
                      prev = 'Q';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'q':
                   do
@@ -601,7 +600,7 @@ namespace PlasmaInterconStandalone
                      prev = 'Q';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'T':
                   do
@@ -619,7 +618,7 @@ namespace PlasmaInterconStandalone
                      prev = 'T';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 't':
                   do
@@ -635,7 +634,7 @@ namespace PlasmaInterconStandalone
                      prev = 'T';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'l':
                   do
@@ -645,7 +644,7 @@ namespace PlasmaInterconStandalone
                      prev = 'L';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'L':
                   do
@@ -655,7 +654,7 @@ namespace PlasmaInterconStandalone
                      prev = 'L';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'H':
                   do
@@ -665,7 +664,7 @@ namespace PlasmaInterconStandalone
                      prev = 'H';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'h':
                   do
@@ -675,7 +674,7 @@ namespace PlasmaInterconStandalone
                      prev = 'H';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'V':
                   do
@@ -685,7 +684,7 @@ namespace PlasmaInterconStandalone
                      prev = 'V';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'v':
                   do
@@ -695,7 +694,7 @@ namespace PlasmaInterconStandalone
                      prev = 'V';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'Z':
                case 'z':
@@ -722,7 +721,7 @@ namespace PlasmaInterconStandalone
                      prev = 'A';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
                case 'a':
                   do
@@ -735,7 +734,7 @@ namespace PlasmaInterconStandalone
                      prev = 'A';
 
                      SkipWhiteSpace(path, false, out path);
-                  } while (!String.IsNullOrEmpty(path) && (Int32.TryParse(path[0].ToString(), out cmds) || path[0].Equals('-') || path[0].Equals('+') || path[0].Equals('.')));
+                  } while (StartsWithNumber(path));
                   break;
             }
          }
@@ -1128,6 +1127,15 @@ namespace PlasmaInterconStandalone
          newPath = path.Substring(num.Length);
 
          return Convert.ToDouble(num, CultureInfo.InvariantCulture);
+      }
+
+      /// <summary>
+      /// True when the text starts with a digit, sign or '.', so another coordinate group of the
+      /// last command follows.
+      /// </summary>
+      private static bool StartsWithNumber(string path)
+      {
+         return !String.IsNullOrEmpty(path) && "0123456789-+.".IndexOf(path[0]) >= 0;
       }
 
       /// <summary>
