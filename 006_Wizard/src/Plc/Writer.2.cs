@@ -93,8 +93,8 @@ namespace Wizard.Plc
             {
                 WizardRegion region = Parser.FindWizardRegion(regionName, file);
 
-                // None is not a real region, so it is found but never rewritten.
-                if (regionName != RegionName.None)
+                // The date region has no build content, so it is found but never rewritten.
+                if (regionName != RegionName.Date)
                 {
                     RemoveOldDefinitions(region);
 
